@@ -1,0 +1,9 @@
+namespace PrinterComm
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class ZXPS9Error
+    {
+    }
+}
