@@ -11,7 +11,8 @@ namespace SmartCardOps
         COUNTERS,
         CLOCK,
         BIT_ORDER,
-        CONFIGURATION
+        CONFIGURATION,
+        CARD_TYPE = TYPE
     }
 
     public enum SMART_CARD_TYPE
@@ -41,6 +42,8 @@ namespace SmartCardOps
         /// Explicitly 25, so values 20 through 24 stay unused; other members number implicitly, so
         /// inserting one mid-list shifts every later value.
         /// </summary>
-        MCARDTYPE_SLE6636 = 25
+        MCARDTYPE_SLE6636 = 25,
+        SLE42X2 = SLE4442,
+        SLE6636 = MCARDTYPE_SLE6636
     }
 }

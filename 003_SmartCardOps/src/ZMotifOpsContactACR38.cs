@@ -513,7 +513,7 @@ namespace SmartCardOps
             if (rv != 0)
             {
                 errMsg = WinSCard.GetSCardErrMsg(rv);
-                rv = WinSCard.SCardDisconnect(_hCard, (int)WinSCard.SCARD_DISCONNECT.Unpower);
+                WinSCard.SCardDisconnect(_hCard, (int)WinSCard.SCARD_DISCONNECT.Unpower);
                 WinSCard.SCardReleaseContext(_context);
                 return rv;
             }
@@ -674,7 +674,7 @@ namespace SmartCardOps
 
             // The answer to power-up is received into a 262-byte buffer. On return, receiveLength
             // holds the actual count, and that count decides how many ATR bytes are formatted.
-            int rv2 = WinSCard.SCardTransmitEx(_hCard, ref pioSendRequest, sendBuffer, sendLength, ref pioSendRequest, receiveBuffer, ref receiveLength);
+            rv = WinSCard.SCardTransmitEx(_hCard, ref pioSendRequest, sendBuffer, sendLength, ref pioSendRequest, receiveBuffer, ref receiveLength);
             if (rv == 0)
             {
                 for (int j = 0; j < receiveLength; j++)
@@ -1508,9 +1508,9 @@ namespace SmartCardOps
             byte[] returnData = new byte[CT_SLE4436];
 
            int transResult = WinSCard.SCardBeginTransaction(_hCard);
-           // Only a positive return code aborts. The transaction keeps other PC/SC clients off the
+           // Any failure aborts. The transaction keeps other PC/SC clients off the
            // card for the whole write-and-read cycle.
-           if (transResult > 0)
+           if (transResult != 0)
            {
                return false;
            }
@@ -1751,11 +1751,11 @@ namespace SmartCardOps
             int value = Convert.ToInt32(dataToEncode, CT_SLE4428);
             byte dataEncoded = Convert.ToByte(value);
 
-            // The transaction holds the card exclusively for the whole write-and-read cycle. Only
-            // a positive return code stops the test. SCardEndTransaction with Leave releases the
+            // The transaction holds the card exclusively for the whole write-and-read cycle. Any
+            // failure stops the test. SCardEndTransaction with Leave releases the
             // card at the end without resetting it.
             int transResult = WinSCard.SCardBeginTransaction(_hCard);
-            if (transResult > 0)
+            if (transResult != 0)
             {
                 return false;
             }

@@ -1,6 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
+using Attributes = SmartCardOps.ATTRIB_TYPE;
+using CardType = SmartCardOps.SMART_CARD_TYPE;
+using Scope = SmartCardOps.WinSCard;
 
 namespace SmartCardOps
 {
@@ -714,7 +717,7 @@ namespace SmartCardOps
 
         /// <summary>
         /// Always runs the full range, with the card type taken from the smartCardType text instead
-        /// of read from the card. Codes are turned into errMsg text through WinSCard.GetSCardErrMsg
+        /// of read from the card. Codes are turned into errMsg text through GetMCardErrMsg
         /// and logged.
         /// </summary>
         public int ContactTest( string smartCardType, string readerName, byte[] key, out string errMsg)
@@ -763,7 +766,7 @@ namespace SmartCardOps
                 if (max_retries != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Initialization Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                    errMsg += GetMCardErrMsg((uint)max_retries);
                     LogEntries.LogAppend(errMsg);
                     return max_retries;
                 }
@@ -812,7 +815,7 @@ namespace SmartCardOps
                 if (max_retries != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Connection Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                    errMsg += GetMCardErrMsg((uint)max_retries);
                     LogEntries.LogAppend(errMsg);
                     return max_retries;
                 }
@@ -826,7 +829,7 @@ namespace SmartCardOps
                         if (max_retries != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx28: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                            errMsg += GetMCardErrMsg((uint)max_retries);
                             LogEntries.LogAppend(errMsg);
                             // break returns the nonzero PIN code after teardown.
                             break;
@@ -851,7 +854,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx28: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -871,7 +874,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -881,10 +884,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + n.ToString() + "] Length is " + readlength.ToString();
                                 LogEntries.LogAppend(errMsg);
-                                // max_retries is 0 after the successful read, so this exit and the
-                                // mismatch exit return 0. Only errMsg and the log report the
-                                // failure.
-                                return max_retries;
+                                return -1;
                             }
                             unequal = true;
                             for (y = 0; y < readlength; y++)
@@ -899,7 +899,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Address [" + n.ToString() + " ] Written vs. Read Failed";
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return -1;
                             }
                             j = ++i;
                         }
@@ -911,7 +911,7 @@ namespace SmartCardOps
                         if (max_retries != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx42: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                            errMsg += GetMCardErrMsg((uint)max_retries);
                             LogEntries.LogAppend(errMsg);
                             break;
                         }
@@ -931,7 +931,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -952,7 +952,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -971,7 +971,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Address [" + n.ToString() + " ] Written vs. Read Failed";
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return -1;
                             }
                             j = ++i;
                         }
@@ -984,7 +984,7 @@ namespace SmartCardOps
                         if (max_retries != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLE6636: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                            errMsg += GetMCardErrMsg((uint)max_retries);
                             LogEntries.LogAppend(errMsg);
                             break;
                         }
@@ -1003,7 +1003,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE6636: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -1023,7 +1023,7 @@ namespace SmartCardOps
                             if (max_retries != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(max_retries);
+                                errMsg += GetMCardErrMsg((uint)max_retries);
                                 LogEntries.LogAppend(errMsg);
                                 return max_retries;
                             }
@@ -1031,7 +1031,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + n.ToString() + "] Length is " + readlength.ToString();
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return -1;
                             }
                             unequal = true;
                             for (y = 0; y < readlength; y++)
@@ -1046,15 +1046,14 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE6636: Address [" + n.ToString() + " ] Written vs. Read Failed";
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return -1;
                             }
                             j = ++i;
                         }
                         break;
                     //-----------------------------------------------------------------------
                     default:
-                        // max_retries is still 0 from Connect, so an unknown type returns 0 with
-                        // this message.
+                        max_retries = -1;
                         errMsg = "SCM: Contact Smart Card: Unknown Card";
                         LogEntries.LogAppend(errMsg);
                         unequal = false;
@@ -1112,7 +1111,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Initialization Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1146,7 +1145,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Connection Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1157,7 +1156,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "Contact Smart Card Get Card Type Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1171,7 +1170,7 @@ namespace SmartCardOps
                         {
                             errMsg = "SCM: Contact Smart Card SLExx28: Verify Pin Error: ";
                         }
-                        errMsg += WinSCard.GetSCardErrMsg(rc);
+                        errMsg += GetMCardErrMsg((uint)rc);
                         LogEntries.LogAppend(errMsg);
                         break;
                     //-----------------------------------------------------------------------
@@ -1180,7 +1179,7 @@ namespace SmartCardOps
                         if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx42: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(rc);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                         }
                         break;
@@ -1191,14 +1190,13 @@ namespace SmartCardOps
                         if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLE6636: Verify Pin Error: " + rc.ToString();
-                            errMsg += WinSCard.GetSCardErrMsg(rc);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                         }
                         break;
                     //-----------------------------------------------------------------------
                     default:
-                        // rc is 0 here from GetCardType, so an unknown card returns 0 and only
-                        // errMsg tells it apart from success.
+                        rc = -1;
                         errMsg = "SCM: Contact Smart Card: Unknown Card";
                         LogEntries.LogAppend(errMsg);
                         break;
@@ -1206,7 +1204,7 @@ namespace SmartCardOps
             }
             catch (Exception ex)
             {
-                // rc keeps the last code set before the exception, which may be 0.
+                rc = -1;
                 errMsg = "ContactCalibrationTest exception: " + ex.Message;
                 LogEntries.LogAppend(errMsg);
             }
@@ -1271,7 +1269,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Initialization Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1305,7 +1303,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Connection Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1316,7 +1314,7 @@ namespace SmartCardOps
                 if (rc != 0)
                 {
                     errMsg = "Contact Smart Card Get Card Type Error: ";
-                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
                     return rc;
                 }
@@ -1330,7 +1328,7 @@ namespace SmartCardOps
                         if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx28: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(rc);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                         }
                         else
@@ -1366,7 +1364,7 @@ namespace SmartCardOps
                                 if (rc != 0)
                                 {
                                     errMsg = "SCM: Contact Smart Card SLExx28: Write Memory Address [" + rownumber.ToString() + "] Error: ";
-                                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                                    errMsg += GetMCardErrMsg((uint)rc);
                                     LogEntries.LogAppend(errMsg);
                                     return rc;
                                 }
@@ -1390,7 +1388,7 @@ namespace SmartCardOps
                                 if (rc != 0)
                                 {
                                     errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + rownumber.ToString() + "] Error: ";
-                                    errMsg += WinSCard.GetSCardErrMsg(rc);
+                                    errMsg += GetMCardErrMsg((uint)rc);
                                     LogEntries.LogAppend(errMsg);
                                     return rc;
                                 }
@@ -1398,15 +1396,13 @@ namespace SmartCardOps
                                 {
                                     errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + rownumber.ToString() + "] Length is " + somelength.ToString();
                                     LogEntries.LogAppend(errMsg);
-                                    // rc is 0 after the successful read, so this exit and the
-                                    // mismatch exit below return 0 with errMsg set.
-                                    return rc;
+                                    return -1;
                                 }
                                 if (rownumber != 1007 && somelength != 16)
                                 {
                                     errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + rownumber.ToString() + "] Length is " + somelength.ToString();
                                     LogEntries.LogAppend(errMsg);
-                                    return rc;
+                                    return -1;
                                 }
                                 unequal = true;
                                 for (y = 0; y < somelength; y++)
@@ -1421,7 +1417,7 @@ namespace SmartCardOps
                                 {
                                     errMsg = "SCM: Contact Smart Card SLE44xx: Address [" + rownumber.ToString() + " ] Written vs. Read Failed";
                                     LogEntries.LogAppend(errMsg);
-                                    return rc;
+                                    return -1;
                                 }
                             }
                         }
@@ -1433,7 +1429,7 @@ namespace SmartCardOps
                         if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx42: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(rc);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                             return rc;
                         }
@@ -1456,7 +1452,7 @@ namespace SmartCardOps
                             if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Write Memory Address [" + rownumber.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(rc);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
                                 return rc;
                             }
@@ -1474,7 +1470,7 @@ namespace SmartCardOps
                             if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Read Memory Address [" + rownumber.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(rc);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
                                 return rc;
                             }
@@ -1493,7 +1489,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Address [" + rownumber.ToString() + " ] Written vs. Read Failed";
                                 LogEntries.LogAppend(errMsg);
-                                return rc;
+                                return -1;
                             }
                         }
                         break;
@@ -1505,7 +1501,7 @@ namespace SmartCardOps
                         if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLE6636: Verify Pin Error: ";
-                            errMsg += WinSCard.GetSCardErrMsg(rc);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                             return rc;
                         }
@@ -1535,7 +1531,7 @@ namespace SmartCardOps
                             if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE6636: Write Memory Address [" + rownumber.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(rc);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
                                 return rc;
                             }
@@ -1559,7 +1555,7 @@ namespace SmartCardOps
                             if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + rownumber.ToString() + "] Error: ";
-                                errMsg += WinSCard.GetSCardErrMsg(rc);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
                                 return rc;
                             }
@@ -1567,13 +1563,13 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + rownumber.ToString() + "] Length is " + somelength.ToString();
                                 LogEntries.LogAppend(errMsg);
-                                return rc;
+                                return -1;
                             }
                             if (rownumber != 1007 && somelength != 16)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Incorrect data out length for Address [" + rownumber.ToString() + "] Length is " + somelength.ToString();
                                 LogEntries.LogAppend(errMsg);
-                                return rc;
+                                return -1;
                             }
                             unequal = true;
                             for (y = 0; y < somelength; y++)
@@ -1588,7 +1584,7 @@ namespace SmartCardOps
                             {
                                 errMsg = "SCM: Contact Smart Card SLE6636: Address [" + rownumber.ToString() + " ] Written vs. Read Failed";
                                 LogEntries.LogAppend(errMsg);
-                                return rc;
+                                return -1;
                             }
                         }
                         break;
@@ -1597,14 +1593,15 @@ namespace SmartCardOps
                         errMsg = "SCM: Contact Smart Card: Unknown Card";
                         LogEntries.LogAppend(errMsg);
                         unequal = false;
+                        rc = -1;
                         break;
                 }
             }
             catch (Exception ex)
             {
-                // rc keeps its last value. A parse failure happens before any card call, so it
-                // returns 0 with only errMsg set.
+                // A parse failure happens before any card call.
                 errMsg = ex.Message;
+                rc = -1;
             }
             finally
             {

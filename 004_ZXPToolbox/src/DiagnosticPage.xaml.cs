@@ -405,7 +405,7 @@ namespace ZXPToolbox
                      if (m_Data.Command.CompareTo("read") == 0)
                     {
                         lblMessage.Text = "Loading laminator parameters from EEPROM...";
-                        (Application.Current as App).Communication.ReadWriteLamParms(false, ref Error);
+                        (Application.Current as App).Communication.ReadLaminatorSettings(ref Error);
                         OK.IsEnabled = false;
                     }
                      else if (m_Data.Command.CompareTo("Calc") == 0)

@@ -138,8 +138,8 @@ namespace ZXPToolbox.ViewModel
                     // the path is passed on.
                     Reader.ReadToEnd();
                     Reader.Close();
-                    ((App)System.Windows.Application.Current).Communication.RestoreNVM(filename, ref Comm_Error);
-                    // This message is shown whenever RestoreNVM returns without throwing. The
+                    ((App)System.Windows.Application.Current).Communication.SetNVMXML(filename, ref Comm_Error);
+                    // This message is shown whenever SetNVMXML returns without throwing. The
                     // error it reports through Comm_Error is not checked here.
                     MessageBox.Show("NVM backup file has been restored successfully. Please power cycle the printer.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
                 }

@@ -1081,7 +1081,7 @@ public void Fill_ColorOptimization()
     _ColorAdjustments.SharpeningFilter = viewModel_Page.devmode.sharpeningFilter;
     // _Filter mirrors the sharpening filter so the Filter binding and ColorAdjustments stay in
     // step.
-    _Filter = viewModel_Page.devmode.sharpeningFilter;
+    _Filter = (SharpnessLevelEnum)viewModel_Page.devmode.sharpeningFilter;
     _ColorAdjustments.Preheat = viewModel_Page.devmode.colorPreHeat;
 
     // The ratio flag is derived from the yellow, magenta and cyan values already held in
@@ -1102,14 +1102,14 @@ public void Fill_BlackOptimization()
 {
     // The black-panel controls stay enabled if either side of the card uses the monochrome panel
     // option.
-    if (((viewModel_Page.devmode.frontColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome) ||
-       ((viewModel_Page.devmode.backColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome))
+    if ((((byte)viewModel_Page.devmode.frontColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome) ||
+       (((byte)viewModel_Page.devmode.backColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome))
             _BlackOptimization.Disable = false;
     else
         _BlackOptimization.Disable = true;
 
     // The front side is shown when it is monochrome. Otherwise the back side is shown by default.
-    if ((viewModel_Page.devmode.frontColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome)
+    if (((byte)viewModel_Page.devmode.frontColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome)
     {
         _BlackOptimization.FrontDisable = false;
         _Side = BlackSide.Front;
@@ -1119,7 +1119,7 @@ public void Fill_BlackOptimization()
         _BlackOptimization.FrontDisable = true;
         _Side = BlackSide.Back;
     }
-    if ((viewModel_Page.devmode.backColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome)
+    if (((byte)viewModel_Page.devmode.backColor & (byte)DEVMODE.PanelOptions.Monochrome) == (byte)DEVMODE.PanelOptions.Monochrome)
         _BlackOptimization.BackDisable = false;
     else
         _BlackOptimization.BackDisable = true;
@@ -1346,7 +1346,7 @@ public SharpnessLevelEnum Filter
     {
         _Filter = value;
         OnPropertyChanged("Filter");
-        _ColorAdjustments.SharpeningFilter = _Filter;
+        _ColorAdjustments.SharpeningFilter = (ZMOTIFPRINTERLib.SharpnessLevelEnum)_Filter;
         OnPropertyChanged("ColorAdjustments");
     }
 }
@@ -1377,7 +1377,7 @@ private void SaveColor_Completed(ref CommRequest Request)
     {
         viewModel_Page.devmode.brightness = (sbyte)_ColorAdjustments.Brightness;
         viewModel_Page.devmode.contrast = (sbyte)_ColorAdjustments.Contrast;
-        viewModel_Page.devmode.sharpeningFilter = _Filter;
+        viewModel_Page.devmode.sharpeningFilter = (ZMOTIFPRINTERLib.SharpnessLevelEnum)_Filter;
         viewModel_Page.devmode.colorPreHeat = (sbyte)_ColorAdjustments.Preheat;
         viewModel_Page.devmode.red = (sbyte)_ColorAdjustments.Red;
         viewModel_Page.devmode.green = (sbyte)_ColorAdjustments.Green;
@@ -1451,7 +1451,7 @@ private void SaveProfile_Click(object parameter)
         DevMode.green = (sbyte)_ColorAdjustments.Green;
         DevMode.red = (sbyte)_ColorAdjustments.Red;
         DevMode.saturation = (sbyte)_ColorAdjustments.Saturation;
-        DevMode.sharpeningFilter = _Filter;
+        DevMode.sharpeningFilter = (ZMOTIFPRINTERLib.SharpnessLevelEnum)_Filter;
         DevMode.colorPreHeat = (sbyte)_ColorAdjustments.Preheat;
         DevModeParser Parser = new DevModeParser();
         // Profiles are stored under ALLUSERSPROFILE\ZXP Series 9\Config, using the selected
@@ -1504,7 +1504,7 @@ private void PreviewProfile_click(object parameter)
         _ColorAdjustments.Red = DevMode.red;
         _ColorAdjustments.Saturation = DevMode.saturation;
         _ColorAdjustments.SharpeningFilter = DevMode.sharpeningFilter;
-        _Filter = _ColorAdjustments.SharpeningFilter;
+        _Filter = (SharpnessLevelEnum)_ColorAdjustments.SharpeningFilter;
         _ColorAdjustments.Preheat = DevMode.colorPreHeat;
 
         OnPropertyChanged("ColorAdjustments");
@@ -1832,7 +1832,7 @@ public void DownloadSelectedLUT_Click(object parameter)
             ConfirmPasskey confirmpasskey = new ConfirmPasskey();
             confirmpasskey.ShowDialog();
             CommError Error = new CommError();
-            PrinterKeys PrinterKey = new PrinterKeys();
+            Zebra.Printing.Communication.PrinterKeys PrinterKey = new Zebra.Printing.Communication.PrinterKeys();
             PrinterKey.curPassKey = confirmpasskey.stringPasskey;
             PrinterKey.newPassKey = confirmpasskey.stringPasskey;
             PrinterKey.passKey = true;

@@ -81,7 +81,7 @@ namespace ZXPToolbox.ViewModel
             string printerstatus = "";
             ZMGeneralStatus status = default(ZMGeneralStatus);
 
-            (Application.Current as App).Communication.GetPrinterStatus(ref status, out commResult);
+            (Application.Current as App).Communication.GetPrinterStatus(ref status, ref commResult);
             printerstatus = PrinterCommunicator.PrinterstatusToString(status.status, status.error);
             return printerstatus;
         }

@@ -11,7 +11,6 @@ using System.IO.Ports;
 using System.Runtime.InteropServices;
 using ZXPToolbox.Helper;
 using ZXPToolbox.Properties;
-using ZXPToolbox.Constants;
 using Zebra.Printing.ZMJXML;
 using Zebra.Printing;
 using Zebra.Printing.Communication;
@@ -20,14 +19,8 @@ namespace ZXPToolbox.ViewModel
 {
     public class viewModel_ToolboxSettings : viewModel_Page
     {
-        const int PRINTER_ACCESS_ADMINISTER = 0x00000004;
-        const int PRINTER_ACCESS_USE = 0x00000008;
-
-        const int STANDARD_RIGHTS_REQUIRED = 0x000F0000;
-        const int PRINTER_ALL_ACCESS = STANDARD_RIGHTS_REQUIRED | PRINTER_ACCESS_ADMINISTER | PRINTER_ACCESS_USE;
-
         private ToolSettings_PrinterSecurity _PrinterSecurity = new ToolSettings_PrinterSecurity();
-        private PrinterKeys localKeys;
+        private Zebra.Printing.Communication.PrinterKeys localKeys;
         private ObservableCollection<String> _Users = new ObservableCollection<String>();
         private ToolboxSettings_SecurityOptions _SecurityOptions = new ToolboxSettings_SecurityOptions();
         private ToolboxSettings_ToolboxPassword _ToolboxPassword = new ToolboxSettings_ToolboxPassword();
@@ -206,14 +199,6 @@ namespace ZXPToolbox.ViewModel
             }                
         }
 
-        [StructLayout(LayoutKind.Sequential)]
-        public struct PRINTER_DEFAULTS
-        {
-            public int pDatatype;
-            public int pDevMode;
-            public int DesiredAccess;
-        }
-
         [DllImport("Netapi32.dll")]
         public static extern int NetUserEnum(string servername, int level,
            int filter, out IntPtr bufptr, int prefmaxlen, out int entriesread,
@@ -222,25 +207,6 @@ namespace ZXPToolbox.ViewModel
 
         [DllImport("Netapi32.dll")]
         public static extern int NetApiBufferFree(IntPtr bufptr);
-
-        [DllImport("winspool.Drv", EntryPoint = "OpenPrinterA", SetLastError = true, CharSet = CharSet.Ansi, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
-        private static extern bool OpenPrinter([MarshalAs(UnmanagedType.LPStr)] string szPrinter, out IntPtr hPrinter, ref PRINTER_DEFAULTS pd);
-
-        [DllImport("winspool.Drv", EntryPoint = "ClosePrinter", SetLastError = true, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
-        private static extern bool ClosePrinter(IntPtr hPrinter);
-
-        [DllImport("winspool.drv", CharSet = CharSet.Auto)]
-        private static extern UInt32 SetPrinterDataEx(IntPtr hPrinter, string pKey, string pValueName, UInt32 Type, byte[] pData, UInt32 cbData);
-
-        [DllImport("winspool.drv", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern UInt32 GetPrinterDataEx(IntPtr hPrinter, string pKey, string pValueName, out UInt32 pType, byte[] pData, UInt32 nSize, out UInt32 pcbNeeded);
-
-
-        [DllImport("winspool.drv", CharSet = CharSet.Auto)]
-        private static extern UInt32 SetPrinterData(IntPtr hPrinter, string pValueName, UInt32 Type, byte[] pData, UInt32 cbData);
-
-        [DllImport("winspool.drv", CharSet = CharSet.Auto, SetLastError = true)]
-        private static extern UInt32 GetPrinterData(IntPtr hPrinter, string pValueName, out UInt32 pType, byte[] pData, UInt32 nSize, out UInt32 pcbNeeded);
 
         [DllImport("ZXPS9DrvUtils.dll", EntryPoint = "SetEraseCard")]
         public static extern int SetEraseCard([MarshalAs(UnmanagedType.LPWStr)] string printerName, int eraseCard);
@@ -982,7 +948,7 @@ namespace ZXPToolbox.ViewModel
         public bool VerifyPasskey(string Passkey)
         {
             bool ret = false;
-            PrinterKeys keys = new PrinterKeys();
+            Zebra.Printing.Communication.PrinterKeys keys = new Zebra.Printing.Communication.PrinterKeys();
 
             keys.curPassKey = Passkey;
             keys.newPassKey = Passkey;

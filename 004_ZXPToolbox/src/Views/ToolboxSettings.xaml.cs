@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using ZXPToolbox.ViewModel;
-using ZMJXML;
 
 namespace ZXPToolbox.Views
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Management;
 using Zebra.Printing.Communication;
-using ZMJXML.PrinterXml;
 using System.IO.Ports;
 using System.Threading;
 using System.Drawing.Imaging;
@@ -155,21 +154,21 @@ namespace ZXPToolbox.Views
         /// </summary>
         private void CleanSidePath_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog =  new CleanWindow(Printername, CleanType.clean_side, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog =  new CleanWindow(Printername, CleanType.clean_side, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }
 
         private void CleanFrontPath_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_front, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_front, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }
 
         private void CleanHeaterRollers_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_heater, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_heater, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }
@@ -417,21 +416,21 @@ namespace ZXPToolbox.Views
 
         private void CleanLamCardPath_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog =  new CleanWindow(Printername, CleanType.clean_lam_side, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog =  new CleanWindow(Printername, CleanType.clean_lam_side, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }
 
         private void CleanLamRollers_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_lam_rollers, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_lam_rollers, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }
 
         private void CleanLamOven_Click(object sender, RoutedEventArgs e)
         {
-            Views.CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_lam_oven, this.PageTools.GetConfiguration());
+            CleanWindow cleanDialog = new CleanWindow(Printername, CleanType.clean_lam_oven, this.PageTools.GetConfiguration());
             cleanDialog.Owner = Application.Current.MainWindow;
             cleanDialog.ShowDialog();
         }

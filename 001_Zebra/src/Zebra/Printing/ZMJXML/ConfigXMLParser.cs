@@ -11,14 +11,14 @@ namespace Zebra.Printing.ZMJXML
         // util function to convert a string to WirelessSecurityTypeEnum
         public static WirelessSecurityTypeEnum StringToWirelessSecurity(string security)
         {
-            // The match ignores case, and any unrecognised value, "wep" on its own included,
-            // yields Open rather than an error.
+            // The match ignores case, and any unrecognised value yields Open rather than an error.
             switch (security.ToLower())
             {
                 case "wep40":
                     return WirelessSecurityTypeEnum.WEP40;
 
                 case "wep104":
+                case "wep":
                     return WirelessSecurityTypeEnum.WEP104;
 
                 case "wpa_wpa2":
@@ -31,6 +31,7 @@ namespace Zebra.Printing.ZMJXML
                     return WirelessSecurityTypeEnum.WPA2;
 
                 case "wpa":
+                case "wpa-psk":
                     return WirelessSecurityTypeEnum.WPA;
 
                 default:
@@ -177,8 +178,7 @@ namespace Zebra.Printing.ZMJXML
         // util function that converts a string to ribbon name enum
         private RibbonName StringToRibbonName(string ribbon)
         {
-            // The input is lower-cased before matching, so only the all-lower-case labels below
-            // can match. Unmatched text yields RIBBON_NAME_UNKNOWN.
+            // The input is lower-cased before matching. Unmatched text yields RIBBON_NAME_UNKNOWN.
             switch (ribbon.ToLower())
             {
                 case "ymck":
@@ -251,19 +251,19 @@ namespace Zebra.Printing.ZMJXML
                 case "scratch-off":
                     return RibbonName.RIBBON_NAME_SCRATCH_OFF;
 
-                case "UcYMCK":
+                case "ucymck":
                     return RibbonName.RIBBON_NAME_UCYMCK;
 
-                case "Black Wax":
+                case "black wax":
                     return RibbonName.RIBBON_NAME_BLACK_WAX;
 
-                case "Overlay":
+                case "overlay":
                     return RibbonName.RIBBON_NAME_OVERLAY;
 
-                case "Hologram":
+                case "hologram":
                     return RibbonName.RIBBON_NAME_HOLOGRAM;
 
-                case "WrKr":
+                case "wrkr":
                     return RibbonName.RIBBON_NAME_WRKR;
 
                 default:

@@ -3,7 +3,6 @@ using System.Text;
 using System.Xml;
 using System.IO;
 using ZMOTIFPRINTERLib;
-using ZebraCommon;
 
 namespace Zebra.Printing.ZMJXML
 {
@@ -43,7 +42,17 @@ namespace Zebra.Printing.ZMJXML
 			SC_lamination						= 0x40000,
 			SC_internal_encoder					= 0x80000,
 			SC_lut								= 0x100000,
-			SC_mag_sentinels					= 0x200000
+			SC_mag_sentinels					= 0x200000,
+
+			// Section sets the communication layer composes, named for the settings it changes.
+			CONFIG_TYPE_FIRMWARE_N_SETTINGS		= SC_OCP_language | SC_error_control | SC_lcd_contrast,
+			CONFIG_TYPE_NETWORK					= SC_physical_address | SC_ethernet,
+			CONFIG_TYPE_CAL_N_OPTIMIZE			= SC_imaging_parameters | SC_mechanical_adjustment | SC_transfer_settings,
+			CONFIG_TYPE_POWER					= SC_imaging_parameters,
+			CONFIG_TYPE_ADJUSTMENTS				= SC_ribbon_sensor_offset | SC_mechanical_adjustment,
+			CONFIG_TYPE_CLEANING_THRESHOLDS		= SC_cleaning_thresholds,
+			CONFIG_TYPE_LAM_ADJUSTMENTS			= SC_lamination,
+			transferTemp						= SC_transfer_settings
 		}
 
 		//
@@ -317,7 +326,7 @@ namespace Zebra.Printing.ZMJXML
 			xmlWriter.WriteElementString("mag_stripe", customCardInfo.magStripe ? "yes" : "no");
 			xmlWriter.WriteElementString("coercivity", CoercivityToString(customCardInfo.coercivity));
 			xmlWriter.WriteElementString("contact_encode", customCardInfo.contactEncode ? "yes" : "no");
-			xmlWriter.WriteElementString("contactless_encode", customCardInfo.contactlessEncode ? "yes" : "no");
+			xmlWriter.WriteElementString("non_contact_encode", customCardInfo.contactlessEncode ? "yes" : "no");
 			xmlWriter.WriteEndElement();
 
 			xmlWriter.WriteStartElement("transfer_temps");
@@ -534,9 +543,6 @@ namespace Zebra.Printing.ZMJXML
 					xmlWriter.WriteStartElement("transfer_settings");
 					WriteTransferSettings(ref xmlWriter, printerConfig.imageTransfer);
 					xmlWriter.WriteEndElement();
-				}
-				if ((whichConfig & ConfigType.SC_lcd_contrast) != 0) {
-					WriteMinMaxValue(ref xmlWriter, "lcd_contrast", printerConfig.lcdContrast);
 				}
 				if ((whichConfig & ConfigType.SC_lcd_contrast) != 0) {
 					WriteMinMaxValue(ref xmlWriter, "lcd_contrast", printerConfig.lcdContrast);

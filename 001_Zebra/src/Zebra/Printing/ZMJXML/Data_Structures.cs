@@ -87,21 +87,41 @@ namespace Zebra.Printing.ZMJXML
     {
         None,
         Single,
-        Double
+        Double,
+        SingleSided = Single,
+        DoubleSided = Double,
+        Dual = Double,
+        PRINTER_SINGLE_SIDED = Single,
+        PRINTER_DUAL_SIDED = Double
+    };
+
+    public enum PrinterType
+    {
+        DirectToCard,
+        MonoFlip
     };
 
     public enum ErrorControl
     {
         None = 0,
         Med = 1,
-        High = 2
+        High = 2,
+        NO_ERROR_RECOVERY = None,
+        STD_ERROR_RECOVERY = Med,
+        FULL_ERROR_RECOVERY = High
     };
 
     public enum PrintSide
     {
         Front = 1,
         Back = 2,
-        Both = 3
+        Both = 3,
+        PRINT_FRONT = Front,
+        PRINT_BACK = Back,
+        PRINT_BOTH = Both,
+        PRINT_SIDE_FRONT = Front,
+        PRINT_SIDE_BACK = Back,
+        PRINT_SIDE_BOTH = Both
     };
 
     /// <summary>
@@ -245,7 +265,7 @@ namespace Zebra.Printing.ZMJXML
         public bool contactStation;
     };
 
-    public enum StripeLocation { Front, Back };
+    public enum StripeLocation { Front, Back, eMagStripeFront = Front, eMagStripeBack = Back };
     public enum MagEncoderType
     {
         None,
@@ -491,7 +511,15 @@ namespace Zebra.Printing.ZMJXML
         MonoConvType_Barcode = 4,
         MonoConvType_Text = 3,
         MonoConvType_Halftone66 = 1,
-        MonoConvType_Grayscale = 5
+        MonoConvType_Grayscale = 5,
+        // Names of the communication layer and the toolbox; those without a counterpart above
+        // take values of their own.
+        LocalDiffusion = MonoConvType_Diffusion,
+        OrderedDitheringFine = 6,
+        Local = 7,
+        LAD = 8,
+        MONO_OPT_SIMPLE = 9,
+        MONO_OPT_SMOOTH = 10
     };
 
 
@@ -588,6 +616,23 @@ namespace Zebra.Printing.ZMJXML
         PRINT_TYPE_HELPER = 128,
         PRINT_TYPE_MONO_NOPANEL = 33,
         PRINT_TYPE_INHIBIT = 64,
+        PRINT_TYPE_NONE = 0,
+        PRINT_TYPE_K = PRINT_TYPE_MONO_K,
+        PRINT_TYPE_YMC = PRINT_TYPE_COLOR,
+        PRINT_TYPE_YMCK = PRINT_TYPE_COLOR | PRINT_TYPE_MONO_K,
+        PRINT_TYPE_UV_K = PRINT_TYPE_MONOUV,
+        PRINT_TYPE_YMC_UV = PRINT_TYPE_COLOR | PRINT_TYPE_UV,
+        PRINT_TYPE_YMC_UV_K = PRINT_TYPE_YMCK | PRINT_TYPE_UV,
+        PRINT_TYPE_K_O = PRINT_TYPE_MONO_K | PRINT_TYPE_OVERLAY,
+        PRINT_TYPE_YMC_O = PRINT_TYPE_COLOR | PRINT_TYPE_OVERLAY,
+        PRINT_TYPE_YMCK_O = PRINT_TYPE_YMCK | PRINT_TYPE_OVERLAY,
+        PRINT_TYPE_YMC_H = PRINT_TYPE_COLOR | PRINT_TYPE_HELPER,
+        PRINT_TYPE_YMCK_H = PRINT_TYPE_YMCK | PRINT_TYPE_HELPER,
+        PRINT_TYPE_K_INHIBIT = PRINT_TYPE_MONO_K | PRINT_TYPE_INHIBIT,
+        PRINT_TYPE_YMC_INHIBIT = PRINT_TYPE_COLOR | PRINT_TYPE_INHIBIT,
+        PRINT_TYPE_YMCK_INHIBIT = PRINT_TYPE_YMCK | PRINT_TYPE_INHIBIT,
+        PRINT_TYPE_BLANK = PRINT_TYPE_NOPANEL,
+        PRINT_TYPE_BLANK_K = PRINT_TYPE_MONO_NOPANEL,
     };
 
     /// <summary>
@@ -648,7 +693,27 @@ namespace Zebra.Printing.ZMJXML
         DMMEDIA_BLACK_WAX = 280,
         DMMEDIA_OVERLAY = 281,
         DMMEDIA_HALF_YMCKO = 282,
-        DMMEDIA_HOLOGRAM = 283
+        DMMEDIA_HOLOGRAM = 283,
+        // The toolbox's names, matched by the ribbon name it shows for each.
+        DMMEDIATYPE_COLOR_YMCK = DMMEDIA_YMC,
+        DMMEDIATYPE_COLOR_YMC = DMMEDIA_YMCK,
+        DMMEDIATYPE_COLOR_YMCKO = DMMEDIA_YMCKO,
+        DMMEDIATYPE_COLOR_YMCI = DMMEDIA_YMCKK,
+        DMMEDIATYPE_COLOR_YMCKOK = DMMEDIA_YMCKOK,
+        DMMEDIATYPE_COLOR_YMCUV_K = DMMEDIA_YMCUVK,
+        DMMEDIATYPE_COLOR_YMCI_K = DMMEDIA_YMCKI,
+        DMMEDIATYPE_COLOR_YMCKI_K_KI = DMMEDIA_YMCKKI,
+        DMMEDIATYPE_COLOR_YMCKH = DMMEDIA_YMCKH,
+        DMMEDIATYPE_MONO_K = DMMEDIA_K,
+        DMMEDIATYPE_MONO_BLACK = DMMEDIA_MONOBLACK,
+        DMMEDIATYPE_MONO_WHITE = DMMEDIA_MONOWHITE,
+        DMMEDIATYPE_MONO_RED = DMMEDIA_MONORED,
+        DMMEDIATYPE_MONO_GREEN = DMMEDIA_MONOGREEN,
+        DMMEDIATYPE_MONO_BLUE = DMMEDIA_MONOBLUE,
+        DMMEDIATYPE_MONO_GOLD = DMMEDIA_MONOGOLD,
+        DMMEDIATYPE_MONO_SILVER = DMMEDIA_MONOSILVER,
+        DMMEDIATYPE_MONO_GREY = DMMEDIA_MONOGRAY,
+        DMMEDIATYPE_END = DMMEDIA_MONOCHROME
     }
 
     public struct ImageTransferTempInfo
@@ -703,14 +768,26 @@ namespace Zebra.Printing.ZMJXML
     {
 	    UV_MONO = 1,
         UV_GRAYSCALE = 2,
-        UV_HALFTONE = 4
+        UV_HALFTONE = 4,
+        uvDither = UV_MONO,
+        uvGrayscale = UV_GRAYSCALE,
+        uvHalftone = UV_HALFTONE,
+        UV_Glossy_Finish_Color_Dither_Threshold = UV_MONO,
+        UV_Glossy_Finish_Grayscale = UV_GRAYSCALE,
+        UV_Glossy_Finish_Mono_Simple = UV_HALFTONE
     };
 
     public enum UvType
     {
         UV_TYPE_NONE = 0,
         UV_TYPE_BITMAP = 1,
-        UV_TYPE_IMAGE_EXTRACTION = 2
+        UV_TYPE_IMAGE_EXTRACTION = 2,
+        uvNone = UV_TYPE_NONE,
+        uvBitmapBased = UV_TYPE_BITMAP,
+        uvImageAreaExtraction = UV_TYPE_IMAGE_EXTRACTION,
+        UV_NONE = UV_TYPE_NONE,
+        UV_OPAQUE = UV_TYPE_BITMAP,
+        UV_TRANSLUCENT = UV_TYPE_IMAGE_EXTRACTION
     };
 
     /// <summary>
@@ -785,7 +862,16 @@ namespace Zebra.Printing.ZMJXML
 	    IB_TYPE_NONE,
 	    IB_TYPE_MAGSTRIPE,
 	    IB_TYPE_SMARTCARD,
-	    IB_TYPE_FILE_BASED
+	    IB_TYPE_FILE_BASED,
+        InhibitNone_BuildInObject = IB_TYPE_NONE,
+        InhibitStripe_BuildInObject = IB_TYPE_MAGSTRIPE,
+        InhibitSmartcard_BuildInObject = IB_TYPE_SMARTCARD,
+        InhibitNone_FileObject = IB_TYPE_FILE_BASED,
+        INHIBIT_NONE = IB_TYPE_NONE,
+        INHIBIT_PATTERN = IB_TYPE_FILE_BASED,
+        // Inhibit kinds of the communication layer that the settings file has no name for.
+        INHIBIT_CLEAR_UV_TEXT = 4,
+        INHIBIT_MATCH_PATTERN_UV_TEXT = 5
     }
 
     /// <summary>

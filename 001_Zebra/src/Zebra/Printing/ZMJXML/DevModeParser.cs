@@ -441,8 +441,13 @@ namespace Zebra.Printing.ZMJXML
                 Value |= PRINT_TYPE_COLOR;
             }
             // These are substring tests, so one word can set several bits. "ymck" sets colour and
-            // K; "ymckh" also sets near-black. "monochrome" contains both "h" and "i", so it also
-            // sets the near-black and inclusion bits.
+            // K; "ymckh" also sets near-black. "kd" and "monochrome" are taken out once matched so
+            // that their letters do not also count as K, O or H.
+            if (szColor.Contains("kd"))
+            {
+                Value |= K_EXTRACT_COLOR_BITMAP;
+                szColor = szColor.Replace("kd", "");
+            }
             if (szColor.Contains("k"))
             {
                 Value |= PRINT_TYPE_MONO_K;
@@ -458,6 +463,11 @@ namespace Zebra.Printing.ZMJXML
             if (szColor.Contains("monochrome"))
             {
                 Value |= PRINT_TYPE_MONO_K;
+                szColor = szColor.Replace("monochrome", "");
+            }
+            if (szColor.Contains("o"))
+            {
+                Value |= PRINT_TYPE_OVERLAY;
             }
             if (szColor.Contains("h"))
             {
@@ -491,9 +501,7 @@ namespace Zebra.Printing.ZMJXML
             {
                 szColor += "I";
             }
-            // The Kd and O parts are written here but never read back in StringToColor, so those
-            // bits are lost on reload. "I" is written in upper case, and the reader lower-cases
-            // the text before matching it.
+            // "I" is written in upper case, and the reader lower-cases the text before matching it.
             if ((color & K_EXTRACT_COLOR_BITMAP) == K_EXTRACT_COLOR_BITMAP)//k
             {
                 szColor += "Kd";
@@ -1829,13 +1837,13 @@ namespace Zebra.Printing.ZMJXML
             {
                 string szTemp = Node.InnerText.ToLower();
 
-                // Intensity is read by fixed character positions, so the text must follow the
-                // written form "{RR,GG,BB}": two digits each at offsets 1, 4 and 7. For example
-                // "{12,34,56}" gives red 12, green 34, blue 56. A shorter string makes Substring
-                // throw, and a pair that is not a number leaves that channel at 0.
-                byte.TryParse(szTemp.Substring(1, 2), out panel.nearBlackLevel.rgbRed);
-                byte.TryParse(szTemp.Substring(4, 2), out panel.nearBlackLevel.rgbGreen);
-                byte.TryParse(szTemp.Substring(7, 2), out panel.nearBlackLevel.rgbBlue);
+                // Intensity follows the written form "{R,G,B}", each channel one to three digits.
+                // For example "{12,34,156}" gives red 12, green 34, blue 156. Fewer than three
+                // channels throw, and a channel that is not a number is left at 0.
+                string[] rgb = szTemp.Trim('{', '}').Split(',');
+                byte.TryParse(rgb[0], out panel.nearBlackLevel.rgbRed);
+                byte.TryParse(rgb[1], out panel.nearBlackLevel.rgbGreen);
+                byte.TryParse(rgb[2], out panel.nearBlackLevel.rgbBlue);
 
                 Node = null;
             }
@@ -2685,9 +2693,7 @@ namespace Zebra.Printing.ZMJXML
                 CreateNodeWithAttribute(Writer, "dmYResolution", devmode.dm.dmYResolution.ToString(), "Type", "short");
                 CreateNodeWithAttribute(Writer, "dmTTOption", devmode.dm.dmTTOption.ToString(), "Type", "short");
                 CreateNodeWithAttribute(Writer, "dmCollate", devmode.dm.dmCollate.ToString(), "Type", "short");
-                // The element written here is "dmNUP", while the parser selects "dmNup". The names
-                // differ in case, so this value is not read on load.
-                CreateNodeWithAttribute(Writer, "dmNUP", devmode.dm.dmNup.ToString(), "Type", "DWORD");
+                CreateNodeWithAttribute(Writer, "dmNup", devmode.dm.dmNup.ToString(), "Type", "DWORD");
                 CreateNodeWithAttribute(Writer, "dmICMMethod", devmode.dm.dmICMMethod.ToString(), "Type", "DWORD");
                 CreateNodeWithAttribute(Writer, "dmICMIntent", devmode.dm.dmICMIntent.ToString(), "Type", "DWORD");
                 CreateNodeWithAttribute(Writer, "dmMediaType",
@@ -2945,10 +2951,7 @@ namespace Zebra.Printing.ZMJXML
                 UvSubTypeToString(uvObject.subType),
                 "Type", "string");
 
-            // The element written here is "SecurityIdAutoPrint", but ParseUv selects
-            // "SecurityIDAutoPrint". XPath names are case-sensitive, so these autoprint values are
-            // not read back.
-            Writer.WriteStartElement("SecurityIdAutoPrint");
+            Writer.WriteStartElement("SecurityIDAutoPrint");
 
             CreateNodeWithValue(Writer, "location",
                 LocationToString(uvObject.securityID.location));
@@ -2982,9 +2985,13 @@ namespace Zebra.Printing.ZMJXML
             /* KPanel Area Count */
             CreateNodeWithAttribute(Writer, "AreaCount", panelObject.areaCnt.ToString(), "Type", "int");
             {
-                // The Areas element is always written empty, so on reading back the count becomes
-                // 0 even when AreaCount was larger.
+                // One Area_i per counted area: the reader takes the count from the children.
                 Writer.WriteStartElement("Areas");
+                RECTF[] areas = { panelObject.Area0, panelObject.Area1, panelObject.Area2, panelObject.Area3, panelObject.Area4, panelObject.Area5 };
+                for (int i = 0; i < panelObject.areaCnt && i < areas.Length; i++)
+                {
+                    WriteRectvalue(Writer, string.Format("Area_{0}", i), areas[i]);
+                }
                 Writer.WriteEndElement();
             }
             /* KPanel Intensity */
@@ -3086,6 +3093,12 @@ namespace Zebra.Printing.ZMJXML
             CreateNodeWithAttribute(Writer, "EinRequired",
                                      magData.einRequired ? "yes" : "no",
                                      "Type", "string");
+            CreateNodeWithAttribute(Writer, "EINReadBack",
+                                     magData.einReadBack ? "yes" : "no",
+                                     "Type", "string");
+            CreateNodeWithAttribute(Writer, "OverrideMag",
+                                     magData.overrideMag ? "yes" : "no",
+                                     "Type", "string");
 
             /* Mag Stripe Location. */
             CreateNodeWithAttribute(Writer,
@@ -3141,8 +3154,8 @@ namespace Zebra.Printing.ZMJXML
         {
             ZMOTIFPRINTERLib.MagEncodingTypeEnum Value = ZMOTIFPRINTERLib.MagEncodingTypeEnum.ISO;
 
-            // The compare is case-sensitive and the caller passes the raw text. "aamva" and
-            // "jis-ii" are not recognised here and fall back to ISO.
+            // The compare is case-sensitive and the caller passes the raw text. Unknown text
+            // falls back to ISO.
             if (szVal.CompareTo("iso") == 0)
             {
                 Value = ZMOTIFPRINTERLib.MagEncodingTypeEnum.ISO;
@@ -3155,6 +3168,14 @@ namespace Zebra.Printing.ZMJXML
             {
                 Value = ZMOTIFPRINTERLib.MagEncodingTypeEnum.Custom;
             }
+            else if (szVal.CompareTo("aamva") == 0)
+            {
+                Value = ZMOTIFPRINTERLib.MagEncodingTypeEnum.AAMVA;
+            }
+            else if (szVal.CompareTo("jis-ii") == 0)
+            {
+                Value = ZMOTIFPRINTERLib.MagEncodingTypeEnum.JIS;
+            }
             return Value;
         }
         /// <summary>
@@ -3164,15 +3185,19 @@ namespace Zebra.Printing.ZMJXML
         /// <returns>Track Type Word Value</returns>
         public string TrackTypeToString(ZMOTIFPRINTERLib.MagEncodingTypeEnum trackType)
         {
-            // AAMVA is written as "binary" and JIS as "custom", so those types read back as Binary
-            // and Custom and do not round-trip.
-            if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.AAMVA ||
-                             trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.Binary)
+            if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.AAMVA)
+            {
+                return "aamva";
+            }
+            else if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.Binary)
             {
                 return "binary";
             }
-            else if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.JIS ||
-                              trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.Custom)
+            else if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.JIS)
+            {
+                return "jis-ii";
+            }
+            else if (trackType == ZMOTIFPRINTERLib.MagEncodingTypeEnum.Custom)
             {
                 return "custom";
             }

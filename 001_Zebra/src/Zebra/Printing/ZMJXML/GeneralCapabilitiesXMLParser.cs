@@ -69,7 +69,7 @@ namespace Zebra.Printing.ZMJXML
             if (node != null)
             {
                 // Any value other than exactly "direct" (case-sensitive) is treated as MonoFlip.
-                printerCapabilities.printerType = node.InnerText.Equals("direct") ? PrinterType.DirectToCard : PrinterType.MonoFlip;
+                printerCapabilities.printerType = (int)(node.InnerText.Equals("direct") ? PrinterType.DirectToCard : PrinterType.MonoFlip);
                 node = null;
             }
 

@@ -51,7 +51,10 @@ namespace Zebra.Printing.Communication
         CARD_SIZE_EDGE_TO_EDGE = 0,
 
         ///<summary>P640i card size.</summary>
-        CARD_SIZE_P640I = 1
+        CARD_SIZE_P640I = 1,
+
+        ///<summary>ID-1 card size, the edge to edge size.</summary>
+        CARD_SIZE_ID1 = CARD_SIZE_EDGE_TO_EDGE
     }
 
     ///<summary>Struct for all potential media/ribbon/laminate info.</summary>

@@ -83,6 +83,16 @@ namespace Zebra.Printing.Communication
         SetActionValue,
         GetLUT,
         SaveLamAll,
+        // Names the toolbox pages use for the members above (same values).
+        MP422_SET_ROLLER_TEMP_ADJUSMENTS = SetLaminatorTempOffsets,
+        MP422_SET_LAMINATOR_SPEED_ADJUSTMENTS = SetLaminatorSpeedOffset,
+        MP422_SET_MARGIN_PATCH_PLACEMENT = SetLaminatorMargins,
+        MP422_SET_SAVE_SETTINGS = SaveLamAll,
+        SetBlackOptimization = SetBlackIntensity,
+        PREF_MF_REQUEST_CURRENT_SETTINGS = GetPrinterSettingInformation,
+        PREF_MF_PRODUCE_CARD_SETTINGS_XML = GetConfigurationXML,
+        PREF_MF_INJECT_CARD_SETTINGS = GetConfigurationStructure,
+        PREF_MF_PRODUCE_SETTINGS = SaveCardXML,
     };
 
     public enum DMFlags
@@ -127,8 +137,12 @@ namespace Zebra.Printing.Communication
         HeaterRollers,
         LaminatorCardpath,
         LaminatorRollers,
-        LaminatorOven
-        
+        LaminatorOven,
+        // Names the toolbox pages use for the members above (same values).
+        CardFeed = SideCardPath, FrontCardFeed = FrontCardPath, Heater = HeaterRollers,
+        LaminatorCardFeed = LaminatorCardpath, LaminatorRoller = LaminatorRollers,
+        clean_side = SideCardPath, clean_front = FrontCardPath, clean_heater = HeaterRollers,
+        clean_lam_side = LaminatorCardpath, clean_lam_rollers = LaminatorRollers, clean_lam_oven = LaminatorOven
     }
 
     /// <summary>
@@ -194,6 +208,20 @@ namespace Zebra.Printing.Communication
         /// Initializing (0), not Unknown.
         /// </summary>
         Unknown,
+        // Names the print-status dialog uses for the members above (same values).
+        eInitializingPrinter = Initializing, eReceiving = Receiving, eReceiveOK = Receive_Ok, eReceiveError = Receive_Error,
+        eOffline = Receive_Offline, eParsed = Parsed, ePrintingInProgress = In_Progress, eDone = Done_Ok, eDoneError = Done_Error,
+        eCancelByUser = Cancel_By_User, eCancelByError = Cancel_By_Error, eCleaningUp = Cleaning_Up, eYes = Yes, eNo = No,
+        eYellow = Yellow, eMagenta = Magenta, eCyan = Cyan, eBlack = Black, eClear = Clear,
+        eMagneticEncoding = Mag_Encoding, eMagWrite = Mag_Write, eMagWriteError = Mag_Write_Error, eMagRetrace = Mag_Retrace,
+        eMagRetraceError = Mag_Retrace_Error, eMagRead = Mag_Read, eMagReadError = Mag_Read_Error,
+        eMagReadEinError = Mag_Read_Ein_Error, eMagVerifying = Mag_Verifying, eAtStation = At_Station,
+        eSmartEncoderError = Smart_Encode_Error, eContactError = Contact_Error, eContactlessError = Contactless_Error,
+        eReadError = Read_Error, eReadEinError = Read_Ein_Error, eWriteError = Write_Error, eRetraceError = Retrace_Error,
+        eNotInPrinter = Not_In_Printer, eFeeding = Feeding, ePrintingInProcess = In_Process, eEjecting = Ejecting_Eject,
+        eHeld = Held, eTransferWait = Transfer_Wait, eTransfering = Transferring, eWaitingPrinter = Waiting_Printer,
+        ePrinting = Printing, eLaminate = Laminate, eLaminateInsert = Laminate_Insert, eLaminating = Laminating,
+        ePausing = Pausing, ePaused = Paused, eUnknown = Unknown,
     }
 
     public enum OverlayOption
@@ -259,7 +287,16 @@ namespace Zebra.Printing.Communication
         /// As the last member, UNKNOWN has the highest value in this enum and is returned for
         /// states that do not map to any earlier member.
         /// </summary>
-        PRINTER_STATE_UNKNOWN	        //!< this is last as a placeholder. Also used to indicate
+        PRINTER_STATE_UNKNOWN,	        //!< this is last as a placeholder. Also used to indicate
+        // Status names the calibration, cleaning and diagnostic windows wait for, each set to the
+        // state GetPrinterStatus reports for it; the alarm itself is in ZMGeneralStatus.error.
+        ready = PRINTER_STATUS_IDLE, calibrate = PRINTER_STATUS_IDLE, sensorParked = PRINTER_STATUS_IDLE,
+        ZMPrinterStatusOK = PRINTER_STATUS_IDLE, paused = PRINTER_STATE_PAUSED, hold = PRINTER_STATE_PAUSED,
+        error = PRINTER_STATUS_ALARM_HANDLING, out_of_ribbon = PRINTER_STATUS_ALARM_HANDLING,
+        hopperEmpty = PRINTER_STATUS_ALARM_HANDLING, ZMPrinterStatusDoorOpen = PRINTER_STATUS_ALARM_HANDLING,
+        ZMPrinterStatusCardMisfeed = PRINTER_STATUS_ALARM_HANDLING,
+        ZMPrinterStatusMotorOverTempShutdown = PRINTER_STATUS_ALARM_HANDLING,
+        ZMPrinterStatusLaminatorError = PRINTER_STATUS_ALARM_HANDLING, fatal_error = PRINTER_STATUS_OFFLINE
     }
 
 
@@ -296,6 +333,14 @@ namespace Zebra.Printing.Communication
     }
 
     //Struct for describing an error
+    public enum CommErrorCodes
+    {
+        // Failure is told by a false return and a non-empty description; all three names mean no error.
+        COMM_OK = 0,
+        eNoError = COMM_OK,
+        COMM_ERROR_NONE = COMM_OK
+    }
+
     public struct CommError
     {
         public CommErrorCodes errorCode;
@@ -690,6 +735,11 @@ namespace Zebra.Printing.Communication
         Disengage ,
         Clutch ,
         Laminator,
+        // Names the toolbox pages use for the members above (same values); volume has no handler.
+        Ribbon = Panel, type_panel = Panel, type_transport = Transport, type_motor = Motor,
+        LAMINATOR = Laminator, LAMINATOR_SETTINGS_CONFIG = Laminator,
+        mechanism_command = Initialize, film_command = Engage, card_transport_command = Disengage,
+        volume_command = Laminator + 1,
     }
 
     public struct SmartCardConnectStatus
@@ -778,7 +828,9 @@ namespace Zebra.Printing.Communication
     public enum StripeLocation
     {
         FRONT,
-        BACK
+        BACK,
+        Front = FRONT,
+        Both = 2
     }
 
     public struct MagDataInfo

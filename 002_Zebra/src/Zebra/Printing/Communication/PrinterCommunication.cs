@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
-using Zebra.Printing.Communication.ZplLowLevel;
 
 namespace Zebra.Printing.Communication
 {
@@ -108,6 +107,7 @@ namespace Zebra.Printing.Communication
         {
             terminateWorker = false;
             printerCommunicator = new PrinterCommunicator();
+            printerCommunicator.strPrintername = strDeviceName;
             requestQueueGuard = new Mutex();
             requestNotifyEvent = new AutoResetEvent(false);
             requestsQueue = new Queue<CommRequest>();
@@ -120,7 +120,7 @@ namespace Zebra.Printing.Communication
             bool bRet = true;
             try
             {
-                printerCommunicator.Open(m_strDeviceName, ref Error);
+                bRet = printerCommunicator.Open(m_strDeviceName, ref Error);
             }
             catch (System.Exception exception)
             {
@@ -139,7 +139,7 @@ namespace Zebra.Printing.Communication
 
             try
             {
-                printerCommunicator.Close(ref Error);
+                bRet = printerCommunicator.Close(ref Error);
             }
             catch (System.Exception exception)
             {

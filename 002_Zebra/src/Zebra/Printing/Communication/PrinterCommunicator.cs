@@ -115,7 +115,7 @@ namespace Zebra.Printing.Communication
       {
         // The job object is created through its COM class ID, so the ZMotif SDK must be registered
         // on the machine.
-        this.job = (Job) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("840177AB-C69A-463C-8FAF-8137489EF565")));
+        this.job = new Job();
         this.job.Open(this.strPrintername);
       }
       catch (Exception ex)
@@ -166,7 +166,7 @@ namespace Zebra.Printing.Communication
       error.description = "";
       try
       {
-        this.job = (Job) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("840177AB-C69A-463C-8FAF-8137489EF565")));
+        this.job = new Job();
         this.job.Open(PrinterName);
       }
       catch (Exception ex)
@@ -442,26 +442,22 @@ namespace Zebra.Printing.Communication
         printerInformation.hcbVersion = PrinterCommunicator.printerIDInfo.heaterVersion;
         printerInformation.mabVersion = PrinterCommunicator.printerIDInfo.mediaVersion;
         printerInformation.serialNo = PrinterCommunicator.printerIDInfo.serialNumber;
-        // The laminator type is written into transferType, replacing the image-transfer side set
-        // above.
         switch (PrinterCommunicator.printerCaps.lamType)
         {
           case PrinterSides.PRINTER_SINGLE_SIDED:
-            printerInformation.transferType = "Single sided";
+            printerInformation.laminatorType = "Single sided";
             break;
           case PrinterSides.PRINTER_DUAL_SIDED:
-            printerInformation.transferType = "Double sided";
+            printerInformation.laminatorType = "Double sided";
             break;
           default:
-            printerInformation.transferType = "None";
+            printerInformation.laminatorType = "None";
             break;
         }
         printerInformation.magEncodeType = PrinterCommunicator.printerCaps.magEncoderType.ToString();
-        // With these two branches the last else is unreachable. A printer without a contact
-        // encoder is always shown as "Contactless".
         if (PrinterCommunicator.printerCaps.internalEncoder.contactEncode)
           printerInformation.smartcardEncoderType = "Contact";
-        else if (!PrinterCommunicator.printerCaps.internalEncoder.contactEncode)
+        else if (PrinterCommunicator.printerCaps.internalEncoder.contactlessEncoder != 0)
           printerInformation.smartcardEncoderType = "Contactless";
         else
           printerInformation.smartcardEncoderType = "None";
@@ -593,9 +589,8 @@ namespace Zebra.Printing.Communication
     }
 
     /// <summary>
-    /// Fills the laminator page from status, sensor, counter and odometer reads. The odometer read
-    /// is outside the null check on laminator, so without a laminator the call ends in the catch
-    /// and returns false.
+    /// Fills the laminator page from status, sensor, counter and odometer reads. Without a
+    /// laminator only the fixed warning and fault texts are set.
     /// </summary>
     public bool GetLaminatorInformation(ref Dashboard_LaminatorPageInformation laminatorInfo, ref CommError error)
     {
@@ -702,8 +697,9 @@ namespace Zebra.Printing.Communication
           laminatorInfo.cardsProcessed = jobsTotal.ToString();
         }
         this.GetLaminatorSensorStates(ref laminatorInfo, ref error);
-        object odometerValues;
-        laminator.GetLaminatorOdometerValues(out odometerValues);
+        object odometerValues = null;
+        if (laminator != null)
+          laminator.GetLaminatorOdometerValues(out odometerValues);
         if (odometerValues != null)
         {
           Array array = (Array) odometerValues;
@@ -856,6 +852,7 @@ namespace Zebra.Printing.Communication
       try
       {
         FirmwareAndSettings.OCPLanguage = PrinterCommunicator.printerConfig.ocpLanguage.name;
+        FirmwareAndSettings.Type = PrinterCommunicator.printerConfig.ocpLanguage.type;
         FirmwareAndSettings.LCDContrast = PrinterCommunicator.printerConfig.lcdContrast.val;
         switch (PrinterCommunicator.printerConfig.controlValue)
         {
@@ -896,9 +893,9 @@ namespace Zebra.Printing.Communication
     }
 
     /// <summary>
-    /// Maps the lower-case strings used by the wireless page back to the enum. Mixed WPA/WPA2 maps
-    /// to WPA2. Unknown text falls back to Open, and so does "wpa-psk" / "wpa2-psk" as produced by
-    /// PrinterConfiguration_GetWirelessNetwork. A null argument throws.
+    /// Maps the lower-case strings used by the wireless page back to the enum, including "wpa-psk" /
+    /// "wpa2-psk" as produced by PrinterConfiguration_GetWirelessNetwork. Mixed WPA/WPA2 maps to
+    /// WPA2. Unknown text falls back to Open. A null argument throws.
     /// </summary>
     private WirelessSecurityTypeEnum GetSecurity(string Security)
     {
@@ -912,9 +909,9 @@ namespace Zebra.Printing.Communication
         return WirelessSecurityTypeEnum.WEP40;
       if (Security.CompareTo("WPA_WPA2") == 0 || Security.CompareTo("WPA2_WPA") == 0 || (Security.CompareTo("wpa_wpa2") == 0 || Security.CompareTo("wpa2_wpa") == 0))
         return WirelessSecurityTypeEnum.WPA2;
-      if (Security.CompareTo("WPA") == 0 || Security.CompareTo("wpa") == 0)
+      if (Security.CompareTo("WPA") == 0 || Security.CompareTo("wpa") == 0 || Security.CompareTo("wpa-psk") == 0)
         return WirelessSecurityTypeEnum.WPA;
-      if (Security.CompareTo("WPA2") == 0 || Security.CompareTo("wpa2") == 0)
+      if (Security.CompareTo("WPA2") == 0 || Security.CompareTo("wpa2") == 0 || Security.CompareTo("wpa2-psk") == 0)
         return WirelessSecurityTypeEnum.WPA2;
       return WirelessSecurityTypeEnum.Open;
     }
@@ -1202,14 +1199,16 @@ namespace Zebra.Printing.Communication
       Error.description = "";
       try
       {
-        Laminator.BottomLeadingEdgeMargin = PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.xAdjFineOffset;
+        // The page gets its own copies of the margins, so negating them leaves the cached offsets as
+        // they are.
+        Laminator.BottomLeadingEdgeMargin = new MinMaxVal() { min = PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.xAdjFineOffset.min, max = PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.xAdjFineOffset.max };
         // The stored fine X offset has the opposite sign to the leading-edge margin shown to the
         // user. SetLaminatorAdjustments negates it back when saving.
         Laminator.BottomLeadingEdgeMargin.val = -PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.xAdjFineOffset.val;
         Laminator.BottomRollerTempOffset = PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.tempAdjust;
         Laminator.LaminatorSpeedOffset = PrinterCommunicator.printerConfig.lamination.common.speedAdjust;
         Laminator.PatchPlacementAdjust = PrinterCommunicator.printerConfig.lamination.common.coarseXOffset;
-        Laminator.TopLeadingEdgeMargin = PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.xAdjFineOffset;
+        Laminator.TopLeadingEdgeMargin = new MinMaxVal() { min = PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.xAdjFineOffset.min, max = PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.xAdjFineOffset.max };
         Laminator.TopLeadingEdgeMargin.val = -PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.xAdjFineOffset.val;
         Laminator.TopRollerTempOffset = PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.tempAdjust;
         Laminator.TrailingEdgeMargin = PrinterCommunicator.printerConfig.lamination.common.patchLengthAdj;
@@ -1530,10 +1529,6 @@ namespace Zebra.Printing.Communication
       return true;
     }
 
-    /// <summary>
-    /// Unlike GetCleanPrinterInformation, the roller interval here is the fixed 5000 and the oven
-    /// interval comes from the heated-rollers threshold.
-    /// </summary>
     public bool GetCleanLaminatorInformation(ref ToolsUtilities_CleanLaminator cleanLaminatorInfo, ref CommError error)
     {
       error.description = "";
@@ -1541,9 +1536,9 @@ namespace Zebra.Printing.Communication
       try
       {
         cleanLaminatorInfo.CardInterval = PrinterCommunicator.printerConfig.cleaningThresholds.laminatorXDirectionCardPath;
-        cleanLaminatorInfo.OvenInterval = PrinterCommunicator.printerConfig.cleaningThresholds.laminatorHeatedRollers;
-        cleanLaminatorInfo.RollerInterval = new MinMaxVal();
-        cleanLaminatorInfo.RollerInterval.val = 5000;
+        cleanLaminatorInfo.RollerInterval = PrinterCommunicator.printerConfig.cleaningThresholds.laminatorHeatedRollers;
+        cleanLaminatorInfo.OvenInterval = new MinMaxVal();
+        cleanLaminatorInfo.OvenInterval.val = 5000;
         string log = "";
         this.device.GetLog(LogTypeEnum.CleanEvents, false, out log);
         ZMJCleaningLogParser cleaningLogParser = new ZMJCleaningLogParser();
@@ -1776,7 +1771,7 @@ namespace Zebra.Printing.Communication
       this.device.GetCapabilities(CapabilitiesReportTypeEnum.General, out capabilitiesXML);
       this.device.GetDeviceInfo(out printerIdInfo.vendor, out printerIdInfo.model, out printerIdInfo.serialNumber, out printerIdInfo.mac, out printerIdInfo.printHeadSerial, out printerIdInfo.oemCode, out printerIdInfo.fwVersion, out printerIdInfo.mediaVersion, out printerIdInfo.heaterVersion, out printerIdInfo.zMotifVersion);
       SetPrinterID setPrinterId = new SetPrinterID();
-      setPrinterId.ComposePrinterXML(printerIdInfo, ref printerXML, ref description);
+      setPrinterId.ComposePrinterXML(printerIdInfo, out printerXML, out description);
       // The StreamWriter overwrites any existing file. It is not closed if a Write call throws.
       StreamWriter streamWriter = new StreamWriter(strFilename);
       streamWriter.Write(configXML);
@@ -2019,12 +2014,11 @@ namespace Zebra.Printing.Communication
       Error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        object SensorStates;
+        object SensorStates = null;
         Laminator laminator;
-        // The laminator is used before its null check. With no laminator, the call throws and
-        // returns false.
         laminator = this.job.Laminator;
-        laminator.GetLaminatorSensorStates(out SensorStates);
+        if (laminator != null)
+          laminator.GetLaminatorSensorStates(out SensorStates);
         if (laminator != null && SensorStates != null)
         {
           Array array = (Array) SensorStates;
@@ -2074,10 +2068,11 @@ namespace Zebra.Printing.Communication
       Error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        object sensorValues;
+        object sensorValues = null;
         Laminator laminator;
         laminator = this.job.Laminator;
-        laminator.GetLaminatorSensorValues(out sensorValues);
+        if (laminator != null)
+          laminator.GetLaminatorSensorValues(out sensorValues);
         if (laminator != null && sensorValues != null)
         {
           Array array = (Array) sensorValues;
@@ -2119,10 +2114,11 @@ namespace Zebra.Printing.Communication
       Error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        object sensorValues;
+        object sensorValues = null;
         Laminator laminator;
         laminator = this.job.Laminator;
-        laminator.GetLaminatorSensorValues(out sensorValues);
+        if (laminator != null)
+          laminator.GetLaminatorSensorValues(out sensorValues);
         if (laminator != null && sensorValues != null)
         {
           Array array = (Array) sensorValues;
@@ -4743,7 +4739,7 @@ namespace Zebra.Printing.Communication
 
     /// <summary>
     /// Status tokens are matched case-sensitively. "reading" and "mag_read" both map to Mag_Read,
-    /// "receive_error" maps to Read_Error, and anything unlisted maps to Unknown.
+    /// and anything unlisted maps to Unknown.
     /// </summary>
     public JobStatusEnum StringToJobStatus(ref string jobStatusText)
     {
@@ -4793,7 +4789,7 @@ namespace Zebra.Printing.Communication
         case "mag_read":
           return JobStatusEnum.Mag_Read;
         case "receive_error":
-          return JobStatusEnum.Read_Error;
+          return JobStatusEnum.Receive_Error;
         case "receive_ok":
           return JobStatusEnum.Receive_Ok;
         case "receive_offline":
@@ -4883,7 +4879,7 @@ namespace Zebra.Printing.Communication
       {
         // Creates the COM job when none is open, so discovery works before Open.
         if (this.job == null)
-          this.job = (Job) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("840177AB-C69A-463C-8FAF-8137489EF565")));
+          this.job = new Job();
         object printerList;
         this.job.GetPrinters(ConnectionTypeEnum.All, out printerList);
         if (printerList != null)

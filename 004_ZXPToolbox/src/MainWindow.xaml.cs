@@ -1,0 +1,160 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Security.Principal;
+using System.Windows;
+using System.Windows.Controls;
+using Zebra.Printing.Communication;
+using Zebra.Printing.ZMJXML;
+using ZXPToolbox.ViewModel;
+
+namespace ZXPToolbox
+{
+    /// <summary>
+    /// The toolbox window: the side menu (Toolboxitem) and a frame showing the page picked in it.
+    /// It opens the printer named on the command line and holds the security roles of the users.
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public ObservableCollection<_SecurityRoleStruct> SecurityRoles = new ObservableCollection<_SecurityRoleStruct>();
+        private string _SelUser;
+        private Views.Dashboard pageDashboard;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            App app = (App)Application.Current;
+            app.AdminUser = new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
+            // A local account's domain name is the machine name.
+            app._DomainUser = Environment.UserDomainName != Environment.MachineName;
+            SelUser = app._DomainUser ? Environment.UserDomainName + @"\" + Environment.UserName : Environment.UserName;
+        }
+
+        /// <summary>
+        /// The user whose roles the Security page edits; a user new to the list gets a role entry.
+        /// </summary>
+        public string SelUser
+        {
+            get { return _SelUser; }
+            set
+            {
+                _SelUser = value;
+                foreach (_SecurityRoleStruct role in SecurityRoles)
+                {
+                    if (role.UserName == value)
+                        return;
+                }
+                _SecurityRoleStruct newRole = new _SecurityRoleStruct();
+                newRole.UserName = value;
+                SecurityRoles.Add(newRole);
+            }
+        }
+
+        public string FWVersion
+        {
+            get { return txtFWVersion.Text; }
+            set { txtFWVersion.Text = value; }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            App app = (App)Application.Current;
+            if (app.SelectedPrinterName == null || app.SelectedPrinterName.Length == 0)
+            {
+                frmPage.Navigate(new Views.SelectPrinter());
+                return;
+            }
+            OpenPrinter();
+            ShowPage("Dashboard");
+        }
+
+        /// <summary>
+        /// Opens the communicator on the printer names App holds and reads the printer's
+        /// capabilities and driver settings for the pages.
+        /// </summary>
+        public bool OpenPrinter()
+        {
+            App app = (App)Application.Current;
+            CommError error = new CommError();
+            txtPrinter.Text = app.SelectedPrinterName;
+            if (!app.Communication.Open(ref error))
+            {
+                MessageBox.Show(error.description, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
+            ZMMediaInfo mediaInfo = new ZMMediaInfo();
+            app.Communication.GetCapabilities(0, ref viewModel_Page.m_Caps, ref mediaInfo, ref error);
+            PrinterIDInfo printerInfo = new PrinterIDInfo();
+            app.Communication.GetPrinterInfo(ref printerInfo, ref error);
+            viewModel_Page.m_Caps.WirelessAvailable = printerInfo.WirelessMAC != null && printerInfo.WirelessMAC.Length > 0;
+            viewModel_Page.ReadPrinterSetting(app.SelectedPrinterName, app.Standalone);
+            return true;
+        }
+
+        /// <summary>
+        /// Shows the page of a side-menu entry and loads it from the printer.
+        /// </summary>
+        public void ShowPage(string name)
+        {
+            Page page = null;
+            switch (name)
+            {
+                case "Dashboard":
+                    if (pageDashboard == null)
+                        pageDashboard = new Views.Dashboard();
+                    pageDashboard.objDashboard.RefreshDashboard();
+                    page = pageDashboard;
+                    break;
+                case "Printer Configuration":
+                    page = new Views.PrinterConfiguration();
+                    break;
+                case "Encoding Settings":
+                    page = new Views.PrintEncodeOption();
+                    break;
+                case "Calibrate":
+                    Views.CalibrateAndOptimize calibrate = new Views.CalibrateAndOptimize();
+                    calibrate.Page.GetCalibrateAndOptimize();
+                    calibrate.Page.Fill_ColorOptimization();
+                    calibrate.Page.Fill_BlackOptimization();
+                    page = calibrate;
+                    break;
+                case "Tools & Utilities":
+                    page = new Views.ToolsUtilities();
+                    break;
+                case "Advanced Settings":
+                    Views.AdvancedSettings advanced = new Views.AdvancedSettings();
+                    advanced.PageAdvancedSettings.Fill_AdvancedSettings();
+                    page = advanced;
+                    break;
+                case "Security":
+                    page = new Views.ToolboxSettings(false);
+                    break;
+            }
+            if (page != null)
+            {
+                ((App)Application.Current).CurrentPage = name;
+                frmPage.Navigate(page);
+            }
+        }
+
+        public void ShowHelp()
+        {
+            Views.AboutWindow about = new Views.AboutWindow();
+            about.Owner = this;
+            about.ShowDialog();
+        }
+
+        public void ShowMainWidow()
+        {
+            Show();
+            Activate();
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            if (pageDashboard != null)
+                pageDashboard.objDashboard.ExitThread = true;
+            CommError error = new CommError();
+            ((App)Application.Current).Communication.Close(ref error);
+        }
+    }
+}

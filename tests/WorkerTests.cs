@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Threading;
+using Xunit;
+using Zebra.Printing.Communication;
+using Zebra.Printing.ZMJXML;
+
+namespace ZXPToolbox.Tests
+{
+    // PrinterCommunicationWorker and the PrinterCommunicator rules it rests on, on the stand-in printer.
+    public class WorkerTests
+    {
+        // The stand-in printer's serial number, as discovery reports it.
+        static string Serial()
+        {
+            List<PrinterDiscoveryInformation> printers = new List<PrinterDiscoveryInformation>();
+            CommError error = new CommError();
+            Assert.True(new PrinterCommunicator().GetPrinterList(ref printers, ref error), error.description);
+            return printers[0].serialNumber;
+        }
+
+        static PrinterCommunicator Open()
+        {
+            PrinterCommunicator comm = new PrinterCommunicator();
+            comm.strPrintername = Serial();
+            CommError error = new CommError();
+            Assert.True(comm.Open(ref error), error.description);
+            return comm;
+        }
+
+        // Sends one request through an opened worker and returns it as its callback got it.
+        static CommRequest Send(CommRequestType type, object data)
+        {
+            PrinterCommunicationWorker worker;
+            PrinterCommunicationWorker.CreateThread(Serial(), out worker);
+            CommError error = new CommError();
+            Assert.True(worker.Open(ref error), error.description);
+            CommRequest done = new CommRequest();
+            ManualResetEvent handled = new ManualResetEvent(false);
+            CommRequest request = new CommRequest() { requestType = type, requestData = data };
+            request.callBackFunction = (ref CommRequest r) => { done = r; handled.Set(); };
+            Assert.True(worker.SendRequest(ref request));
+            Assert.True(handled.WaitOne(10000));
+            worker.TerminateWorker();
+            return done;
+        }
+
+        [Fact]
+        public void WorkerAnswersDashboardRequest()
+        {
+            CommRequest done = Send(CommRequestType.GetDashboardInformation, null);
+            Assert.Equal(CommErrorCodes.eNoError, ((CommError)done.responseData).errorCode);
+            Assert.Equal(Serial(), ((DashboardPage)done.requestData).PrinterInformation.Serialno);
+        }
+
+        [Fact]
+        public void WorkerJobStatusEndsPrintStatusWait()
+        {
+            int actionID = 0;
+            CommError error = new CommError();
+            Assert.True(Open().TestPrint(ref actionID, ref error), error.description);
+            CommRequest done = Send(CommRequestType.GetJobStatus, actionID);
+            Assert.Equal(JobStatusEnum.eDone, ((JobStatus)done.requestData).printingStatus);
+        }
+
+        [Fact]
+        public void WorkerCardSettingsRoundTripInResponseData()
+        {
+            ZMConfiguration config = new ZMConfiguration();
+            config.custom1 = new CustomCardInfo() { type = 0, partNumber = "Custom 1", description = "test card" };
+            string xml = (string)Send(CommRequestType.PREF_MF_PRODUCE_CARD_SETTINGS_XML, config).responseData;
+            ZMConfiguration back = (ZMConfiguration)Send(CommRequestType.PREF_MF_INJECT_CARD_SETTINGS, xml).responseData;
+            Assert.Equal("test card", back.custom1.description);
+        }
+
+        [Fact]
+        public void WorkerOpenReportsMissingPrinter()
+        {
+            PrinterCommunicationWorker worker;
+            PrinterCommunicationWorker.CreateThread("no such printer", out worker);
+            CommError error = new CommError();
+            Assert.False(worker.Open(ref error));
+            Assert.NotEmpty(error.description);
+            worker.TerminateWorker();
+        }
+
+        [Fact]
+        public void IdlePrinterReadsAsReadyToThePages()
+        {
+            ZMGeneralStatus status = new ZMGeneralStatus();
+            CommError error = new CommError();
+            Assert.True(Open().GetPrinterStatus(ref status, ref error), error.description);
+            Assert.Equal(ZMPrinterStatus.ready, status.status);
+            Assert.Equal(ZMPrinterStatus.ZMPrinterStatusOK, status.status);
+        }
+
+        [Fact]
+        public void ReceiveErrorTokenIsReceiveError()
+        {
+            string token = "receive_error";
+            Assert.Equal(JobStatusEnum.eReceiveError, new PrinterCommunicator().StringToJobStatus(ref token));
+        }
+
+        [Fact]
+        public void LaminatorTempSendKeepsMarginSign()
+        {
+            PrinterCommunicator comm = Open();
+            CommError error = new CommError();
+            AdvancedSettings_LaminatorAdjustments page = new AdvancedSettings_LaminatorAdjustments();
+            Assert.True(comm.AdvancedSettings_GetLaminatorAdjustments(ref page, ref error), error.description);
+            page.TopLeadingEdgeMargin.val = 3;
+            Assert.True(comm.SetLaminatorAdjustments(ref page, CommRequestType.MP422_SET_MARGIN_PATCH_PLACEMENT, ref error), error.description);
+            Assert.True(comm.AdvancedSettings_GetLaminatorAdjustments(ref page, ref error), error.description);
+            page.TopRollerTempOffset.val += 1;
+            int temp = page.TopRollerTempOffset.val;
+            Assert.True(comm.SetLaminatorAdjustments(ref page, CommRequestType.MP422_SET_ROLLER_TEMP_ADJUSMENTS, ref error), error.description);
+            Assert.True(comm.AdvancedSettings_GetLaminatorAdjustments(ref page, ref error), error.description);
+            Assert.Equal(3, page.TopLeadingEdgeMargin.val);
+            Assert.Equal(temp, page.TopRollerTempOffset.val);
+        }
+
+        [Fact]
+        public void LaminatorCleaningPageKeepsHeatedRollerInterval()
+        {
+            PrinterCommunicator comm = Open();
+            CommError error = new CommError();
+            ZMConfiguration config = new ZMConfiguration();
+            Assert.True(comm.GetConfiguration(ref config, ref error), error.description);
+            ToolsUtilities_CleanLaminator page = new ToolsUtilities_CleanLaminator();
+            Assert.True(comm.GetCleanLaminatorInformation(ref page, ref error), error.description);
+            Assert.Equal(config.cleaningThresholds.laminatorHeatedRollers.val, page.RollerInterval.val);
+        }
+
+        [Theory]
+        [InlineData("wpa-psk")]
+        [InlineData("wpa2-psk")]
+        public void WirelessSecurityRoundTrips(string security)
+        {
+            PrinterCommunicator comm = Open();
+            CommError error = new CommError();
+            Configuration_WirelessNetwork network = new Configuration_WirelessNetwork();
+            Assert.True(comm.PrinterConfiguration_GetWirelessNetwork(ref network, ref error), error.description);
+            network.Security = security;
+            Assert.True(comm.PrinterConfiguration_SetWirelessNetwork(network, ref error), error.description);
+            Assert.True(comm.PrinterConfiguration_GetWirelessNetwork(ref network, ref error), error.description);
+            Assert.Equal(security, network.Security);
+        }
+
+        [Fact]
+        public void FirmwareSettingsReadLanguageType()
+        {
+            PrinterCommunicator comm = Open();
+            CommError error = new CommError();
+            ZMConfiguration config = new ZMConfiguration();
+            Assert.True(comm.GetConfiguration(ref config, ref error), error.description);
+            Configuration_FirmwareAndSettings page = new Configuration_FirmwareAndSettings();
+            Assert.True(comm.PrinterConfiguration_GetFirmwareSettings(ref page, ref error));
+            Assert.Equal(config.ocpLanguage.type, page.Type);
+        }
+
+        [Fact]
+        public void PrinterInformationKeepsTransferAndLaminatorApart()
+        {
+            PrinterCommunicator comm = Open();
+            CommError error = new CommError();
+            PrinterPageInformation info = new PrinterPageInformation();
+            Assert.True(comm.GetPrintersInformation(ref info, ref error), error.description);
+            Assert.NotNull(info.laminatorType);
+            Assert.NotEqual("Contactless", info.smartcardEncoderType);
+        }
+    }
+}
