@@ -27,6 +27,10 @@ namespace ZXPToolbox
         /// before any window exists.
         /// </summary>
         public static PrinterCommunicator _Communication;
+        /// <summary>
+        /// Request thread of the open printer, created by MainWindow.OpenPrinter.
+        /// </summary>
+        public static PrinterCommunicationWorker Worker;
         public bool _DomainUser;
 		public string _Currentpage;
 
@@ -129,6 +133,21 @@ namespace ZXPToolbox
         public PrinterCommunicator Communication
         {
             get { return _Communication; }
+        }
+
+        /// <summary>
+        /// Queues a request on the worker; its completion handler runs on the UI thread, as the
+        /// handlers show dialogs and fill bound lists.
+        /// </summary>
+        public static void SendRequest(CommRequest request)
+        {
+            completionCallBack callBack = request.callBackFunction;
+            request.callBackFunction = delegate (ref CommRequest done)
+            {
+                CommRequest result = done;
+                Current.Dispatcher.Invoke(new Action(() => callBack(ref result)));
+            };
+            Worker.SendRequest(ref request);
         }
         public int UpdateProgress
         {

@@ -87,8 +87,7 @@ namespace ZXPToolbox
         {
             switch (m_CleanType)
             {
-                // Card feed stays disabled for the whole cleaning; only the final CardFeed OK step
-                // (stage 6) re-enables it.
+                // Card feed stays disabled for the whole cleaning; Cancel/Close re-enables it.
                 case CleanType.CardFeed:
                     Title = "Printer side card path cleaning";
                     lblMessage.Text = "Remove card hopper and click OK.";
@@ -748,6 +747,9 @@ namespace ZXPToolbox
                     case CleanType.LaminatorCardFeed:
                         Thread.Sleep(100);
                         ((App)System.Windows.Application.Current).Communication.CleanLaminatorCommand(3, ref err);
+                        break;
+                    case CleanType.CardFeed:
+                        ((App)System.Windows.Application.Current).Communication.EnableCardFeed(true);
                         break;
                     case CleanType.Heater:
                         // Skipped if Heater stage 1 never ran, because the saved fields are still

@@ -57,6 +57,7 @@ namespace ZXPToolbox
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            new Views.SpalshScreen() { Owner = this }.Show();
             App app = (App)Application.Current;
             if (app.SelectedPrinterName == null || app.SelectedPrinterName.Length == 0)
             {
@@ -81,6 +82,10 @@ namespace ZXPToolbox
                 MessageBox.Show(error.description, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
+            if (App.Worker != null)
+                App.Worker.TerminateWorker();
+            PrinterCommunicationWorker.CreateThread(app.Communication.strPrintername, out App.Worker);
+            App.Worker.Open(ref error);
             ZMMediaInfo mediaInfo = new ZMMediaInfo();
             app.Communication.GetCapabilities(0, ref viewModel_Page.m_Caps, ref mediaInfo, ref error);
             PrinterIDInfo printerInfo = new PrinterIDInfo();
@@ -121,6 +126,19 @@ namespace ZXPToolbox
                     page = new Views.ToolsUtilities();
                     break;
                 case "Advanced Settings":
+                    // Once a toolbox password is set (Security page), it is asked for here.
+                    string password = Properties.Settings.Default.ToolboxPassword;
+                    if (password.Length > 0)
+                    {
+                        AdvancedPassword prompt = new AdvancedPassword();
+                        prompt.Owner = this;
+                        prompt.ShowDialog();
+                        if (prompt.strAdvancedPassword != password)
+                        {
+                            MessageBox.Show("Password is incorrect", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+                        }
+                    }
                     Views.AdvancedSettings advanced = new Views.AdvancedSettings();
                     advanced.PageAdvancedSettings.Fill_AdvancedSettings();
                     page = advanced;
@@ -152,8 +170,14 @@ namespace ZXPToolbox
         private void Window_Closed(object sender, EventArgs e)
         {
             if (pageDashboard != null)
+            {
                 pageDashboard.objDashboard.ExitThread = true;
+                // Also ends the spinner's wait for a refresh the closed worker no longer answers.
+                pageDashboard.objDashboard.DashboardCompleted = true;
+            }
             CommError error = new CommError();
+            if (App.Worker != null)
+                App.Worker.TerminateWorker();
             ((App)Application.Current).Communication.Close(ref error);
         }
     }

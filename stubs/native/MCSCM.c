@@ -26,15 +26,15 @@ typedef struct { int32_t type, size, pinlen; BYTE err, maxerr, verified, pin[3],
 #define CTX_BASE 0x30000
 #define CARD_BASE 0x40000
 
-static MemCard *contexts[16], *cards[16];
+static MemCard *contexts[64], *cards[64];
 static LONG (*contactCard)(HANDLE, const char *, MemCard **);
 
-static MemCard *context(HANDLE h) { return h >= CTX_BASE && h < CTX_BASE + 16 ? contexts[h - CTX_BASE] : 0; }
-static MemCard *card(HANDLE h) { return h >= CARD_BASE && h < CARD_BASE + 16 ? cards[h - CARD_BASE] : 0; }
+static MemCard *context(HANDLE h) { return h >= CTX_BASE && h < CTX_BASE + 64 ? contexts[h - CTX_BASE] : 0; }
+static MemCard *card(HANDLE h) { return h >= CARD_BASE && h < CARD_BASE + 64 ? cards[h - CARD_BASE] : 0; }
 
 static HANDLE add(MemCard **table, MemCard *m, HANDLE base)
 {
-    for (int i = 0; i < 16; i++) if (!table[i]) { table[i] = m; return base + i; }
+    for (int i = 0; i < 64; i++) if (!table[i]) { table[i] = m; return base + i; }
     return 0;
 }
 

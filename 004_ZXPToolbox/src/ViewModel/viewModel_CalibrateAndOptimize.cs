@@ -119,9 +119,9 @@ public bool ValidatePage = false;  //Valid Parameter
 /// <param name="imageFilter">Image filter.</param>
 public ImageSource AdjustImage(ImageSource imgOriginalSource, CalOptimize_ColorAdjustments imageFilter)
 {
-    // The filter values are mapped to matrix terms. Red, Green, Blue, Contrast and Saturation in
-    // -25..25 give factors of 0..2, with 0 giving 1 and so no change. Brightness in -50..50 gives
-    // an offset of -1..1.
+    // The filter values are mapped to matrix terms. Red, Green, Blue and Saturation in -100..100
+    // and Contrast in -25..25 give factors of 0..2, with 0 giving 1 and so no change. Brightness
+    // in -50..50 gives an offset of -1..1.
     float a = 1, b = 0, c = 0, e = 0;
     float h = 1, i = 1, s = 1;
     int w = 0;
@@ -158,16 +158,16 @@ public ImageSource AdjustImage(ImageSource imgOriginalSource, CalOptimize_ColorA
     // e = -0.5, so 0.5 maps to 2·0.5-0.5 = 0.5.
     e = (1 - c) / 2;		// center middle input value
 
-    // w indexes Gammas. Gamma 0 gives index 25, which is 1.0 and so no change. Values outside
-    // -25..25 fall outside the 51-entry table and throw.
-    w = imageFilter.Gamma + 25;			// -25..25 -> 0..50
+    // w indexes Gammas. The sliders run -100..100; Gamma 0 gives index 25, which is 1.0 and so no
+    // change.
+    w = imageFilter.Gamma / 4 + 25;			// -100..100 -> 0..50
 
-    h = (imageFilter.Red + 25) / 25f;		// -25..25 -> 0..1, 0..50 -> 1..3
-    i = (imageFilter.Green + 25) / 25f;	// -25..25 -> 0..1, 0..50 -> 1..3
-    s = (imageFilter.Blue + 25) / 25f;	// -25..25 -> 0..1, 0..50 -> 1..3
-    a = (imageFilter.Saturation + 25) / 25f;	// -25..25 -> 0..1, 0..50 -> 1..3
+    h = (imageFilter.Red + 100) / 100f;		// -100..100 -> 0..2
+    i = (imageFilter.Green + 100) / 100f;	// -100..100 -> 0..2
+    s = (imageFilter.Blue + 100) / 100f;	// -100..100 -> 0..2
+    a = (imageFilter.Saturation + 100) / 100f;	// -100..100 -> 0..2
 
-    // These are luminance-preserving saturation terms. Saturation -25 gives a = 0, so every output
+    // These are luminance-preserving saturation terms. Saturation -100 gives a = 0, so every output
     // channel becomes 0.3086R+0.6094G+0.0820B, which is grey. Saturation 0 gives a = 1 and x = 0,
     // so the colours are unchanged.
     x = 1 - a;	
@@ -1417,6 +1417,7 @@ public void SaveColor_Click(object Parameter)
         request.requestType = CommRequestType.SetColorAdjustments;
         request.requestData = _ColorAdjustments;
         request.callBackFunction = SaveColor_Completed;
+        App.SendRequest(request);
     }
 }
  
@@ -1620,6 +1621,7 @@ private void BlackSave_Click(object Parameter)
         request.requestType = CommRequestType.SetBlackOptimization;
         request.requestData = _BlackOptimization;
         request.callBackFunction = BlackSave_Completed;
+        App.SendRequest(request);
     }
 }
 
@@ -1852,11 +1854,9 @@ public void DownloadSelectedLUT_Click(object parameter)
             }
         }
     }
-    // CurrentLUT is the file name with the path removed and the last four characters cut off. For
-    // example, "C:\LUTs\abc.xml" gives "abc". SaveLutToFile later compares the name read back from
-    // the printer against this value.
-    int nIndex = _Calibrate.CustomLUT.LastIndexOf("\\") + 1;
-    _Calibrate.CurrentLUT = _Calibrate.CustomLUT.Substring(nIndex, _Calibrate.CustomLUT.Length - nIndex - 4);	// remove path and ".xml"
+    // CurrentLUT is the name sent to the printer (file name without path and extension, cut to 20
+    // characters). SaveLutToFile later compares the name read back from the printer against it.
+    _Calibrate.CurrentLUT = stParams.szFilename;
     CommError Error1=new CommError();
     int pRemainderLUT = 0;
     try

@@ -210,6 +210,12 @@ namespace ZXPToolbox.ViewModel
 
         public void Refresh(object parameter)
         {
+            // The completion handler applies the read and sets DashboardCompleted, which ends the
+            // page's spinner.
+            CommRequest request = new CommRequest();
+            request.requestType = CommRequestType.GetDashboardInformation;
+            request.callBackFunction = GetDashboardInformation_Completed;
+            App.SendRequest(request);
             while (ExitThread)
             {
                 Thread.Sleep(1000);

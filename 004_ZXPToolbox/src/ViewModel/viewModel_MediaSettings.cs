@@ -650,6 +650,7 @@ namespace ZXPToolbox.ViewModel
             commRequest.requestType = CommRequestType.PREF_MF_REQUEST_CURRENT_SETTINGS;
             commRequest.requestData = prnSettingsPg;
             commRequest.callBackFunction = new completionCallBack(GetPrinterSettingsInformation_Completed);
+            App.SendRequest(commRequest);
         }//GetPrinterSettingsInformation()
 
         /****************************************************************
@@ -814,6 +815,12 @@ namespace ZXPToolbox.ViewModel
 
         private void PrintOptionsTestPrint_Click( object parameter )
         {
+            int actionID = 0;
+            CommError Error = new CommError();
+            if ( ( Application.Current as App ).Communication.TestPrint( ref actionID, ref Error ) )
+                new PrintingStatus( actionID ) { Owner = Application.Current.MainWindow }.ShowDialog();
+            else
+                MessageBox.Show( Error.description, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error );
         }//cmdPrintOptionsTestPrint_Click()
 
         /****************************************************************
@@ -942,6 +949,7 @@ namespace ZXPToolbox.ViewModel
             Request.requestType = CommRequestType.PREF_MF_PRODUCE_CARD_SETTINGS_XML;
             Request.requestData = zmConfig;
             Request.callBackFunction = CardSaveXML_Completed;
+            App.SendRequest(Request);
         }//cmdCardSaveXML_Click()
 
         /****************************************************************
@@ -1017,6 +1025,7 @@ namespace ZXPToolbox.ViewModel
                 Request.requestData = fileName;
                 Request.callBackFunction = CardRestoreXML_Completed;
                 Request.requestType = CommRequestType.PREF_MF_INJECT_CARD_SETTINGS;
+                App.SendRequest(Request);
             }
         }//CardRestoreXML_Click()
 
@@ -1133,6 +1142,7 @@ namespace ZXPToolbox.ViewModel
                 Request.requestType = CommRequestType.PREF_MF_PRODUCE_SETTINGS;//info
                 Request.requestData = zmConfig;
                 Request.callBackFunction = CardSave_Completed;
+                App.SendRequest(Request);
             }
             else
             {

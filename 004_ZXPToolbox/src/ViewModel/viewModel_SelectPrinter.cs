@@ -125,7 +125,7 @@ namespace ZXPToolbox.ViewModel
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         (Application.Current as App).SelectedPrinterName = null;
-                        (Application.Current as App).SelectedIPAddress = null;
+                        (Application.Current as App).SelectedIPAddress = "";
                         (Application.Current as App).SelectedSerialNumber = null;
                     }));
                 }
@@ -252,13 +252,25 @@ namespace ZXPToolbox.ViewModel
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     (Application.Current as App).SelectedPrinterName = null;
-                    (Application.Current as App).SelectedIPAddress = null;
+                    (Application.Current as App).SelectedIPAddress = "";
                     (Application.Current as App).SelectedSerialNumber = null;
                 }));
             }
             _EnableRefresh = true;
             OnPropertyChanged("EnableRefresh");
             return true;
+        }
+
+        /// <summary>
+        /// Points the communicator at the printer picked in the list, as Main does for a command
+        /// line, and opens it.
+        /// </summary>
+        public void PrinterSelectionChanged()
+        {
+            App app = (App)Application.Current;
+            app.Communication.strPrintername = (app.SelectedIPAddress.Length == 0) ? app.SelectedSerialNumber : app.SelectedIPAddress;
+            app.Communication.strPrinterDrivername = app.SelectedPrinterName;
+            ((MainWindow)app.MainWindow).OpenPrinter();
         }
         #endregion
 

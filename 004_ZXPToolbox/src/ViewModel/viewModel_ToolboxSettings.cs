@@ -468,6 +468,12 @@ namespace ZXPToolbox.ViewModel
                                 break;
                             }
                         }
+                        // A user not in the list yet gets the role entry read here.
+                        if (!SecurityRoles.Contains(roles))
+                        {
+                            roles.UserName = UserName;
+                            SecurityRoles.Add(roles);
+                        }
                         bool.TryParse(str.ReadLine(), out roles.page1);
                         bool.TryParse(str.ReadLine(), out roles.page2);
                         bool.TryParse(str.ReadLine(), out roles.page3);

@@ -44,14 +44,17 @@ namespace ZXPToolbox.Views
                 Thread.Sleep(1000);
             }
 
-            // Refresh is touched here from the worker thread, not the UI thread that owns it.
-            Storyboard sb = (Storyboard)Refresh.TryFindResource("storyBrd");
-            if (sb != null)
+            // The storyboard belongs to the UI thread, so stopping it goes through the Dispatcher.
+            this.Dispatcher.Invoke(new System.Action(() =>
             {
-                sb.Stop();
-                // Reset so the next Refresh_Click starts from a not-completed state.
-                objDashboard.DashboardCompleted = false;
-            }
+                Storyboard sb = (Storyboard)Refresh.TryFindResource("storyBrd");
+                if (sb != null)
+                {
+                    sb.Stop();
+                    // Reset so the next Refresh_Click starts from a not-completed state.
+                    objDashboard.DashboardCompleted = false;
+                }
+            }));
         }
 
         private void Refresh_Click(object sender, RoutedEventArgs e)

@@ -53,7 +53,7 @@ namespace ZXPToolbox.Views
             else
             {
                 (System.Windows.Application.Current as App).SelectedPrinterName = null;
-                (System.Windows.Application.Current as App).SelectedIPAddress = null;
+                (System.Windows.Application.Current as App).SelectedIPAddress = "";
                 (System.Windows.Application.Current as App).SelectedSerialNumber = null;
             }
         }

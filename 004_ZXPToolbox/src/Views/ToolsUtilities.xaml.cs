@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Management;
@@ -19,6 +20,10 @@ namespace ZXPToolbox.Views
         public ViewModel.viewModel_ToolsUtilities PageTools;
         string Printername;
         public Thread ThreadRefresh;
+        // The names MotorPage and DiagnosticPage compare, in the order of the ComboMotorCmd and
+        // ComboTransportFrom items (the motor number is the item index).
+        static readonly string[] MotorNames = { "film takeup", "film payout", "card feed", "head lift", "card x", "card y", "card z", "transfer roller", "smart card", "ribbon", "ribbon takeup" };
+        static readonly string[] TransportSources = { "hopper", "center", "atm", "cam" };
 
         public ToolsUtilities()
         {
@@ -332,7 +337,7 @@ namespace ZXPToolbox.Views
 
         private void TransportRun_Click(object sender, RoutedEventArgs e)
         {
-            DiagnosticPage dp = new DiagnosticPage(new DiagnoticsData() { Type = DiagnosticType.type_transport, From = this.ComboTransportFrom.Text, To = this.ComboTransportTo.Text, Printername = this.Printername });
+            DiagnosticPage dp = new DiagnosticPage(new DiagnoticsData() { Type = DiagnosticType.type_transport, From = TransportSources.ElementAtOrDefault(this.ComboTransportFrom.SelectedIndex), To = this.ComboTransportTo.Text, Printername = this.Printername });
             dp.Owner = Application.Current.MainWindow;
             dp.ShowDialog();
         }
@@ -346,7 +351,7 @@ namespace ZXPToolbox.Views
             DiagnoticsData data = new DiagnoticsData();
 
             data.Type = DiagnosticType.type_motor;
-            data.Command = this.ComboMotorCmd.Text;
+            data.Command = MotorNames.ElementAtOrDefault(this.ComboMotorCmd.SelectedIndex);
             data.Period = this.TextPeriod.Text;
             data.Speed = Int32.Parse(this.ComboSpeed.Text);
             data.RPM = this.TextRPM.Text;

@@ -4962,8 +4962,8 @@ namespace Zebra.Printing.Communication
 
     /// <summary>
     /// Contactless readers return a handle through objContactLess, and a zero handle means not
-    /// connected. Readers named "ACS CCID USB Reader" go through the ACR38 path, which leaves
-    /// bCardConnect false and sets no message. Other contact readers need both a handle and a
+    /// connected. Readers named "ACS CCID USB Reader" go through the ACR38 path, which reports
+    /// its connect result. Other contact readers need both a handle and a
     /// connect result of 0.
     /// </summary>
     public SmartCardConnectStatus ConnectCard(SmartCardInfo sCInfo)
@@ -4981,7 +4981,8 @@ namespace Zebra.Printing.Communication
       }
       else if (sCInfo.strReaderName.Contains("ACS CCID USB Reader"))
       {
-        this.objACR38.SCConnect(sCInfo.strReaderName, sCInfo.strCardType);
+        cardConnectStatus.bCardConnect = this.objACR38.SCConnect(sCInfo.strReaderName, sCInfo.strCardType);
+        cardConnectStatus.strCardStatusMessage = this.AddData(this.objACR38.DisplayStatus());
       }
       else
       {

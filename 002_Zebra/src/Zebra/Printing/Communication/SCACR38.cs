@@ -139,7 +139,7 @@ namespace Zebra.Printing.Communication
         public static extern UInt32 SCardConnect(IntPtr hContext,string szReader,UInt32 dwShareMode,UInt32 dwPreferredProtocols, ref IntPtr phCard,ref UInt32 pdwActiveProtocol);
 
         [DllImport("winscard.dll", EntryPoint = "SCardControl")]
-        public static extern long SCardControl(System.IntPtr hCard, UInt32 dwControlCode, byte[] lpInBuffer, Int32 nInBufferSize, out byte[] lpOutBuffer, Int32 nOutBufferSize, out Int32 lpBytesReturned);
+        public static extern Int32 SCardControl(System.IntPtr hCard, UInt32 dwControlCode, byte[] lpInBuffer, Int32 nInBufferSize, [In, Out] byte[] lpOutBuffer, Int32 nOutBufferSize, out Int32 lpBytesReturned);
 
         /// <summary>
         /// SendBuff and RecvBuff take the first array element by ref, so the whole array is passed.
@@ -356,7 +356,7 @@ namespace Zebra.Printing.Communication
             // The card type goes to the reader as a single byte, the integer from
             // StringtoIntCardType. For example, "SLE4442" is sent as 18.
             bDataBuffer[0] = (byte)cardType;
-            retCode = SCardControl(this.hCardContext, IOCTL_SMARTCARD_SET_CARD_TYPE, bDataBuffer, 1, out bDataOutBuffer, 262, out writebytecount);
+            retCode = SCardControl(this.hCardContext, IOCTL_SMARTCARD_SET_CARD_TYPE, bDataBuffer, 1, bDataOutBuffer, 262, out writebytecount);
 
             if (0 != retCode)
             {

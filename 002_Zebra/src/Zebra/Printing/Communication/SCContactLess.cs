@@ -185,8 +185,7 @@ namespace Zebra.Printing.Communication
         public string ContactLessReadData(IntPtr hCardContext, uint nblock, int nLength, string strPin, int nDefaultPinLength, int nOutputHexFormat)
         {
             string strOutput = string.Empty;
-            // Throws OverflowException above 255. nblock reaches only LoadDefaultKey; the read
-            // command below names its own block.
+            // Throws OverflowException above 255.
             byte block = System.Convert.ToByte(nblock);
 
             LoadDefaultKey(hCardContext, block, strPin, nDefaultPinLength);
@@ -197,7 +196,7 @@ namespace Zebra.Printing.Communication
                0xFF,
                0xB0,
                0x00,
-               0x10, // Block 16
+               block,
                0x00  //length = 0 with reallength and =43 with simpleread one
             };
             UInt32 Returncode = SCardTransmit(hCardContext, ref sIO, ref Sendbyte[0], Sendbyte.Length, ref sIO, ref recbyterec[0], ref recbytetemp);
@@ -267,8 +266,7 @@ namespace Zebra.Printing.Communication
             SendBytes[1] = 0xD6;
             SendBytes[2] = 0x00;
             SendBytes[3] = block;
-            // Fixed at 16 whatever nLength is.
-            SendBytes[4] = 0x10;
+            SendBytes[4] = (byte)nLength;
             for (int LoopIndex = 0; LoopIndex < sendd.Length; LoopIndex++)
             {
                 SendBytes[LoopIndex + 5] = sendd[LoopIndex];

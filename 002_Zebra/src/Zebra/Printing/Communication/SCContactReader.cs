@@ -590,7 +590,7 @@ namespace Zebra.Printing.Communication
                 return false;
             }
 
-            retCode = MCardWriteMemory(hCard, 0, nBufferMemoryByte, WriteResult, out nBufferMemory);
+            retCode = MCardWriteMemory(hCard, 0, 0, WriteResult, out nBufferMemory);
 
             if (retCode != MCARD_S_SUCCESS)
             {

@@ -1,0 +1,127 @@
+using System.Collections;
+using Xunit;
+using Zebra.Printing.Communication;
+using Zebra.Printing.ZMJXML;
+
+namespace ZXPToolbox.Tests
+{
+    // PrinterCommunicator's smart-card jobs on the stand-in readers (stubs/native/winscard.c, MCSCM.c): contact jobs go through
+    // MCSCM on "ACS ACR38U 0" (SLE4428-like card, PIN FF FF), "ACS CCID USB Reader" names through the ACR38 class, contactless
+    // jobs through PC/SC on "Contactless Reader 0" (keys FF FF FF FF FF FF). A wrong PIN is always followed by the right one.
+    [Collection("Smart card reader")]
+    public class SmartCardJobsTests
+    {
+        const string Contact = "ACS ACR38U 0", Contactless = "Contactless Reader 0";
+
+        static SmartCardInfo Card(bool contact, uint address = 0, string data = "", string pin = "FFFF", int length = 0)
+        {
+            return new SmartCardInfo { strReaderName = contact ? Contact : Contactless, strCardType = "SLE4428", bContact = contact, nAddress = address,
+                strWriteData = data, strPin = contact ? pin : "FF FF FF FF FF FF", nPinLength = contact ? 2 : 6, nDataLength = length };
+        }
+
+        static PrinterCommunicator Connected(bool contact)
+        {
+            PrinterCommunicator comm = new PrinterCommunicator();
+            SmartCardConnectStatus status = comm.ConnectCard(Card(contact));
+            Assert.True(status.bCardConnect, status.strCardStatusMessage);
+            return comm;
+        }
+
+        [Fact]
+        public void ReaderListHasTheTwoReaders()
+        {
+            ArrayList readers = new PrinterCommunicator().GetSmartcardReaderList();
+            Assert.Equal(new object[] { "ACS CCID USB Reader 0", Contactless }, readers.ToArray());
+        }
+
+        [Fact]
+        public void ContactConnectReportsCardTypeAndProtocol()
+        {
+            SmartCardConnectStatus status = new PrinterCommunicator().ConnectCard(Card(true));
+            Assert.True(status.bCardConnect);
+            Assert.Contains("Card Type : SLE 4428", status.strCardStatusMessage);
+            Assert.Contains("Protocol :3 WIRE", status.strCardStatusMessage);
+        }
+
+        [Fact]
+        public void Acr38ConnectReportsItsResult()
+        {
+            SmartCardInfo card = Card(true);
+            card.strReaderName = "ACS CCID USB Reader 0";
+            card.strCardType = "SLE4442";
+            Assert.True(new PrinterCommunicator().ConnectCard(card).bCardConnect);
+            card.strReaderName = "ACS CCID USB Reader 9";
+            SmartCardConnectStatus status = new PrinterCommunicator().ConnectCard(card);
+            Assert.False(status.bCardConnect);
+            Assert.Contains("SCardConnect() failed", status.strCardStatusMessage);
+        }
+
+        [Fact]
+        public void ContactWriteThenReadBackNeedsThePin()
+        {
+            PrinterCommunicator comm = Connected(true);
+            Assert.Contains("Write Data Successfully Completed", comm.WriteData(Card(true, 40, "HELLO")).strCardStatusMessage);
+            Assert.Contains("Pin Verification  Failed", comm.ReadData(Card(true, 40, "", "1234", 5), 0).strCardStatusMessage);
+            Assert.EndsWith("\tHELLO\r\n", comm.ReadData(Card(true, 40, "", "FFFF", 5), 0).strCardStatusMessage);
+            Assert.EndsWith("\t48 45 4C 4C 4F\r\n", comm.ReadData(Card(true, 40, "", "FFFF", 5), 1).strCardStatusMessage);
+        }
+
+        [Fact]
+        public void ContactRawDataIsWrittenFromTheStart()
+        {
+            PrinterCommunicator comm = Connected(true);
+            Assert.Contains("Write Data Successfully Completed", comm.WriteRawData(Card(true, 0, "RAW")).strCardStatusMessage);
+            Assert.EndsWith("\tRAW\r\n", comm.ReadData(Card(true, 0, "", "FFFF", 3), 0).strCardStatusMessage);
+        }
+
+        [Fact]
+        public void ContactPinIsCheckedAndChanged()
+        {
+            PrinterCommunicator comm = Connected(true);
+            Assert.Contains("Failed to verify", comm.SetPin(Card(true, 0, "", "1234")).strCardStatusMessage);
+            Assert.Contains("Sucessfully verified.", comm.SetPin(Card(true)).strCardStatusMessage);
+            Assert.Contains("Pin changed successfully", comm.SetNewPin(Card(true), "1234", 2).strCardStatusMessage);
+            Assert.Contains("Failed to verify", comm.SetPin(Card(true)).strCardStatusMessage);
+            Assert.Contains("Pin changed successfully", comm.SetNewPin(Card(true, 0, "", "1234"), "FFFF", 2).strCardStatusMessage);
+            Assert.Contains("Sucessfully verified.", comm.SetPin(Card(true)).strCardStatusMessage);
+        }
+
+        [Fact]
+        public void ContactlessWriteThenReadBackTheRequestedBlock()
+        {
+            PrinterCommunicator comm = Connected(false);
+            Assert.Contains("Sucessfully verified.", comm.SetPin(Card(false)).strCardStatusMessage);
+            Assert.Contains("Write block completed Successfully", comm.WriteData(Card(false, 4, "HELLO CARD", "", 16)).strCardStatusMessage);
+            Assert.Contains("\tHELLO CARD", comm.ReadData(Card(false, 4, "", "", 16), 0).strCardStatusMessage);
+            Assert.Contains("Write block completed Successfully", comm.WriteRawData(Card(false, 5, "FFD6000510" + "52415720424C4F434B" + "00000000000000")).strCardStatusMessage);
+            Assert.Contains("\tRAW BLOCK", comm.ReadData(Card(false, 5, "", "", 16), 0).strCardStatusMessage);
+        }
+
+        [Fact]
+        public void ContactlessAtrIsShown()
+        {
+            Assert.Contains("\t3B 8F 80 01 80 4F", Connected(false).GetATR(Card(false)).strCardStatusMessage);
+        }
+
+        [Fact]
+        public void JobsWithoutAConnectedCardSaySo()
+        {
+            PrinterCommunicator comm = new PrinterCommunicator();
+            Assert.Contains("Card should be moved to the contact position", comm.WriteData(Card(true, 0, "X")).strCardStatusMessage);
+            Assert.Contains("Length should be more than zero", comm.ReadData(Card(false), 0).strCardStatusMessage);
+            SmartCardConnectStatus status = comm.Disconnect(Card(false));
+            Assert.True(status.bCardConnect);
+            Assert.Contains("Reader Could not be disconnected", status.strCardStatusMessage);
+            Assert.Contains("Printer is not connected", comm.FeedCard(new ZMotifDevMode(), Card(false), "").strCardStatusMessage);
+        }
+
+        [Fact]
+        public void FeedCardMovesTheCardToTheEncoderAndConnects()
+        {
+            PrinterCommunicator comm = new PrinterCommunicator { strPrintername = "06C214800123", strPrinterDrivername = "ZXP Series 9 USB Card Printer" };
+            CommError error = new CommError();
+            Assert.True(comm.Open(ref error), error.description);
+            Assert.True(comm.FeedCard(new ZMotifDevMode(), Card(false), "").bCardConnect);
+        }
+    }
+}
