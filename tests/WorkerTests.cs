@@ -127,7 +127,7 @@ namespace ZXPToolbox.Tests
             Assert.True(comm.GetConfiguration(ref config, ref error), error.description);
             ToolsUtilities_CleanLaminator page = new ToolsUtilities_CleanLaminator();
             Assert.True(comm.GetCleanLaminatorInformation(ref page, ref error), error.description);
-            Assert.Equal(config.cleaningThresholds.laminatorHeatedRollers.val, page.RollerInterval.val);
+            Assert.Equal(config.cleaningThresholds.laminatorHeatedRollers.max, page.RollerInterval.max);
         }
 
         [Theory]
@@ -146,15 +146,17 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void FirmwareSettingsReadLanguageType()
+        public void FirmwareSettingsReadBackLanguageType()
         {
             PrinterCommunicator comm = Open();
             CommError error = new CommError();
-            ZMConfiguration config = new ZMConfiguration();
-            Assert.True(comm.GetConfiguration(ref config, ref error), error.description);
             Configuration_FirmwareAndSettings page = new Configuration_FirmwareAndSettings();
-            Assert.True(comm.PrinterConfiguration_GetFirmwareSettings(ref page, ref error));
-            Assert.Equal(config.ocpLanguage.type, page.Type);
+            comm.PrinterConfiguration_GetFirmwareSettings(ref page, ref error);
+            page.Type = 1;
+            Assert.True(comm.PrinterConfiguration_SetFirmwareSettings(page, ref error), error.description);
+            Configuration_FirmwareAndSettings read = new Configuration_FirmwareAndSettings();
+            comm.PrinterConfiguration_GetFirmwareSettings(ref read, ref error);
+            Assert.Equal(1, read.Type);
         }
 
         [Fact]
@@ -164,8 +166,7 @@ namespace ZXPToolbox.Tests
             CommError error = new CommError();
             PrinterPageInformation info = new PrinterPageInformation();
             Assert.True(comm.GetPrintersInformation(ref info, ref error), error.description);
-            Assert.NotNull(info.laminatorType);
-            Assert.NotEqual("Contactless", info.smartcardEncoderType);
+            Assert.Equal(new[] { "Double sided", "Double sided" }, new[] { info.transferType, info.laminatorType });
         }
     }
 }

@@ -69,23 +69,23 @@ namespace ZXPToolbox
         }
 
         /// <summary>
-        /// Opens the communicator on the printer names App holds and reads the printer's
-        /// capabilities and driver settings for the pages.
+        /// Opens the communicator and the request worker (App.Worker) on the printer names App
+        /// holds and reads the printer's capabilities and driver settings for the pages.
         /// </summary>
         public bool OpenPrinter()
         {
             App app = (App)Application.Current;
             CommError error = new CommError();
             txtPrinter.Text = app.SelectedPrinterName;
+            if (App.Worker != null)
+                App.Worker.TerminateWorker();
+            PrinterCommunicationWorker.CreateThread(app.Communication.strPrintername, out App.Worker);
+            App.Worker.Open(ref error);
             if (!app.Communication.Open(ref error))
             {
                 MessageBox.Show(error.description, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
-            if (App.Worker != null)
-                App.Worker.TerminateWorker();
-            PrinterCommunicationWorker.CreateThread(app.Communication.strPrintername, out App.Worker);
-            App.Worker.Open(ref error);
             ZMMediaInfo mediaInfo = new ZMMediaInfo();
             app.Communication.GetCapabilities(0, ref viewModel_Page.m_Caps, ref mediaInfo, ref error);
             PrinterIDInfo printerInfo = new PrinterIDInfo();
@@ -113,7 +113,10 @@ namespace ZXPToolbox
                     page = new Views.PrinterConfiguration();
                     break;
                 case "Encoding Settings":
-                    page = new Views.PrintEncodeOption();
+                    // Printing and encoding: the media settings page, whose last tab holds the encoding page.
+                    Views.MediaSettings media = new Views.MediaSettings();
+                    media.ModelMedia.GetPrinterSettingsInformation();
+                    page = media;
                     break;
                 case "Calibrate":
                     Views.CalibrateAndOptimize calibrate = new Views.CalibrateAndOptimize();

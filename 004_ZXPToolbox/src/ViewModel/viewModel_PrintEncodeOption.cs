@@ -84,6 +84,7 @@ namespace ZXPToolbox.ViewModel
                 if (Page.MagneticEncoding.Track3Checked)
                     Page.MagneticEncoding.Track3 = track3;
                 OnPropertyChanged("MagneticEncoding");
+                new PrintingStatus(actionID, true) { Owner = Application.Current.MainWindow }.ShowDialog();
             }
             else
                 MessageBox.Show("Failed to read the magnetic stripe.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);

@@ -512,7 +512,7 @@ namespace ZXPToolbox.Views
                     ((TextBox)sender).Text = "0";
                 }
                 else
-                    SliderLaminatorSpeed.Value = checkvalue;
+                    SliderLaminatorSpeed.Value = checkvalue * 5;
             }
             else
             {

@@ -93,5 +93,15 @@ namespace ZXPToolbox.Views
             Page.ValidatePage = true; 
             
         }
+
+        /// <summary>
+        /// Gamma, saturation and the red, green and blue balance are set in this dialog.
+        /// </summary>
+        private void AdvancedColor_Click(object sender, RoutedEventArgs e)
+        {
+            AdvColorOptimization dialog = new AdvColorOptimization(Page);
+            dialog.Owner = Application.Current.MainWindow;
+            dialog.ShowDialog();
+        }
     }
 }

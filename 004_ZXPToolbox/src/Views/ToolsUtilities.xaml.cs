@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Management;
@@ -20,10 +19,6 @@ namespace ZXPToolbox.Views
         public ViewModel.viewModel_ToolsUtilities PageTools;
         string Printername;
         public Thread ThreadRefresh;
-        // The names MotorPage and DiagnosticPage compare, in the order of the ComboMotorCmd and
-        // ComboTransportFrom items (the motor number is the item index).
-        static readonly string[] MotorNames = { "film takeup", "film payout", "card feed", "head lift", "card x", "card y", "card z", "transfer roller", "smart card", "ribbon", "ribbon takeup" };
-        static readonly string[] TransportSources = { "hopper", "center", "atm", "cam" };
 
         public ToolsUtilities()
         {
@@ -49,7 +44,7 @@ namespace ZXPToolbox.Views
 
             switch (this.ComboMotorCmd.SelectedIndex)
             {
-                // mechanism, film, ribbon winding, ribbon take-up, ribbon unwinding, card transport
+                // film takeup, film payout, card feed, card x, card y, card z
                 case 0:
                 case 1:
                 case 3:
@@ -60,7 +55,7 @@ namespace ZXPToolbox.Views
                     for (int count = 100; count <= 1500; count += 100)
                         this.ComboSpeed.Items.Add(count.ToString());
                     break;
-                // contact, transfer roller, printhead
+                // smart card, transfer roller, head lift
                 case 2:
                 case 4:
                 case 5:
@@ -98,20 +93,20 @@ namespace ZXPToolbox.Views
 
             switch (this.ComboTransportFrom.SelectedIndex)
             {
-                case 0:     // card feeder
+                case 0:     // hopper
                     this.ComboTransportTo.Items.Add("center");
                     this.ComboTransportTo.Items.Add("contact");
                     this.ComboTransportTo.Items.Add("contactless");
                     break;
-                 case 1:     // card rej/out
+                 case 1:     // center
                     this.ComboTransportTo.Items.Add("reject");
                     this.ComboTransportTo.Items.Add("output");
                     this.ComboTransportTo.Items.Add("transfer");
                     break;
-                 case 2:     // center
+                 case 2:     // atm
                     this.ComboTransportTo.Items.Add("center");
                     break;
-                 case 3:     // measure all sensor distance
+                 case 3:     // cam
                     this.ComboTransportTo.Items.Add("x");
                     this.ComboTransportTo.Items.Add("y");
                     break;
@@ -337,7 +332,7 @@ namespace ZXPToolbox.Views
 
         private void TransportRun_Click(object sender, RoutedEventArgs e)
         {
-            DiagnosticPage dp = new DiagnosticPage(new DiagnoticsData() { Type = DiagnosticType.type_transport, From = TransportSources.ElementAtOrDefault(this.ComboTransportFrom.SelectedIndex), To = this.ComboTransportTo.Text, Printername = this.Printername });
+            DiagnosticPage dp = new DiagnosticPage(new DiagnoticsData() { Type = DiagnosticType.type_transport, From = this.ComboTransportFrom.Text, To = this.ComboTransportTo.Text, Printername = this.Printername });
             dp.Owner = Application.Current.MainWindow;
             dp.ShowDialog();
         }
@@ -351,10 +346,12 @@ namespace ZXPToolbox.Views
             DiagnoticsData data = new DiagnoticsData();
 
             data.Type = DiagnosticType.type_motor;
-            data.Command = MotorNames.ElementAtOrDefault(this.ComboMotorCmd.SelectedIndex);
-            data.Period = this.TextPeriod.Text;
-            data.Speed = Int32.Parse(this.ComboSpeed.Text);
-            data.RPM = this.TextRPM.Text;
+            data.Command = this.ComboMotorCmd.Text;
+            // MotorPage parses Period and RPM for every motor; only the PWM motor has them filled,
+            // and it has no speed.
+            data.Period = this.TextPeriod.IsEnabled ? this.TextPeriod.Text : "0";
+            data.Speed = this.ComboSpeed.IsEnabled ? Int32.Parse(this.ComboSpeed.Text) : 0;
+            data.RPM = this.TextRPM.IsEnabled ? this.TextRPM.Text : "0";
             // Index 0 is "forward" in the XAML.
             data.ForwardDirection = (this.ComboDirection.SelectedIndex == 0) ? true : false ;
             data.From = this.ComboTransportFrom.Text;

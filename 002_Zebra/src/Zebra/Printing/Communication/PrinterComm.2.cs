@@ -735,11 +735,12 @@ namespace Zebra.Printing.Communication
         Disengage ,
         Clutch ,
         Laminator,
-        // Names the toolbox pages use for the members above (same values); volume has no handler.
+        // Names the toolbox pages use for the members above (same values); the Tools page's four
+        // "other" groups are, in order, Initialize, Engage, Disengage and Clutch.
         Ribbon = Panel, type_panel = Panel, type_transport = Transport, type_motor = Motor,
         LAMINATOR = Laminator, LAMINATOR_SETTINGS_CONFIG = Laminator,
         mechanism_command = Initialize, film_command = Engage, card_transport_command = Disengage,
-        volume_command = Laminator + 1,
+        volume_command = Clutch,
     }
 
     public struct SmartCardConnectStatus
