@@ -97,6 +97,16 @@ namespace ZXPToolbox.Tests
             Assert.Contains("\tRAW BLOCK", comm.ReadData(Card(false, 5, "", "", 16), 0).strCardStatusMessage);
         }
 
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ConnectedCardIsDisconnected(bool contact)
+        {
+            SmartCardConnectStatus status = Connected(contact).Disconnect(Card(contact));
+            Assert.False(status.bCardConnect);
+            Assert.Contains("Smart card is successfully disconnected", status.strCardStatusMessage);
+        }
+
         [Fact]
         public void ContactlessAtrIsShown()
         {
