@@ -126,12 +126,13 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void FeedCardMovesTheCardToTheEncoderAndConnects()
+        public void FeedCardConnectsAndEjectCardDisconnects()
         {
             PrinterCommunicator comm = new PrinterCommunicator { strPrintername = "06C214800123", strPrinterDrivername = "ZXP Series 9 USB Card Printer" };
             CommError error = new CommError();
             Assert.True(comm.Open(ref error), error.description);
             Assert.True(comm.FeedCard(new ZMotifDevMode(), Card(false), "").bCardConnect);
+            Assert.False(comm.EjectCard(Card(false)).bCardConnect);
         }
     }
 }
