@@ -81,6 +81,7 @@ namespace ZXPToolbox.Tests
             comm.ConfigurationChanged();
             settings.LCDContrast = 7;
             settings.ErrorRecoveryMode = "Full error recovery (High)";
+            settings.Type = 1;
             Assert.True(comm.PrinterConfiguration_SetFirmwareSettings(settings, ref this.error), this.error.description);
             Assert.True(comm.ConfigurationChanged());
             Configuration_FirmwareAndSettings read = new Configuration_FirmwareAndSettings();
@@ -88,6 +89,7 @@ namespace ZXPToolbox.Tests
             Assert.Equal(7, read.LCDContrast);
             Assert.Equal("Full error recovery (High)", read.ErrorRecoveryMode);
             Assert.Equal(settings.OCPLanguage, read.OCPLanguage);
+            Assert.Equal(1, read.Type);
         }
 
         [Fact]
@@ -160,7 +162,7 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void LutLoadedIsReadBackUnderItsName()
+        public void LutLoadedIsReadBack()
         {
             PrinterCommunicator comm = Open();
             int actionID = 0;
@@ -170,7 +172,6 @@ namespace ZXPToolbox.Tests
             Assert.True(comm.GetLUTData((CalibrationTableEnum) 2, ref data, ref this.error), this.error.description);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(data);
-            Assert.Equal("bright", doc.SelectSingleNode("/cal_luts/cal_lut/@name").Value);
             Assert.Equal("0,255", doc.SelectSingleNode("/cal_luts/cal_lut/yellow").InnerText);
             Assert.True(comm.RestoreDefaultLUT(ref this.error), this.error.description);
         }

@@ -63,6 +63,16 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void WorkerFillsMediaPageCardListFromThePrinter()
+        {
+            PrinterSettingsPage page = new PrinterSettingsPage() { Card = new PrinterSettings_Card() };
+            page.Card.Cards = new System.Collections.ObjectModel.ObservableCollection<CustomCardInfo>();
+            Send(CommRequestType.PREF_MF_REQUEST_CURRENT_SETTINGS, page);
+            Assert.Equal(Open().GetCardDetails().cards.Count, page.Card.Cards.Count);
+            Assert.NotEmpty(page.Card.Cards);
+        }
+
+        [Fact]
         public void WorkerCardSettingsRoundTripInResponseData()
         {
             ZMConfiguration config = new ZMConfiguration();
@@ -90,7 +100,6 @@ namespace ZXPToolbox.Tests
             CommError error = new CommError();
             Assert.True(Open().GetPrinterStatus(ref status, ref error), error.description);
             Assert.Equal(ZMPrinterStatus.ready, status.status);
-            Assert.Equal(ZMPrinterStatus.ZMPrinterStatusOK, status.status);
         }
 
         [Fact]
@@ -143,20 +152,6 @@ namespace ZXPToolbox.Tests
             Assert.True(comm.PrinterConfiguration_SetWirelessNetwork(network, ref error), error.description);
             Assert.True(comm.PrinterConfiguration_GetWirelessNetwork(ref network, ref error), error.description);
             Assert.Equal(security, network.Security);
-        }
-
-        [Fact]
-        public void FirmwareSettingsReadBackLanguageType()
-        {
-            PrinterCommunicator comm = Open();
-            CommError error = new CommError();
-            Configuration_FirmwareAndSettings page = new Configuration_FirmwareAndSettings();
-            comm.PrinterConfiguration_GetFirmwareSettings(ref page, ref error);
-            page.Type = 1;
-            Assert.True(comm.PrinterConfiguration_SetFirmwareSettings(page, ref error), error.description);
-            Configuration_FirmwareAndSettings read = new Configuration_FirmwareAndSettings();
-            comm.PrinterConfiguration_GetFirmwareSettings(ref read, ref error);
-            Assert.Equal(1, read.Type);
         }
 
         [Fact]

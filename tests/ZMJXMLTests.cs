@@ -128,7 +128,7 @@ namespace ZXPToolbox.Tests
         [Fact]
         public void MediaParse()
         {
-            string xml = "<media><cards><card><information><type>3</type><zebra_part_number>104523-111</zebra_part_number>"
+            string xml = "<media><cards><card><information><type>3</type><zebra_part_number>CARD-3</zebra_part_number>"
                 + "<description>PVC 30 mil</description><thickness>30</thickness><mag_stripe>yes</mag_stripe>"
                 + "<contact_encode>no</contact_encode><contactless_encode>yes</contactless_encode><coercivity>low</coercivity></information>"
                 + "<transfer_temps><top_single>175</top_single></transfer_temps><transfer_speeds><input_single>1.5</input_single></transfer_speeds>"
@@ -142,7 +142,7 @@ namespace ZXPToolbox.Tests
             Assert.Equal(new[] { "PVC 30 mil", "Composite" }, media.cards.Select(c => c.description));
             CustomCardInfo card = media.cards[0];
             Assert.Equal(3, card.type);
-            Assert.Equal("104523-111", card.partNumber);
+            Assert.Equal("CARD-3", card.partNumber);
             Assert.Equal(30f, card.thickness);
             Assert.True(card.magStripe && card.contactlessEncode && !card.contactEncode);
             Assert.Equal(175, card.transferTemp.topSingle.val);

@@ -67,7 +67,7 @@ namespace SmartCardOps
         [DllImport("winscard.dll")]
         private static extern int SCardControl(IntPtr hCard, uint dwControlCode, byte[] lpInBuffer, int nInBufferSize, [In, Out] byte[] lpOutBuffer, int nOutBufferSize, ref int lpBytesReturned);
 
-        [DllImport("winscard.dll", EntryPoint = "SCardListReadersW")]
+        [DllImport("winscard.dll", EntryPoint = "SCardListReadersW", CharSet = CharSet.Unicode)]
         private static extern int SCardListReaders(IntPtr hContext, string mszGroups, [In, Out] byte[] mszReaders, ref int pcchReaders);
 
         public static int SCardControlEx(IntPtr hCard, uint dwControlCode, ref byte[] inBuffer, int inBufferSize, ref byte[] outBuffer, int outBufferSize, ref int bytesReturned)

@@ -674,7 +674,8 @@ namespace SmartCardOps
 
             // The answer to power-up is received into a 262-byte buffer. On return, receiveLength
             // holds the actual count, and that count decides how many ATR bytes are formatted.
-            rv = WinSCard.SCardTransmitEx(_hCard, ref pioSendRequest, sendBuffer, sendLength, ref pioSendRequest, receiveBuffer, ref receiveLength);
+            int rv2 = WinSCard.SCardTransmitEx(_hCard, ref pioSendRequest, sendBuffer, sendLength, ref pioSendRequest, receiveBuffer, ref receiveLength);
+            if (rv == 0) rv = rv2;
             if (rv == 0)
             {
                 for (int j = 0; j < receiveLength; j++)

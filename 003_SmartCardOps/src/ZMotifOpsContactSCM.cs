@@ -1079,7 +1079,7 @@ namespace SmartCardOps
 
         /// <summary>
         /// Checks only that the card connects, reports a known type and accepts the PIN. No memory
-        /// is read or written. Returns the last library code.
+        /// is read or written. Returns the last library code, or -1 on an unknown card or an error.
         /// </summary>
         public int ContactCalibrationTest(string readerName, byte[] key, out string errMsg)
         {
@@ -1599,7 +1599,6 @@ namespace SmartCardOps
             }
             catch (Exception ex)
             {
-                // A parse failure happens before any card call.
                 errMsg = ex.Message;
                 rc = -1;
             }

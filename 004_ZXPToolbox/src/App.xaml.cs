@@ -141,12 +141,18 @@ namespace ZXPToolbox
         /// </summary>
         public static void SendRequest(CommRequest request)
         {
+            // No printer has been opened yet (printer selection): there is no worker to ask.
+            if (Worker == null)
+                return;
             completionCallBack callBack = request.callBackFunction;
             request.callBackFunction = delegate (ref CommRequest done)
             {
                 CommRequest result = done;
                 Current.Dispatcher.Invoke(new Action(() => callBack(ref result)));
             };
+            // The worker's native calls address the open printer's driver queue.
+            if (request.strPrintername == null)
+                request.strPrintername = _Communication.strPrinterDrivername;
             Worker.SendRequest(ref request);
         }
         public int UpdateProgress

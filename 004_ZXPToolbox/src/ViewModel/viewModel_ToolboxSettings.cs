@@ -104,8 +104,8 @@ namespace ZXPToolbox.ViewModel
                 OnPropertyChanged("SelectedUser");
                 _SecurityRole.User = _SelectedUser;
                 OnPropertyChanged("SecurityRole");
-                Fill_AvailAndRestrictedfeatures();
                 ((MainWindow)Application.Current.MainWindow).SelUser = _SelectedUser;
+                Fill_AvailAndRestrictedfeatures();
 
             }
         }

@@ -332,7 +332,6 @@ namespace Zebra.Printing.Communication
 
     }
 
-    //Struct for describing an error
     public enum CommErrorCodes
     {
         // Failure is told by a false return and a non-empty description; all three names mean no error.
@@ -341,6 +340,7 @@ namespace Zebra.Printing.Communication
         COMM_ERROR_NONE = COMM_OK
     }
 
+    //Struct for describing an error
     public struct CommError
     {
         public CommErrorCodes errorCode;

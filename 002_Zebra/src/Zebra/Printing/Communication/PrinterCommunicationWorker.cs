@@ -65,7 +65,11 @@ namespace Zebra.Printing.Communication
                     printerCommunicator.SetNewKey((PrinterKeys)request.requestData, ref error);
                     break;
                 case CommRequestType.GetPrinterSettingInformation:
-                    // The settings page fills its sections from the devmode itself.
+                    // The settings page fills its sections from the devmode itself; the card list comes from the printer's media.
+                    PrinterSettingsPage settings = (PrinterSettingsPage)request.requestData;
+                    if (printerCommunicator.GetCardDetails().cards != null)
+                        foreach (CustomCardInfo card in printerCommunicator.GetCardDetails().cards)
+                            settings.Card.Cards.Add(card);
                     break;
                 case CommRequestType.SaveCardXML:
                     printerCommunicator.SetConfiguration((ZMConfiguration)request.requestData, false, ConfigXMLWriter.ConfigType.SC_card, ref error);
