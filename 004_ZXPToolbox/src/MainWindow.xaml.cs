@@ -105,7 +105,11 @@ namespace ZXPToolbox
             {
                 case "Dashboard":
                     if (pageDashboard == null)
+                    {
                         pageDashboard = new Views.Dashboard();
+                        // The driver settings read at open are kept in the printer's shared XML file.
+                        pageDashboard.objDashboard.SavePrinterSettings();
+                    }
                     pageDashboard.objDashboard.RefreshDashboard();
                     page = pageDashboard;
                     break;

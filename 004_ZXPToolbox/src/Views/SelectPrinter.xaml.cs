@@ -33,7 +33,7 @@ namespace ZXPToolbox.Views
             ListViewSorter.SetSortBindingMember(myGridView.Columns[1], new Binding("serialNumber"));
             ListViewSorter.SetSortBindingMember(myGridView.Columns[2], new Binding("details"));
             ListViewSorter.SetSortBindingMember(myGridView.Columns[3], new Binding("strStatus"));
-            ListViewSorter.SetCustomSorter(myListView, new ItemClassSorter());
+            ListViewSorter.SetCustomSorter(myListView, new ItemClassSorter1());
         }
 
         private void myListView_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
