@@ -52,15 +52,7 @@ private void BlackSave_Completed(ref CommRequest Request)
         viewModel_Page.devmode.backMono.contrast = (sbyte)_BlackOptimization.BContrast;
         viewModel_Page.devmode.backMono.kPreHeat = (sbyte)_BlackOptimization.BPreheat;
 
-        bool bSaved;
-        if ((Application.Current as App).Standalone == true)
-            bSaved = this.SavePrinterSetting(viewModel_Page.devmode);
-        else
-            bSaved = new DevModeParser().SaveDevmodeXML(strConfigpath + (Application.Current as App).SelectedPrinterName + ".xml", ref viewModel_Page.devmode);
-        if (bSaved)
-            MessageBox.Show("Settings saved successfully", "ZXPToolbox", MessageBoxButton.OK, MessageBoxImage.Information);
-        else
-            MessageBox.Show("Failed to save settings", "ZXPToolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+        SaveDevmode("Black optimization settings");
     }
     else
         MessageBox.Show(Error.description, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);

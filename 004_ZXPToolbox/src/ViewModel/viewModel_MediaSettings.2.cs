@@ -123,23 +123,6 @@ namespace ZXPToolbox.ViewModel
             back = ( bothSides || _SwapFrontBack ) ? full : Print_Type.PRINT_TYPE_NONE;
         }
 
-        /// <summary>
-        /// Writes devmode to the driver when standalone, else to the printer's XML file, and
-        /// reports the result.
-        /// </summary>
-        private void SaveDevmode( string strWhat )
-        {
-            bool bSaved;
-            if ( ( Application.Current as App ).Standalone )
-                bSaved = SavePrinterSetting( devmode );
-            else
-                bSaved = new DevModeParser().SaveDevmodeXML( strConfigpath + ( Application.Current as App ).SelectedPrinterName + ".xml", ref devmode );
-            if ( bSaved )
-                MessageBox.Show( strWhat + " have been saved successfully", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information );
-            else
-                MessageBox.Show( "Failed to save " + strWhat, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error );
-        }
-
         private void PrintOptionsApply_Click( object Parameter )
         {
             devmode.dm.dmOrientation = ( short )( _Landscape ? 2 : 1 );

@@ -82,6 +82,23 @@ namespace ZXPToolbox.ViewModel
         }
 
         /// <summary>
+        /// Writes devmode to the driver when standalone, else to the printer's XML file, and
+        /// reports the result.
+        /// </summary>
+        protected void SaveDevmode(string strWhat)
+        {
+            bool bSaved;
+            if ((Application.Current as App).Standalone)
+                bSaved = SavePrinterSetting(devmode);
+            else
+                bSaved = new DevModeParser().SaveDevmodeXML(strConfigpath + (Application.Current as App).SelectedPrinterName + ".xml", ref devmode);
+            if (bSaved)
+                MessageBox.Show(strWhat + " have been saved successfully", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
+            else
+                MessageBox.Show("Failed to save " + strWhat, "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>
         /// Writes the devmode to the driver as the user's default settings of the selected printer.
         /// </summary>
         public bool SavePrinterSetting(ZMotifDevMode dm)

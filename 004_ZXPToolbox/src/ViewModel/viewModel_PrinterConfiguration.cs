@@ -182,10 +182,7 @@ namespace ZXPToolbox.ViewModel
             devmode.createEachDay = Page.JobLog.createLogEachDay;
             devmode.logFileName = Page.JobLog.LogFileName;
             devmode.separatorChar = Page.JobLog.Seperator;
-            if (((App)Application.Current).Standalone)
-                ShowResult(SavePrinterSetting(devmode), "Job log settings");
-            else
-                ShowResult(new DevModeParser().SaveDevmodeXML(strConfigpath + ((App)Application.Current).SelectedPrinterName + ".xml", ref devmode), "Job log settings");
+            SaveDevmode("Job log settings");
         }
 
         public ICommand cmdWiredApply
