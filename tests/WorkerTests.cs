@@ -53,16 +53,6 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void WorkerJobStatusEndsPrintStatusWait()
-        {
-            int actionID = 0;
-            CommError error = new CommError();
-            Assert.True(Open().TestPrint(ref actionID, ref error), error.description);
-            CommRequest done = Send(CommRequestType.GetJobStatus, actionID);
-            Assert.Equal(JobStatusEnum.eDone, ((JobStatus)done.requestData).printingStatus);
-        }
-
-        [Fact]
         public void WorkerFillsMediaPageCardListFromThePrinter()
         {
             PrinterSettingsPage page = new PrinterSettingsPage() { Card = new PrinterSettings_Card() };

@@ -229,14 +229,14 @@ namespace ZXPToolbox.Tests
         public void DevModeKeepsNupSecurityIdKPanelAreasIntensityAndMagFlags()
         {
             ZMotifDevMode dm = NewDevMode();
-            dm.dm.dmNup = 5;                                                    // A
-            dm.frontUv.securityID.location = 3;                                 // B
+            dm.dm.dmNup = 5;
+            dm.frontUv.securityID.location = 3;
             dm.frontUv.securityID.textType = 2;
             dm.frontUv.securityID.invertText = 1;
-            dm.frontK.areaCnt = 2;                                              // C
+            dm.frontK.areaCnt = 2;
             dm.frontK.Area1.left = 1.5f;
-            dm.frontK.nearBlackLevel = new RGBQUAD { rgbRed = 200, rgbGreen = 100, rgbBlue = 5 };   // D
-            dm.magData.einReadBack = dm.magData.overrideMag = true;             // H
+            dm.frontK.nearBlackLevel = new RGBQUAD { rgbRed = 200, rgbGreen = 100, rgbBlue = 5 };
+            dm.magData.einReadBack = dm.magData.overrideMag = true;
 
             ZMotifDevMode back = RoundTrip(dm);
 
@@ -249,7 +249,7 @@ namespace ZXPToolbox.Tests
             Assert.True(back.magData.einReadBack && back.magData.overrideMag);
         }
 
-        [Theory]                                                                // E
+        [Theory]
         [InlineData(Print_Type.PRINT_TYPE_YMCK_O)]
         [InlineData(Print_Type.PRINT_TYPE_GRAY)]
         [InlineData(Print_Type.PRINT_TYPE_YMCK | Print_Type.PRINT_TYPE_GRAY | Print_Type.PRINT_TYPE_OVERLAY | Print_Type.PRINT_TYPE_HELPER)]
@@ -260,7 +260,7 @@ namespace ZXPToolbox.Tests
             Assert.Equal(color, RoundTrip(dm).frontColor);
         }
 
-        [Theory]                                                                // F
+        [Theory]
         [InlineData("monochrome", Print_Type.PRINT_TYPE_MONO_K)]
         [InlineData("YMCKH", Print_Type.PRINT_TYPE_YMCK_H)]
         public void DevModeColorTextReads(string text, Print_Type expected)
@@ -271,7 +271,7 @@ namespace ZXPToolbox.Tests
             Assert.Equal(expected, dm.frontColor);
         }
 
-        [Theory]                                                                // G
+        [Theory]
         [InlineData(MagEncodingTypeEnum.ISO)]
         [InlineData(MagEncodingTypeEnum.AAMVA)]
         [InlineData(MagEncodingTypeEnum.JIS)]
@@ -288,15 +288,15 @@ namespace ZXPToolbox.Tests
         public void ConfigCardContactlessFlagRoundTripsAndLcdContrastIsWrittenOnce()
         {
             ZMConfiguration config = new ZMConfiguration();
-            config.custom1 = new CustomCardInfo { type = 0, description = "custom", contactlessEncode = true };   // J
-            config.lcdContrast = MM(4);                                                                          // K
+            config.custom1 = new CustomCardInfo { type = 0, description = "custom", contactlessEncode = true };
+            config.lcdContrast = MM(4);
             string xml = Compose(config, ConfigType.SC_card | ConfigType.SC_lcd_contrast);
 
             Assert.True(Parse(xml).custom1.contactlessEncode);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(xml, "<lcd_contrast"));
         }
 
-        [Theory]                                                                // M
+        [Theory]
         [InlineData("UcYMCK", RibbonName.RIBBON_NAME_UCYMCK)]
         [InlineData("Black Wax", RibbonName.RIBBON_NAME_BLACK_WAX)]
         [InlineData("Overlay", RibbonName.RIBBON_NAME_OVERLAY)]
@@ -308,7 +308,7 @@ namespace ZXPToolbox.Tests
                 + "</description></ribbon></media_info></configuration>").ribbon.ribbonName);
         }
 
-        [Theory]                                                                // N
+        [Theory]
         [InlineData("wep", WirelessSecurityTypeEnum.WEP104)]
         [InlineData("wpa-psk", WirelessSecurityTypeEnum.WPA)]
         [InlineData("none", WirelessSecurityTypeEnum.Open)]

@@ -30,45 +30,18 @@ namespace Zebra.Printing.Communication
                     printerCommunicator.GetLaminatorInformation(ref dashboard.LaminatorInformation, ref error);
                     request.requestData = dashboard;
                     break;
-                case CommRequestType.GetJobStatus:
-                    // requestData carries the action ID of the job in, its JobStatus back.
-                    JobStatus jobStatus = new JobStatus();
-                    printerCommunicator.GetJobStatus((int)request.requestData, ref jobStatus, ref error);
-                    request.requestData = jobStatus;
-                    break;
-                case CommRequestType.GetPrinterList:
-                    List<PrinterDiscoveryInformation> printers = new List<PrinterDiscoveryInformation>();
-                    printerCommunicator.GetPrinterList(ref printers, ref error);
-                    request.requestData = printers;
-                    break;
-                case CommRequestType.GetPrinterSettings:
-                    CalOptimize_Calibrate calibrate = (CalOptimize_Calibrate)request.requestData;
-                    printerCommunicator.GetCalibrateSettings(ref calibrate, ref error);
-                    break;
                 case CommRequestType.SetColorAdjustments:
                     printerCommunicator.SetColorAdjustments((CalOptimize_ColorAdjustments)request.requestData, ref error);
                     break;
                 case CommRequestType.SetBlackIntensity:
                     printerCommunicator.SetBlackOptimizationIntensity((CalOptimize_BlackOptimization)request.requestData, ref error);
                     break;
-                case CommRequestType.GetAdvancedSettings:
-                    AdvancedSettingsPage advanced = (AdvancedSettingsPage)request.requestData;
-                    printerCommunicator.AdvancedSettings_GetPowerAdjustments(ref advanced.PowerAdjustments, ref error);
-                    printerCommunicator.AdvancedSettings_GetMechanicalAdjustments(ref advanced.MechanicalAdjustments, ref error);
-                    printerCommunicator.AdvancedSettings_GetLaminatorAdjustments(ref advanced.LaminatorAdjustments, ref error);
-                    break;
-                case CommRequestType.GetToolSettings:
-                    ToolSettings_PrinterSecurity security = (ToolSettings_PrinterSecurity)request.requestData;
-                    printerCommunicator.AdvancedSettings_GetPrinterSecurity(ref security, ref error);
-                    break;
-                case CommRequestType.SetPassKey:
-                    printerCommunicator.SetNewKey((PrinterKeys)request.requestData, ref error);
-                    break;
                 case CommRequestType.GetPrinterSettingInformation:
                     // The settings page fills its sections from the devmode itself; the card list comes from the printer's media.
                     PrinterSettingsPage settings = (PrinterSettingsPage)request.requestData;
-                    if (printerCommunicator.GetCardDetails().cards != null)
-                        foreach (CustomCardInfo card in printerCommunicator.GetCardDetails().cards)
+                    List<CustomCardInfo> cards = printerCommunicator.GetCardDetails().cards;
+                    if (cards != null)
+                        foreach (CustomCardInfo card in cards)
                             settings.Card.Cards.Add(card);
                     break;
                 case CommRequestType.SaveCardXML:
