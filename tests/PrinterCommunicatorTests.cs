@@ -199,6 +199,21 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void MechanicalAdjustmentsSetAndReadBack()
+        {
+            PrinterCommunicator comm = Open();
+            AdvancedSettings_MechanicalAdjustments mech = new AdvancedSettings_MechanicalAdjustments();
+            Assert.True(comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error), this.error.description);
+            mech.cardMagXOffset = 5;
+            mech.CardCenterXOffset = -12;
+            mech.CardCenterYOffset = 9;
+            Assert.True(comm.SetMechanicalAdjustments(mech, ref this.error), this.error.description);
+            AdvancedSettings_MechanicalAdjustments read = new AdvancedSettings_MechanicalAdjustments();
+            Assert.True(Open().AdvancedSettings_GetMechanicalAdjustments(ref read, ref this.error), this.error.description);
+            Assert.Equal(new[] { 5, -12, 9 }, new[] { read.cardMagXOffset, read.CardCenterXOffset, read.CardCenterYOffset });
+        }
+
+        [Fact]
         public void DiagnosticCommandsReachTheDriver()
         {
             PrinterCommunicator comm = Open();
