@@ -16,6 +16,10 @@ namespace ZXPToolbox
     public partial class MainWindow : Window
     {
         public ObservableCollection<_SecurityRoleStruct> SecurityRoles = new ObservableCollection<_SecurityRoleStruct>();
+        /// <summary>
+        /// The role of SelUser; the pages disable a feature whose page flag is false.
+        /// </summary>
+        public static _SecurityRoleStruct UserRole;
         private string _SelUser;
         private Views.Dashboard pageDashboard;
 
@@ -26,11 +30,13 @@ namespace ZXPToolbox
             app.AdminUser = new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator);
             // A local account's domain name is the machine name.
             app._DomainUser = Environment.UserDomainName != Environment.MachineName;
+            viewModel_ToolboxSettings.ReadSecurityRoles(SecurityRoles);
             SelUser = app._DomainUser ? Environment.UserDomainName + @"\" + Environment.UserName : Environment.UserName;
         }
 
         /// <summary>
-        /// The user whose roles the Security page edits; a user new to the list gets a role entry.
+        /// The user whose roles the Security page edits; a user new to the list gets a role entry
+        /// with every feature available.
         /// </summary>
         public string SelUser
         {
@@ -41,10 +47,15 @@ namespace ZXPToolbox
                 foreach (_SecurityRoleStruct role in SecurityRoles)
                 {
                     if (role.UserName == value)
+                    {
+                        UserRole = role;
                         return;
+                    }
                 }
                 _SecurityRoleStruct newRole = new _SecurityRoleStruct();
                 newRole.UserName = value;
+                newRole.page1 = newRole.page2 = newRole.page3 = newRole.page4 = newRole.page5 = newRole.page6 = newRole.page7 = true;
+                UserRole = newRole;
                 SecurityRoles.Add(newRole);
             }
         }

@@ -447,6 +447,27 @@ namespace ZXPToolbox.ViewModel
                 _SecurityRole.User = System.Environment.UserName;
                 _SelectedUser = _SecurityRole.User;
             }
+            ReadSecurityRoles(SecurityRoles);
+            Fill_AvailAndRestrictedfeatures();
+
+            string pass = "";
+            pass = Settings.Default.ToolboxPassword;
+
+            if (pass == null || pass.Length==0)
+            {
+                _EnablePassword = false;
+            }
+            else
+            {
+                _EnablePassword = true;
+            }
+        }
+
+        /// <summary>
+        /// Reads Config\security.txt into the roles; MainWindow reads them at start.
+        /// </summary>
+        public static void ReadSecurityRoles(ObservableCollection<_SecurityRoleStruct> SecurityRoles)
+        {
             string filetoread = Environment.GetEnvironmentVariable("ALLUSERSPROFILE")
                     + @"\ZXP Series 9\Config\security.txt";
 
@@ -497,20 +518,6 @@ namespace ZXPToolbox.ViewModel
             }
             catch (Exception ex)
             {
-            }
-
-            Fill_AvailAndRestrictedfeatures();
-
-            string pass = "";
-            pass = Settings.Default.ToolboxPassword;
-
-            if (pass == null || pass.Length==0)
-            {
-                _EnablePassword = false;
-            }
-            else
-            {
-                _EnablePassword = true;
             }
         }
 

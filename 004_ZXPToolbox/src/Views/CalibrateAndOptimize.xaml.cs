@@ -17,6 +17,9 @@ namespace ZXPToolbox.Views
             InitializeComponent();
             Page = new viewModel_CalibrateAndOptimize();
             this.DataContext = Page; 
+            // Features restricted for the user on the Security page are disabled.
+            dockLUT.IsEnabled = stackLUT.IsEnabled = MainWindow.UserRole.page3;
+            SerialNo.IsEnabled = Resistance.IsEnabled = MainWindow.UserRole.page4;
         }
 
  

@@ -19,6 +19,9 @@ namespace ZXPToolbox.Views {
             InitializeComponent();
             ModelEncode = new ZXPToolbox.ViewModel.viewModel_PrintEncodeOption();
             this.DataContext = ModelEncode;
+            // Features restricted for the user on the Security page are disabled.
+            btnMagRead.IsEnabled = MainWindow.UserRole.page5;
+            btnMagEncode.IsEnabled = MainWindow.UserRole.page6;
         }
 
         /// <summary>

@@ -26,6 +26,10 @@ namespace ZXPToolbox.Views
             InitializeComponent();
             ModelConfiguration = new viewModel_PrinterConfiguration();
             this.DataContext = ModelConfiguration;
+            // Features restricted for the user on the Security page are disabled.
+            stackJobLog.IsEnabled = MainWindow.UserRole.page1;
+            stackFirmwareAndSettings.IsEnabled = MainWindow.UserRole.page2;
+            stackWirelessNetwork.IsEnabled = MainWindow.UserRole.page7;
             AddSortBinding();
         }
 
