@@ -59,12 +59,11 @@ namespace ZXPToolbox
         {
             new Views.SpalshScreen() { Owner = this }.Show();
             App app = (App)Application.Current;
-            if (app.SelectedPrinterName == null || app.SelectedPrinterName.Length == 0)
+            if (app.SelectedPrinterName == null || app.SelectedPrinterName.Length == 0 || !OpenPrinter())
             {
                 frmPage.Navigate(new Views.SelectPrinter());
                 return;
             }
-            OpenPrinter();
             ShowPage("Dashboard");
         }
 

@@ -263,14 +263,15 @@ namespace ZXPToolbox.ViewModel
 
         /// <summary>
         /// Points the communicator at the printer picked in the list, as Main does for a command
-        /// line, and opens it.
+        /// line, opens it and shows its Dashboard.
         /// </summary>
         public void PrinterSelectionChanged()
         {
             App app = (App)Application.Current;
             app.Communication.strPrintername = (app.SelectedIPAddress.Length == 0) ? app.SelectedSerialNumber : app.SelectedIPAddress;
             app.Communication.strPrinterDrivername = app.SelectedPrinterName;
-            ((MainWindow)app.MainWindow).OpenPrinter();
+            if (((MainWindow)app.MainWindow).OpenPrinter())
+                ((MainWindow)app.MainWindow).ShowPage("Dashboard");
         }
         #endregion
 
