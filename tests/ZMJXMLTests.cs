@@ -45,12 +45,14 @@ namespace ZXPToolbox.Tests
             return dm;
         }
 
-        // Saves to a file and loads it back the way the toolbox's profile load does.
+        // Saves into a fresh Config folder, created as the toolbox creates it, and loads the file back the way
+        // the toolbox reads a printer's settings file at open.
         static ZMotifDevMode RoundTrip(ZMotifDevMode devmode)
         {
-            string path = Path.GetTempFileName();
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             try
             {
+                string path = Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "Config")).FullName, "ZXP Series 9 USB Card Printer.xml");
                 Assert.True(new DevModeParser().SaveDevmodeXML(path, ref devmode));
                 string content = File.ReadAllText(path);
                 ZMotifDevMode loaded = new ZMotifDevMode();
@@ -59,7 +61,7 @@ namespace ZXPToolbox.Tests
             }
             finally
             {
-                File.Delete(path);
+                Directory.Delete(dir, true);
             }
         }
 

@@ -26,8 +26,9 @@ namespace ZXPToolbox.ViewModel
         public static ZMCaps m_Caps;
 
         public string DialogTitle;
-        public string strConfigpath = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\Config\\";
-        public string strLUTPath = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\LUTs\\";
+        // Every page's view model derives from this one, so the folders the pages save into exist before any save.
+        public string strConfigpath = Directory.CreateDirectory(Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\Config").FullName + "\\";
+        public string strLUTPath = Directory.CreateDirectory(Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\LUTs").FullName + "\\";
 
         [StructLayout(LayoutKind.Sequential)]
         public struct PRINTER_DEFAULTS
