@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using Zebra.Printing.Communication;
@@ -103,6 +104,8 @@ namespace ZXPToolbox.ViewModel
             Page.JobLog.createLogEachDay = devmode.createEachDay;
             Page.JobLog.LogFileName = devmode.logFileName;
             Page.JobLog.Seperator = devmode.separatorChar;
+            // Static text is the %T field of the log format, as the job-log writer reads it.
+            Page.JobLog.StaticText = ("" + devmode.logFormat).Contains("%T");
             OnPropertyChanged("FirmwareAndSettings");
             OnPropertyChanged("JobLog");
             OnPropertyChanged("WiredNetwork");
@@ -182,6 +185,9 @@ namespace ZXPToolbox.ViewModel
             devmode.createEachDay = Page.JobLog.createLogEachDay;
             devmode.logFileName = Page.JobLog.LogFileName;
             devmode.separatorChar = Page.JobLog.Seperator;
+            // Adds an empty %T field, or drops the %T field up to and with its separator.
+            if (Page.JobLog.StaticText != ("" + devmode.logFormat).Contains("%T"))
+                devmode.logFormat = Page.JobLog.StaticText ? "%T" + devmode.separatorChar + devmode.logFormat : Regex.Replace(devmode.logFormat, "%T.*?(" + Regex.Escape(devmode.separatorChar) + "|$)", "");
             SaveDevmode("Job log settings");
         }
 

@@ -1810,6 +1810,7 @@ namespace Zebra.Printing.Communication
           int num = length + 16;
           configXML = end.Substring(0, num);
           this.device.SetConfiguration(configXML);
+          this.ReadPrinterConfig();
           flag1 = true;
         }
       }
