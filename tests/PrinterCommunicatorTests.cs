@@ -109,20 +109,28 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void WirelessNetworkRoundTrip()
+        public void WirelessConnectToAScannedAccessPoint()
         {
+            // As the wireless page does it: scan, parse in two passes, connect to the scanned "lab".
             PrinterCommunicator comm = Open();
-            WirelessParams wireless = new WirelessParams();
-            Assert.True(comm.GetWirelessParams(ref wireless, ref this.error), this.error.description);
-            wireless.ssid = "lab";
-            wireless.channel = 11;
-            wireless.wirelessSecurity = WirelessSecurityTypeEnum.WPA;
-            wireless.wirelessCrypto = WirelessCryptoTypeEnum.TKIP;
-            Assert.True(comm.SetWirelessParams(wireless, ref this.error), this.error.description);
-            comm.ReadPrinterConfig();
+            string aps = "", log = "";
+            WirelessAccessPoint scanned = new WirelessAccessPoint();
+            Assert.True(comm.ScanAPs(ref aps, ref this.error), this.error.description);
+            new ConfigXMLParser().ParseWirelessAP(ref scanned, ref aps, ref log);
+            scanned.pAP = new WAccessPoint[scanned.nAccessPoint];
+            new ConfigXMLParser().ParseWirelessAP(ref scanned, ref aps, ref log);
+            WAccessPoint ap = scanned.pAP.Last();
             Configuration_WirelessNetwork page = new Configuration_WirelessNetwork();
             Assert.True(comm.PrinterConfiguration_GetWirelessNetwork(ref page, ref this.error), this.error.description);
-            Assert.Equal(new object[] { "lab", 11, "wpa-psk", "tkip", WirelessIP }, new object[] { page.SSID, page.Channel, page.Security, page.Encryption, page.IPAddress });
+            page.SSID = ap.SSID;
+            page.BSSID = ap.BSSID;
+            page.Channel = ap.nChannel;
+            page.Security = ap.uSecurity;
+            page.Encryption = ap.uEncryption;
+            Assert.True(comm.PrinterConfiguration_SetWirelessNetwork(page, ref this.error), this.error.description);
+            WirelessParams read = new WirelessParams();
+            Assert.True(Open().GetWirelessParams(ref read, ref this.error), this.error.description);
+            Assert.Equal(new object[] { "lab", 11, WirelessIP }, new object[] { read.ssid, read.channel, read.ipAddress });
         }
 
         [Fact]

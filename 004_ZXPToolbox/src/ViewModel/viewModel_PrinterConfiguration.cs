@@ -215,6 +215,9 @@ namespace ZXPToolbox.ViewModel
             WirelessAccessPoint APs = new WirelessAccessPoint();
             if (((App)Application.Current).Communication.ScanAPs(ref strAPs, ref Error))
             {
+                // The first pass only counts the access points, the second fills the array.
+                new ConfigXMLParser().ParseWirelessAP(ref APs, ref strAPs, ref strLog);
+                APs.pAP = new WAccessPoint[APs.nAccessPoint];
                 new ConfigXMLParser().ParseWirelessAP(ref APs, ref strAPs, ref strLog);
                 Page.WirelessNetwork.AccessPoint.Clear();
                 for (int i = 0; i < APs.nAccessPoint; i++)

@@ -1095,8 +1095,8 @@ namespace Zebra.Printing.Communication
     }
 
     /// <summary>
-    /// Only updates the shared cache. Nothing is sent to the printer until some later call writes
-    /// the configuration.
+    /// Updates the shared cache, sends its wireless settings to the printer through
+    /// SetWirelessParams, then re-reads the configuration.
     /// </summary>
     public bool PrinterConfiguration_SetWirelessNetwork(Configuration_WirelessNetwork WirelessNetwork, ref CommError Error)
     {
@@ -1115,6 +1115,9 @@ namespace Zebra.Printing.Communication
         PrinterCommunicator.printerConfig.wireless.snmpEnabled = WirelessNetwork.SNMP;
         PrinterCommunicator.printerConfig.wireless.wirelessSecurity = this.GetSecurity(WirelessNetwork.Security);
         PrinterCommunicator.printerConfig.wireless.wirelessKey = WirelessNetwork.PassPhrase;
+        if (!this.SetWirelessParams(PrinterCommunicator.printerConfig.wireless, ref Error))
+          return false;
+        this.ReadPrinterConfig();
       }
       catch (Exception ex)
       {
