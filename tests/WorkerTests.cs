@@ -67,9 +67,13 @@ namespace ZXPToolbox.Tests
         {
             ZMConfiguration config = new ZMConfiguration();
             config.custom1 = new CustomCardInfo() { type = 0, partNumber = "Custom 1", description = "test card" };
+            config.custom1.transferTemp.topSingle = new MinMaxVal() { val = 170 };
+            config.custom1.transferSpeed.outputDouble.val = 1.5f;
             string xml = (string)Send(CommRequestType.PREF_MF_PRODUCE_CARD_SETTINGS_XML, config).responseData;
             ZMConfiguration back = (ZMConfiguration)Send(CommRequestType.PREF_MF_INJECT_CARD_SETTINGS, xml).responseData;
             Assert.Equal("test card", back.custom1.description);
+            Assert.Equal(170, back.custom1.transferTemp.topSingle.val);
+            Assert.Equal(1.5f, back.custom1.transferSpeed.outputDouble.val);
         }
 
         [Fact]

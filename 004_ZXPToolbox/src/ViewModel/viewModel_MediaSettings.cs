@@ -1059,9 +1059,7 @@ namespace ZXPToolbox.ViewModel
                 MessageBox.Show( "Card type is different. Please choose the XML containing correct card type.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error );
                 return;
             }
-            // oCard is replaced directly, so the Card setter's copy into the speed and temperature
-            // fields does not run. Only the notification is raised.
-            OnPropertyChanged( "Card" );
+            Card = oCard;
             MessageBox.Show( "Card settings restored from file successfully.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information );
         }//CardRestoreXML_Completed()
 

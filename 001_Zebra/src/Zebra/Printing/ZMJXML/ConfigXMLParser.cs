@@ -1136,6 +1136,43 @@ namespace Zebra.Printing.ZMJXML
                     subNode = null;
                 }
 
+                ImageTransferTempInfo transferTemp = new ImageTransferTempInfo();
+                subNode = xmlNode.SelectSingleNode("transfer_temps");
+                if (subNode != null)
+                {
+                    ReadTransferTemps(subNode, ref transferTemp, ref errorText);
+                    customCardInfo.transferTemp = transferTemp.temp;
+                    subNode = null;
+                }
+
+                subNode = xmlNode.SelectSingleNode("transfer_speeds");
+                if (subNode != null)
+                {
+                    ReadTransferSpeeds(subNode, ref customCardInfo.transferSpeed, ref errorText);
+                    subNode = null;
+                }
+
+                subNode = xmlNode.SelectSingleNode("laminator_adjustments/top_temp_adjust");
+                if (subNode != null)
+                {
+                    GetMinMaxValue(subNode, ref customCardInfo.lamAdjustments.topTempAdjust);
+                    subNode = null;
+                }
+
+                subNode = xmlNode.SelectSingleNode("laminator_adjustments/bot_temp_adjust");
+                if (subNode != null)
+                {
+                    GetMinMaxValue(subNode, ref customCardInfo.lamAdjustments.bottomTempAdjust);
+                    subNode = null;
+                }
+
+                subNode = xmlNode.SelectSingleNode("laminator_adjustments/speed_adjust");
+                if (subNode != null)
+                {
+                    GetMinMaxValueFloat(subNode, ref customCardInfo.lamAdjustments.speedAdjust);
+                    subNode = null;
+                }
+
                 // The card's own "type" picks the slot: 0 goes to custom1 and 1 goes to custom2.
                 // Any other type is parsed and then discarded. If both cards have the same type,
                 // the second overwrites the first.
