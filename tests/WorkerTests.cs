@@ -58,8 +58,11 @@ namespace ZXPToolbox.Tests
             PrinterSettingsPage page = new PrinterSettingsPage() { Card = new PrinterSettings_Card() };
             page.Card.Cards = new System.Collections.ObjectModel.ObservableCollection<CustomCardInfo>();
             Send(CommRequestType.PREF_MF_REQUEST_CURRENT_SETTINGS, page);
-            Assert.Equal(Open().GetCardDetails().cards.Count, page.Card.Cards.Count);
-            Assert.NotEmpty(page.Card.Cards);
+            int media = Open().GetCardDetails().cards.Count;
+            Assert.Equal(media + 2, page.Card.Cards.Count);
+            Assert.Equal("Custom 1", page.Card.Cards[media].partNumber);
+            Assert.Equal("Custom 2", page.Card.Cards[media + 1].partNumber);
+            Assert.Equal(175, page.Card.Cards[media + 1].transferTemp.topSingle.val);
         }
 
         [Fact]

@@ -49,7 +49,7 @@ namespace ZMOTIFPRINTERLib
             return name == S("device_info/serial_number") || name == S("configuration/ethernet/ip_address") || name == S("configuration/wireless/ip_address");
         }
 
-        /// <summary>Copies the leaf values of source into target; the n-th element of a name matches the n-th of that name.</summary>
+        /// <summary>Copies the leaf values of source into target; a card matches the card of its type, any other n-th element of a name the n-th of that name.</summary>
         internal static void Merge(XElement target, XElement source)
         {
             lock (Root)
@@ -57,7 +57,8 @@ namespace ZMOTIFPRINTERLib
                 foreach (XElement s in source.Elements())
                 {
                     int n = s.ElementsBeforeSelf(s.Name).Count();
-                    XElement t = target.Elements(s.Name).Skip(n).FirstOrDefault();
+                    XElement t = s.Name == "card" ? target.XPathSelectElement("card[information/type=" + (int) s.Element("information").Element("type") + "]")
+                        : target.Elements(s.Name).Skip(n).FirstOrDefault();
                     if (t == null)
                         target.Add(new XElement(s));
                     else if (s.HasElements)

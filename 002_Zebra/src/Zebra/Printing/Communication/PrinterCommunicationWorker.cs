@@ -37,12 +37,21 @@ namespace Zebra.Printing.Communication
                     printerCommunicator.SetBlackOptimizationIntensity((CalOptimize_BlackOptimization)request.requestData, ref error);
                     break;
                 case CommRequestType.GetPrinterSettingInformation:
-                    // The settings page fills its sections from the devmode itself; the card list comes from the printer's media.
+                    // The settings page fills its sections from the devmode itself; the card list comes from the printer's media
+                    // and its custom cards, named "Custom 1"/"Custom 2" as the page recognises them.
                     PrinterSettingsPage settings = (PrinterSettingsPage)request.requestData;
                     List<CustomCardInfo> cards = printerCommunicator.GetCardDetails().cards;
                     if (cards != null)
                         foreach (CustomCardInfo card in cards)
                             settings.Card.Cards.Add(card);
+                    ZMConfiguration config = new ZMConfiguration();
+                    printerCommunicator.GetConfiguration(ref config, ref error);
+                    foreach (CustomCardInfo custom in new CustomCardInfo[] { config.custom1, config.custom2 })
+                        if (custom != null)
+                        {
+                            custom.partNumber = "Custom " + (custom.type + 1);
+                            settings.Card.Cards.Add(custom);
+                        }
                     break;
                 case CommRequestType.SaveCardXML:
                     printerCommunicator.SetConfiguration((ZMConfiguration)request.requestData, false, ConfigXMLWriter.ConfigType.SC_card, ref error);
