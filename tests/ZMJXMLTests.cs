@@ -193,6 +193,7 @@ namespace ZXPToolbox.Tests
             dm.backColor = Print_Type.PRINT_TYPE_K;
             dm.frontRotation = RotationEnum.Rotate_180;
             dm.destination = DestinationTypeEnum.Reject;
+            dm.laminateOnly = true;
             dm.sharpeningFilter = SharpnessLevelEnum.High;
             dm.brightness = -5;
             dm.magData.magEncodeType = MagEncodingTypeEnum.JIS;
@@ -212,6 +213,7 @@ namespace ZXPToolbox.Tests
             Assert.Equal(Print_Type.PRINT_TYPE_K, back.backColor);
             Assert.Equal(RotationEnum.Rotate_180, back.frontRotation);
             Assert.Equal(DestinationTypeEnum.Reject, back.destination);
+            Assert.True(back.laminateOnly);
             Assert.Equal(SharpnessLevelEnum.High, back.sharpeningFilter);
             Assert.Equal(-5, back.brightness);
             Assert.Equal(MagEncodingTypeEnum.JIS, back.magData.magEncodeType);

@@ -2294,6 +2294,15 @@ namespace Zebra.Printing.ZMJXML
                 Node = null;
             }
 
+            // Laminate Only
+            Node = doc.DocumentElement.SelectSingleNode(DM_ROOT + "/LaminateOnly");
+
+            if (Node != null)
+            {
+                devmode.laminateOnly = Node.InnerText.Equals("yes") ? true : false;
+                Node = null;
+            }
+
             // Sharpening
             Node = doc.DocumentElement.SelectSingleNode(DM_ROOT + "/SharpeningFilter");
 
@@ -2743,6 +2752,9 @@ namespace Zebra.Printing.ZMJXML
                 CreateNodeWithAttribute(Writer, "Blue", devmode.blue.ToString(), "Type", "int");
                 CreateNodeWithAttribute(Writer, "Destination",
                     DestinationToString(devmode.destination),
+                    "Type", "string");
+                CreateNodeWithAttribute(Writer, "LaminateOnly",
+                    devmode.laminateOnly ? "yes" : "no",
                     "Type", "string");
                 CreateNodeWithAttribute(Writer, "SharpeningFilter",
                     SharpeningFilterToString(devmode.sharpeningFilter),
