@@ -58,8 +58,11 @@ namespace ZXPToolbox.Tests
             PrinterSettingsPage page = new PrinterSettingsPage() { Card = new PrinterSettings_Card() };
             page.Card.Cards = new System.Collections.ObjectModel.ObservableCollection<CustomCardInfo>();
             Send(CommRequestType.PREF_MF_REQUEST_CURRENT_SETTINGS, page);
-            Assert.Equal(Open().GetCardDetails().cards.Count, page.Card.Cards.Count);
-            Assert.NotEmpty(page.Card.Cards);
+            int media = Open().GetCardDetails().cards.Count;
+            Assert.Equal(media + 2, page.Card.Cards.Count);
+            Assert.Equal("Custom 1", page.Card.Cards[media].partNumber);
+            Assert.Equal("Custom 2", page.Card.Cards[media + 1].partNumber);
+            Assert.Equal(175, page.Card.Cards[media + 1].transferTemp.topSingle.val);
         }
 
         [Fact]
@@ -67,9 +70,13 @@ namespace ZXPToolbox.Tests
         {
             ZMConfiguration config = new ZMConfiguration();
             config.custom1 = new CustomCardInfo() { type = 0, partNumber = "Custom 1", description = "test card" };
+            config.custom1.transferTemp.topSingle = new MinMaxVal() { val = 170 };
+            config.custom1.transferSpeed.outputDouble.val = 1.5f;
             string xml = (string)Send(CommRequestType.PREF_MF_PRODUCE_CARD_SETTINGS_XML, config).responseData;
             ZMConfiguration back = (ZMConfiguration)Send(CommRequestType.PREF_MF_INJECT_CARD_SETTINGS, xml).responseData;
             Assert.Equal("test card", back.custom1.description);
+            Assert.Equal(170, back.custom1.transferTemp.topSingle.val);
+            Assert.Equal(1.5f, back.custom1.transferSpeed.outputDouble.val);
         }
 
         [Fact]
