@@ -15,8 +15,10 @@ namespace ZXPToolbox.Tests
 
         static SmartCardInfo Card(bool contact, uint address = 0, string data = "", string pin = "FFFF", int length = 0)
         {
-            return new SmartCardInfo { strReaderName = contact ? Contact : Contactless, strCardType = "SLE4428", bContact = contact, nAddress = address,
-                strWriteData = data, strPin = contact ? pin : "FF FF FF FF FF FF", nPinLength = contact ? 2 : 6, nDataLength = length };
+            SmartCardInfo info = new SmartCardInfo { strReaderName = contact ? Contact : Contactless, strCardType = "SLE4428", bContact = contact, nAddress = address,
+                strWriteData = data, strPin = contact ? pin : "FF FF FF FF FF FF", nDataLength = length };
+            info.nPinLength = info.strPin.Replace(" ", "").Length / 2; // as the encoding page does
+            return info;
         }
 
         static PrinterCommunicator Connected(bool contact)
@@ -31,7 +33,7 @@ namespace ZXPToolbox.Tests
         public void ReaderListHasTheTwoReaders()
         {
             ArrayList readers = new PrinterCommunicator().GetSmartcardReaderList();
-            Assert.Equal(new object[] { "ACS CCID USB Reader 0", Contactless }, readers.ToArray());
+            Assert.Equal(new object[] { Contact, Contactless }, readers.ToArray());
         }
 
         [Fact]
@@ -67,11 +69,11 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
-        public void ContactRawDataIsWrittenFromTheStart()
+        public void ContactRawDataIsWrittenFromHex()
         {
             PrinterCommunicator comm = Connected(true);
-            Assert.Contains("Write Data Successfully Completed", comm.WriteRawData(Card(true, 0, "RAW")).strCardStatusMessage);
-            Assert.EndsWith("\tRAW\r\n", comm.ReadData(Card(true, 0, "", "FFFF", 3), 0).strCardStatusMessage);
+            Assert.Contains("Write Data Successfully Completed", comm.WriteRawData(Card(true, 60, "524157")).strCardStatusMessage);
+            Assert.EndsWith("\t52 41 57\r\n", comm.ReadData(Card(true, 60, "", "FFFF", 3), 1).strCardStatusMessage);
         }
 
         [Fact]
@@ -93,8 +95,11 @@ namespace ZXPToolbox.Tests
             Assert.Contains("Sucessfully verified.", comm.SetPin(Card(false)).strCardStatusMessage);
             Assert.Contains("Write block completed Successfully", comm.WriteData(Card(false, 4, "HELLO CARD", "", 16)).strCardStatusMessage);
             Assert.Contains("\tHELLO CARD", comm.ReadData(Card(false, 4, "", "", 16), 0).strCardStatusMessage);
-            Assert.Contains("Write block completed Successfully", comm.WriteRawData(Card(false, 5, "FFD6000510" + "52415720424C4F434B" + "00000000000000")).strCardStatusMessage);
-            Assert.Contains("\tRAW BLOCK", comm.ReadData(Card(false, 5, "", "", 16), 0).strCardStatusMessage);
+            Assert.Contains("Write block completed Successfully", comm.WriteRawData(Card(false, 5, "524157", "", 16)).strCardStatusMessage);
+            Assert.EndsWith("\t52 41 57 00 00 00 00 00 00 00 00 00 00 00 00 00\r\n", comm.ReadData(Card(false, 5, "", "", 16), 1).strCardStatusMessage);
+            SmartCardInfo wrongKey = Card(false, 5, "", "", 16);
+            wrongKey.strPin = "00 00 00 00 00 00";
+            Assert.Contains("Failed to Read", comm.ReadData(wrongKey, 0).strCardStatusMessage);
         }
 
         [Theory]

@@ -30,7 +30,7 @@ static ClCard cl = { .auth = -1 };
 /* A reader holds one card; sel is the memory card type chosen by SCardControl or FF A4; longPin marks the
    reader that answers a PIN presentation with error counter, PIN bytes and 90 00 (the others with 90 and the counter). */
 static struct { const char *name; MemCard *mem; int sel, longPin; BYTE key[6]; } readers[] = {
-    { "ACS CCID USB Reader 0", &sle4442 }, { "Contactless Reader 0", 0 }, { "ACS ACR38U 0", &sle4428, 0, 1 } };
+    { "ACS ACR38U 0", &sle4428, 0, 1 }, { "Contactless Reader 0", 0 }, { "ACS CCID USB Reader 0", &sle4442 } };
 #define NREADERS 3
 static const BYTE atr4442[] = { 0x3B, 0x04, 0xA2, 0x13, 0x10, 0x91 }, atr4428[] = { 0x3B, 0x04, 0x92, 0x23, 0x10, 0x91 };
 static const BYTE atrCl[] = { 0x3B, 0x8F, 0x80, 0x01, 0x80, 0x4F, 0x0C, 0xA0, 0x00, 0x00, 0x03, 0x06, 0x03, 0x00, 0x01, 0x00, 0x00, 0x00, 0x00, 0x6A };

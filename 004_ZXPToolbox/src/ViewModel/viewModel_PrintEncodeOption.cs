@@ -120,6 +120,8 @@ namespace ZXPToolbox.ViewModel
             info.nDataLength = Page.SmartcardEncoding.Length;
             info.strWriteData = Page.SmartcardEncoding.Input;
             info.strPin = Page.SmartcardEncoding.PIN;
+            // The PIN is typed as hex pairs; spaces are ignored.
+            info.nPinLength = (info.strPin ?? "").Replace(" ", "").Length / 2;
             return info;
         }
 
@@ -166,7 +168,11 @@ namespace ZXPToolbox.ViewModel
 
         private void SmartWrite_Click(object Parameter)
         {
-            AddMessage(((App)Application.Current).Communication.WriteData(GetSmartCardInfo()));
+            // Hex input goes through the raw write, which takes the data as hex.
+            if (Page.SmartcardEncoding.Hex)
+                AddMessage(((App)Application.Current).Communication.WriteRawData(GetSmartCardInfo()));
+            else
+                AddMessage(((App)Application.Current).Communication.WriteData(GetSmartCardInfo()));
         }
 
         public ICommand cmdSmartEject

@@ -566,9 +566,9 @@ namespace Zebra.Printing.Communication
         public string strPin;
         public int nDataLength;
         /// <summary>
-        /// nPinLength is marked irrelevant; the PIN text is carried in strPin.
+        /// The PIN's length in bytes; strPin holds the PIN as hex pairs.
         /// </summary>
-        public int nPinLength;              //Irrelevent for this release
+        public int nPinLength;
     };
 
     public struct Unicroma       

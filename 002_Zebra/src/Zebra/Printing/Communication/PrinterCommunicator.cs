@@ -5239,7 +5239,7 @@ namespace Zebra.Printing.Communication
           cardConnectStatus.strCardStatusMessage = this.AddData("\tCard should be moved to the contact position");
           return cardConnectStatus;
         }
-        this.objContactReader.SCWriteRawData(this.hSCard, sCInfo.strWriteData, sCInfo.strPin, sCInfo.nPinLength);
+        this.objContactReader.SCWriteRawData(this.hSCard, nAddress, sCInfo.strWriteData, sCInfo.strPin, sCInfo.nPinLength);
         cardConnectStatus.strCardStatusMessage = this.AddData(this.objContactReader.DisplayStatus());
       }
       else

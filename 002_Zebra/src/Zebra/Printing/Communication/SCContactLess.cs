@@ -200,17 +200,17 @@ namespace Zebra.Printing.Communication
                0x00  //length = 0 with reallength and =43 with simpleread one
             };
             UInt32 Returncode = SCardTransmit(hCardContext, ref sIO, ref Sendbyte[0], Sendbyte.Length, ref sIO, ref recbyterec[0], ref recbytetemp);
-            if (Returncode != MCARD_S_SUCCESS)
+            // The answer ends in the card's two status bytes, 90 00 on success; they are not shown.
+            if (Returncode != MCARD_S_SUCCESS || recbyterec[recbytetemp - 2] != 0x90)
             {
                 strMsg = "\tFailed to Read";
                 return strMsg;
             }
 
-            // Hex covers the full 128-byte buffer, while ASCII covers only the received count.
             if (nOutputHexFormat == 1)
-                strOutput = BitConverter.ToString(recbyterec).Replace("-", " ");
+                strOutput = BitConverter.ToString(recbyterec, 0, recbytetemp - 2).Replace("-", " ");
             else
-                strOutput = System.Text.Encoding.ASCII.GetString(recbyterec, 0, recbytetemp);
+                strOutput = System.Text.Encoding.ASCII.GetString(recbyterec, 0, recbytetemp - 2);
 
 
             string readrecord = string.Empty;
@@ -230,11 +230,11 @@ namespace Zebra.Printing.Communication
         {
             string strText = strPin.Replace(" ", "");
             byte[] KeyByteArray = new byte[nDefaultPinLength];
-            // With nDefaultPinLength 6, a pin needs at least 12 characters after spaces are
-            // removed for every key byte to be 0xFF.
+            // The key is typed as hex pairs, e.g. "FF FF FF FF FF FF" with nDefaultPinLength 6; a
+            // shorter key gives zero bytes.
             if (strText.Length >= nDefaultPinLength * 2)
                 for (int i = 0; i < nDefaultPinLength; i++)
-                    KeyByteArray[i] = 0xFF;
+                    KeyByteArray[i] = Convert.ToByte(strText.Substring(i * 2, 2), 16);
 
             return KeyByteArray;
         }
@@ -248,19 +248,19 @@ namespace Zebra.Printing.Communication
         /// <param name="nLength"></param>
         /// <param name="strPin"></param>
         /// <returns></returns>
-        public bool ContactLessWriteData(IntPtr hCard, uint uiBlock, string strWriteData, int nLength, string strPin, int nDefaultPinLength)
+        public bool ContactLessWriteData(IntPtr hCard, uint uiBlock, string strWriteData, int nLength, string strPin, int nDefaultPinLength, byte[] sendd = null)
         {
             byte block = System.Convert.ToByte(uiBlock);
 
             LoadDefaultKey(hCard, block, strPin, nDefaultPinLength);
 
-            // 5 header bytes plus nLength. Longer ASCII text throws IndexOutOfRangeException, and
-            // shorter text is padded with zeros.
+            // 5 header bytes plus nLength. Longer data throws IndexOutOfRangeException, and
+            // shorter data is padded with zeros. Without sendd the text is written as ASCII.
             int sizes = nLength + 5;
 
             byte[] SendBytes = new byte[sizes];
             string input = strWriteData;
-            byte[] sendd = Encoding.ASCII.GetBytes(input);
+            sendd = sendd ?? Encoding.ASCII.GetBytes(input);
 
             SendBytes[0] = 0xFF;
             SendBytes[1] = 0xD6;
@@ -276,7 +276,7 @@ namespace Zebra.Printing.Communication
             byte[] recbyterec = new byte[recbytetemp];
 
             UInt32 Returncode = SCardTransmit(hCardContext, ref sIO, ref SendBytes[0], SendBytes.Length, ref sIO, ref recbyterec[0], ref recbytetemp);
-            if (Returncode != MCARD_S_SUCCESS)
+            if (Returncode != MCARD_S_SUCCESS || recbyterec[0] != 0x90)
             {
                 strMsg = "\tFailed to Write block";
                 return false;
@@ -370,7 +370,7 @@ namespace Zebra.Printing.Communication
         }
 
         /// <summary>
-        /// This function write Data into xpress chip using SCardTransmit and an APDU command.
+        /// Writes data given in hex into the selected block, as ContactLessWriteData does with text.
         /// </summary>
         /// <param name="hCard"></param>
         /// <param name="uiBlock"></param>
@@ -380,17 +380,8 @@ namespace Zebra.Printing.Communication
         /// <returns></returns>
         public bool ContactLessWriteRawData(IntPtr hCard, uint uiBlock, string strWriteData, int nLength, string strPin, int nDefaultPinLength)
         {
-            // strWriteData is the complete command in hex and is sent unchanged. No key is loaded,
-            // uiBlock is only range-checked, and nLength and strPin do not shape the command.
-            byte block = Convert.ToByte(uiBlock);
             string input = strWriteData;
             byte[] sendd;
-
-            int recbytetemp = 8;
-            byte[] recbyterec = new byte[recbytetemp];
-
-            sIO.dwProtocol = activeProtocol;
-            sIO.cbPciLength = 8;
 
             try
             {
@@ -404,16 +395,7 @@ namespace Zebra.Printing.Communication
                 return false;
             }
 
-            // An empty strWriteData gives an empty array, and sendd[0] then throws
-            // IndexOutOfRangeException outside the try.
-            UInt32 Returncode = SCardTransmit(hCardContext, ref sIO, ref sendd[0], sendd.Length, ref sIO, ref recbyterec[0], ref recbytetemp);
-            if (Returncode != MCARD_S_SUCCESS)
-            {
-                strMsg = "\tFailed to Write block";
-                return false;
-            }
-            strMsg = "\tWrite block completed Successfully";
-            return true;
+            return ContactLessWriteData(hCard, uiBlock, strWriteData, nLength, strPin, nDefaultPinLength, sendd);
         }
     }
 }

@@ -360,7 +360,7 @@ namespace Zebra.Printing.Communication
         }
 
         /// <summary>
-        /// Same hex parsing as SetPinValue with no length check; used only to echo the PIN.
+        /// Same hex parsing as SetPinValue with no length check; used to echo the PIN and for SCWriteRawData.
         /// </summary>
         public byte[] GetPinByteValue(String strPin)
         {
@@ -558,24 +558,15 @@ namespace Zebra.Printing.Communication
             
             return true;
         }
-        //write smart card according to the input beginning position, lenght, pin, pin length, output format
-        public Boolean SCWriteRawData(IntPtr hCard, 
+        //write smart card from the input beginning position, the data given in hex (spaces ignored), e.g. "48 49" writes "HI"
+        public Boolean SCWriteRawData(IntPtr hCard, UInt32 nAddress,
                                    String strWriteData, String strPin, int nDefaultPinLength)
         {
             strMsg = "";
             UInt32 retCode = 1;       
             
-            Int32 nBufferMemory = strWriteData.Length;
-            byte[] writeData = new byte[nBufferMemory];
-            writeData = System.Text.Encoding.ASCII.GetBytes(strWriteData);
-
-
-            byte[] WriteResult = new byte[nBufferMemory];
-            for (int i = 0; i < writeData.Length; i++)
-            {
-                WriteResult[i] = writeData[i];
-            }
-            byte nBufferMemoryByte = (byte)nBufferMemory;
+            byte[] WriteResult = GetPinByteValue(strWriteData);
+            Int32 nBufferMemory = WriteResult.Length;
 
 
             byte[] bPinValue = SetPinValue(strPin, nDefaultPinLength);
@@ -590,7 +581,7 @@ namespace Zebra.Printing.Communication
                 return false;
             }
 
-            retCode = MCardWriteMemory(hCard, 0, 0, WriteResult, out nBufferMemory);
+            retCode = MCardWriteMemory(hCard, 0, nAddress, WriteResult, out nBufferMemory);
 
             if (retCode != MCARD_S_SUCCESS)
             {
