@@ -242,6 +242,21 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void MagEncodeThenReadGivesTheWrittenTracks()
+        {
+            PrinterCommunicator comm = Open();
+            string track1, track2, track3;
+            int actionID;
+            // Track 2 keeps the card's value, which MagReadReturnsTheCardsTracks reads.
+            Assert.True(comm.WriteMagData(new ZMotifDevMode(), "B4000^ENCODED^26", "4111111111111111=2512101", "987", null, out actionID, ref this.error), this.error.description);
+            JobStatus status = new JobStatus();
+            Assert.True(comm.GetJobStatus(actionID, ref status, ref this.error), this.error.description);
+            Assert.Equal(JobStatusEnum.Mag_Write, status.magStatus);
+            Assert.True(comm.ReadMagData(new ZMotifDevMode(), out track1, out track2, out track3, null, out actionID, ref this.error), this.error.description);
+            Assert.Equal(new[] { "B4000^ENCODED^26", "987" }, new[] { track1, track3 });
+        }
+
+        [Fact]
         public void TestPrintJobStatusAndUnknownJob()
         {
             PrinterCommunicator comm = Open();

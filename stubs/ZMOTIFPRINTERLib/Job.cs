@@ -78,6 +78,16 @@ namespace ZMOTIFPRINTERLib
             actionID = PrinterState.AddJob("done_ok", "ejecting", "mag_read", "no", "no");
         }
 
+        /// <summary>Writes the stripe of the card in the printer; tracks as for ReadMagData.</summary>
+        public void WriteMagData(DataSourceEnum tracks, string track1, string track2, string track3, out int actionID)
+        {
+            int mask = tracks == DataSourceEnum.OCPOnly ? 7 : (int) tracks;
+            if ((mask & 1) != 0) PrinterState.Set("card/track1", track1);
+            if ((mask & 2) != 0) PrinterState.Set("card/track2", track2);
+            if ((mask & 4) != 0) PrinterState.Set("card/track3", track3);
+            actionID = PrinterState.AddJob("done_ok", "ejecting", "mag_write", "no", "no");
+        }
+
         public void SmartCardDataOnly(int copies, out int actionID)
         {
             actionID = PrinterState.AddJob("in_progress", "smart_encode", "no", "yes", "no");

@@ -8,7 +8,7 @@ using ZXPToolbox.Helper;
 namespace ZXPToolbox.ViewModel
 {
     /// <summary>
-    /// Encoding settings view model: magnetic stripe settings and read, and the smart card tab's
+    /// Encoding settings view model: magnetic stripe settings, read and encode, and the smart card tab's
     /// reader, connect, read and write.
     /// </summary>
     public class viewModel_PrintEncodeOption : viewModel_Page
@@ -88,6 +88,23 @@ namespace ZXPToolbox.ViewModel
             }
             else
                 MessageBox.Show("Failed to read the magnetic stripe.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        public ICommand cmdMagEncode
+        {
+            get { return new PageCommand(MagEncode_Click); }
+        }
+
+        private void MagEncode_Click(object Parameter)
+        {
+            CommError Error = new CommError();
+            int actionID;
+            UpdateMagneticEncoding();
+            // Tracks that are turned off are sent empty.
+            if (((App)Application.Current).Communication.WriteMagData(devmode, Page.MagneticEncoding.Track1Checked ? Page.MagneticEncoding.Track1 : "", Page.MagneticEncoding.Track2Checked ? Page.MagneticEncoding.Track2 : "", Page.MagneticEncoding.Track3Checked ? Page.MagneticEncoding.Track3 : "", ((App)Application.Current).Passkey, out actionID, ref Error))
+                new PrintingStatus(actionID, true) { Owner = Application.Current.MainWindow }.ShowDialog();
+            else
+                MessageBox.Show("Failed to encode the magnetic stripe.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
         }
 
         public ICommand cmdMagApply

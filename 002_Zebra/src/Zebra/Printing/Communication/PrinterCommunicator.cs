@@ -4871,6 +4871,34 @@ namespace Zebra.Printing.Communication
       return true;
     }
 
+    /// <summary>
+    /// Configures the job as ReadMagData does, then writes the tracks to the stripe.
+    /// </summary>
+    public bool WriteMagData(ZMotifDevMode devmode, string track1, string track2, string track3, string PassKey, out int actionID, ref CommError error)
+    {
+      error.description = "";
+      error.errorCode = CommErrorCodes.COMM_OK;
+      actionID = 0;
+      try
+      {
+        OrientationEnum orientation = devmode.dm.dmOrientation == (short) 2 ? OrientationEnum.Landscape : OrientationEnum.Portrait;
+        CardSize cardSize = devmode.dm.dmPaperSize == (short) 0 ? CardSize.CARD_SIZE_P640I : CardSize.CARD_SIZE_ID1;
+        this.GetCardDimensions(cardSize, orientation, ref this.cardWidth, ref this.cardHeight, ref this.leftOffset, ref this.topOffset);
+        this.InitializeJobControlSettings(devmode, PassKey, ref error);
+        this.job.JobControl.MagEncodingType = devmode.magData.magEncodeType;
+        this.job.JobControl.MagCoercivity = devmode.magData.magEncodeCoercivity;
+        this.job.JobControl.MagVerification = devmode.magData.MagVerifyRequired;
+        this.job.JobControl.MagConfiguration(SideEnum.Back, devmode.magData.magEncodeCoercivity, devmode.magData.magEncodeType, devmode.magData.trackAttributes1.trackDataFormat, devmode.magData.trackAttributes2.trackDataFormat, devmode.magData.trackAttributes3.trackDataFormat, devmode.magData.MagVerifyRequired);
+        this.job.WriteMagData(DataSourceEnum.OCPOnly, track1, track2, track3, out actionID);
+      }
+      catch (Exception ex)
+      {
+        error.description = ex.ToString();
+        return false;
+      }
+      return true;
+    }
+
     public bool GetPrinterList(ref List<PrinterDiscoveryInformation> printers, ref CommError error)
     {
       error.description = "";
