@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using Xunit;
@@ -177,6 +178,40 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void PrintheadSerialSavedIsReadBack()
+        {
+            PrinterCommunicator comm = Open();
+            CalOptimize_Calibrate settings = new CalOptimize_Calibrate();
+            Assert.True(comm.GetCalibrateSettings(ref settings, ref this.error), this.error.description);
+            settings.PrintheadSerialno = "12-34567";
+            Assert.True(comm.SetPrinterSettings(ref settings, ref this.error), this.error.description);
+            CalOptimize_Calibrate read = new CalOptimize_Calibrate();
+            Assert.True(Open().GetCalibrateSettings(ref read, ref this.error), this.error.description);
+            Assert.Equal("12-34567", read.PrintheadSerialno);
+        }
+
+        [Fact]
+        public void FactoryDefaultsRestoreTheAdjustments()
+        {
+            PrinterCommunicator comm = Open();
+            AdvancedSettings_PowerAdjustments power = new AdvancedSettings_PowerAdjustments();
+            AdvancedSettings_MechanicalAdjustments mech = new AdvancedSettings_MechanicalAdjustments();
+            comm.AdvancedSettings_GetPowerAdjustments(ref power, ref this.error);
+            comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error);
+            int[] factory = { power.yellow, mech.CardCenterXOffset };
+            power.yellow += 5;
+            mech.CardCenterXOffset += 5;
+            Assert.True(comm.SetPowerAdjustments(power, ref this.error) && comm.SetMechanicalAdjustments(mech, ref this.error), this.error.description);
+            string backup = Path.GetTempFileName();
+            comm.RestoreFactoryDefault(backup);
+            File.Delete(backup);
+            comm.ReadPrinterConfig();
+            comm.AdvancedSettings_GetPowerAdjustments(ref power, ref this.error);
+            comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error);
+            Assert.Equal(factory, new[] { power.yellow, mech.CardCenterXOffset });
+        }
+
+        [Fact]
         public void LaminatorAdjustmentsSetSavedAndRestored()
         {
             PrinterCommunicator comm = Open();
@@ -223,6 +258,11 @@ namespace ZXPToolbox.Tests
             Assert.True(comm.SetNewKey(new PrinterKeys { passKey = true, curPassKey = "", newPassKey = "4321" }, ref this.error));
             Assert.False(comm.SetNewKey(new PrinterKeys { encryptionKey = true, curPassKey = "1234", newEncKey = "k" }, ref this.error));
             Assert.True(comm.SetNewKey(new PrinterKeys { encryptionKey = true, curPassKey = "4321", newEncKey = "k" }, ref this.error));
+            ToolSettings_PrinterSecurity security = new ToolSettings_PrinterSecurity();
+            Open().AdvancedSettings_GetPrinterSecurity(ref security, ref this.error);
+            Assert.True(security.EnableDataEnckey);
+            Assert.True(comm.SetNewKey(new PrinterKeys { lockKey = true, curPassKey = "4321", curLockKey = "", newLockKey = "lock" }, ref this.error));
+            Assert.False(comm.LockPrinter("other", ref this.error));
             Assert.True(comm.LockPrinter("lock", ref this.error), this.error.description);
             Assert.False(comm.UnLockPrinter("other", 10, ref this.error));
             Assert.True(comm.UnLockPrinter("lock", 10, ref this.error), this.error.description);

@@ -11,6 +11,7 @@ namespace ZMOTIFPRINTERLib
     public class Device
     {
         private const string Wireless = "configuration/wireless/";
+        private string lockKey;
 
         internal Device()
         {
@@ -18,24 +19,26 @@ namespace ZMOTIFPRINTERLib
 
         public int ParamChgCounter { get { return PrinterState.I("device_info/param_chg_counter"); } }
 
-        public CalibrationTableEnum ActiveLUTTable { set { PrinterState.Set("device_info/active_lut", (int) value); } }
-
-        public bool AuthenticationEnabled { get { return PrinterState.B("device_info/authentication_enabled"); } }
-
-        public bool EncryptionEnabled { get { return PrinterState.B("device_info/encryption_enabled"); } }
-
-        public string WirelessMACAddress { get { return PrinterState.S("device_info/wireless_mac"); } }
-
-        public string PrinterLockKey { set { PrinterState.Set("device_info/lock_key", value); } }
-
-        public object PrinterEncryptionKey
+        /// <summary>Brings back the default table of that slot and its name.</summary>
+        public CalibrationTableEnum ActiveLUTTable
         {
             set
             {
-                PrinterState.Set("device_info/encryption_key", Encoding.ASCII.GetString((byte[]) value));
-                PrinterState.SetB("device_info/encryption_enabled", ((byte[]) value).Length > 0);
+                PrinterState.Restore("luts/cal_lut[type=" + (int) value + "]");
+                PrinterState.Restore("configuration/cal_luts/cal_lut[type=" + (int) value + "]");
             }
         }
+
+        public bool AuthenticationEnabled { get { return PrinterState.S("device_info/authentication_key") != ""; } }
+
+        public bool EncryptionEnabled { get { return PrinterState.S("device_info/encryption_key") != ""; } }
+
+        public string WirelessMACAddress { get { return PrinterState.S("device_info/wireless_mac"); } }
+
+        /// <summary>The key the host gives for the next LockPrinter/UnlockPrinter.</summary>
+        public string PrinterLockKey { set { this.lockKey = value; } }
+
+        public object PrinterEncryptionKey { set { PrinterState.Set("device_info/encryption_key", Encoding.ASCII.GetString((byte[]) value)); } }
 
         public void GetDeviceInfo(out string vendor, out string model, out string serialNumber, out string mac, out string printHeadSerial, out string oemCode, out string fwVersion, out string mediaVersion, out string heaterVersion, out string zMotifVersion)
         {
@@ -142,7 +145,14 @@ namespace ZMOTIFPRINTERLib
 
         public void GetSensorStates(out object states) { states = PrinterState.Pairs("sensor_states"); }
 
-        public void GetSensorValues(out object values) { values = PrinterState.Pairs("sensor_values"); }
+        /// <summary>The transfer roller temperatures follow the temperatures set for the transfer type.</summary>
+        public void GetSensorValues(out object values)
+        {
+            string set = "configuration/transfer_settings/transfer_temps/", type = "_" + PrinterState.S("configuration/transfer_settings/transfer_type");
+            PrinterState.Follow("sensor_values/TopTransferTemperature", set + "top" + type);
+            PrinterState.Follow("sensor_values/BottomTransferTemperature", set + "bot" + type);
+            values = PrinterState.Pairs("sensor_values");
+        }
 
         public void GetWirelessStatus(out object values) { values = PrinterState.Pairs("wireless_status"); }
 
@@ -219,14 +229,14 @@ namespace ZMOTIFPRINTERLib
             xml = new XElement("cal_luts", PrinterState.E("luts/cal_lut[type=" + (int) table + "]")).ToString();
         }
 
-        /// <summary>Stores each table of xml in the slot of its type; the table keeps its name as an attribute.</summary>
+        /// <summary>Stores each table of xml in the slot of its type; the table keeps its name as an attribute and the curves that follow it in cal_luts.</summary>
         public void LoadCalibrationTableData(string xml)
         {
             foreach (XElement lut in XElement.Parse(xml).Elements("cal_lut"))
             {
                 int type = (int) lut.Element("type");
                 string name = (string) lut.Attribute("name") ?? (string) lut.Element("name");
-                XElement stored = new XElement("cal_lut", new XAttribute("name", name), lut.Elements().Where(e => e.Name != "name"));
+                XElement stored = new XElement("cal_lut", new XAttribute("name", name), lut.Elements().Concat(lut.ElementsAfterSelf().TakeWhile(e => e.Name != "cal_lut")).Where(e => e.Name != "name"));
                 PrinterState.E("luts/cal_lut[type=" + type + "]").ReplaceWith(stored);
                 PrinterState.Change("configuration/cal_luts/cal_lut[type=" + type + "]", new XElement("x", new XElement("current_name", name)));
             }
@@ -234,12 +244,14 @@ namespace ZMOTIFPRINTERLib
 
         public void LockPrinter()
         {
-            PrinterState.Set("device_info/locked_with", PrinterState.S("device_info/lock_key"));
+            if (this.lockKey != PrinterState.S("device_info/lock_key"))
+                throw new COMException("Wrong printer lock key");
+            PrinterState.Set("device_info/locked_with", this.lockKey);
         }
 
         public void UnlockPrinter(int timeout)
         {
-            if (PrinterState.S("device_info/locked_with") != PrinterState.S("device_info/lock_key"))
+            if (this.lockKey != PrinterState.S("device_info/lock_key"))
                 throw new COMException("Wrong printer lock key");
             PrinterState.Set("device_info/locked_with", "");
         }

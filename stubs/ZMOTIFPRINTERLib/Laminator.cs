@@ -36,7 +36,14 @@ namespace ZMOTIFPRINTERLib
             timingStatus = PrinterState.I("laminator/status/timing_status");
         }
 
-        public void GetLaminatorSensorValues(out object values) { values = PrinterState.Pairs("laminator/sensor_values"); }
+        /// <summary>The heater temperatures follow the set temperature, or the room's while the heaters are off.</summary>
+        public void GetLaminatorSensorValues(out object values)
+        {
+            string set = PrinterState.B("laminator/heaters") ? "laminator/set_temperature" : "laminator/room_temperature";
+            PrinterState.Follow("laminator/sensor_values/TopTemperature", set);
+            PrinterState.Follow("laminator/sensor_values/BottomTemperature", set);
+            values = PrinterState.Pairs("laminator/sensor_values");
+        }
 
         public void GetLaminatorSensorStates(out object states) { states = PrinterState.Pairs("laminator/sensor_states"); }
 

@@ -13,6 +13,26 @@ namespace ZMOTIFPRINTERLib
         internal static readonly XElement Root = XElement.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(PrinterState).Assembly.CodeBase).LocalPath), "printer.xml"));
         internal static readonly XElement FactoryLamination = new XElement(E("configuration/lamination"));
         internal static XElement LaminatorEeprom = new XElement(FactoryLamination);
+        internal static readonly XElement Factory = new XElement(Root);
+
+        // The native stand-ins (stubs/native ZXPS9DrvUtils, ZXPS9Secure) keep the printer's state here: they get and set the text at a path; setting null restores the element.
+        private delegate IntPtr Getter([MarshalAs(UnmanagedType.LPStr)] string path);
+        private delegate void Setter([MarshalAs(UnmanagedType.LPStr)] string path, [MarshalAs(UnmanagedType.LPWStr)] string value);
+        private static IntPtr text;
+        private static readonly Getter Get = path => { lock (Root) { Marshal.FreeHGlobal(text); return text = Marshal.StringToHGlobalUni(S(path)); } };
+        private static readonly Setter Put = (path, value) => { if (value == null) Restore(path); else Set(path, value); };
+
+        [DllImport("ZXPS9DrvUtils.dll", EntryPoint = "SetPrinterState")]
+        private static extern void DrvUtilsState(Getter get, Setter set);
+
+        [DllImport("ZXPS9Secure.dll", EntryPoint = "SetPrinterState")]
+        private static extern void SecureState(Getter get, Setter set);
+
+        static PrinterState()
+        {
+            DrvUtilsState(Get, Put);
+            SecureState(Get, Put);
+        }
 
         internal static XElement E(string path)
         {
@@ -73,6 +93,20 @@ namespace ZMOTIFPRINTERLib
         {
             Merge(E(path), source);
             Set("device_info/param_chg_counter", I("device_info/param_chg_counter") + 1);
+        }
+
+        /// <summary>Puts the element at path back as printer.xml has it and counts the change.</summary>
+        internal static void Restore(string path)
+        {
+            lock (Root)
+                E(path).ReplaceWith(new XElement(Factory.XPathSelectElement(path)));
+            Set("device_info/param_chg_counter", I("device_info/param_chg_counter") + 1);
+        }
+
+        /// <summary>A temperature read: the sensor at path moves 10 degrees at most towards the temperature set at target.</summary>
+        internal static void Follow(string path, string target)
+        {
+            Set(path, I(path) + Math.Max(-10, Math.Min(10, I(target) - I(path))));
         }
 
         /// <summary>Records a job the printer ran and returns its action id.</summary>

@@ -1,4 +1,5 @@
-/* Stand-in for the printer driver's native utility library ZXPS9DrvUtils.dll: a simulated printer; commands return 1 (success) and keep what they set. */
+/* Stand-in for the printer driver's native utility library ZXPS9DrvUtils.dll: a simulated printer; commands return 1 (success) and keep what they set;
+   what the COM library shows lives in the COM stand-in's state (stubs/ZMOTIFPRINTERLib), which hands over its accessors when it loads. */
 #include <stdint.h>
 #include <stdio.h>
 
@@ -6,11 +7,16 @@ typedef uint16_t WCHAR;
 #define KEY_LEN 64
 
 /* Printer state set by the commands below. */
-static WCHAR passkey[KEY_LEN], encryptionKey[KEY_LEN], hostAuthKey[KEY_LEN], lockKey[KEY_LEN];
-static WCHAR jobLogFile[260], jobLogFormat[KEY_LEN], jobLogSeparator[8];
-static int32_t radioOn, doorSensorOn = 1, cardFeedOn = 1, clutchOn, eraseCard, mediaAuthConfig, jobLogOn, jobLogEachDay;
-static int32_t fans[8], rfStates[8], engaged[16], motors[16], panelsAdvanced, transport, ejected, restoredType;
+static WCHAR passkey[KEY_LEN];
+static int32_t radioOn, doorSensorOn = 1, cardFeedOn = 1, clutchOn, eraseCard, mediaAuthConfig;
+static int32_t fans[8], rfStates[8], engaged[16], motors[16], panelsAdvanced, transport, ejected;
 static int32_t cleanings[8], lamCleanings[8], initialized[16], calibrations[16], nextJobId = 1;
+
+/* The text at a path of the COM stand-in's state; setting 0 restores the element as loaded. */
+static const WCHAR *(*get)(const char *path);
+static void (*set)(const char *path, const WCHAR *value);
+
+void SetPrinterState(const WCHAR *(*getter)(const char *), void (*setter)(const char *, const WCHAR *)) { get = getter; set = setter; }
 
 static int equal(const WCHAR *a, const WCHAR *b)
 {
@@ -57,28 +63,35 @@ int32_t SetPasskey(const WCHAR *printer, const WCHAR *oldPassKey, const WCHAR *n
 int32_t SetEncryptionKey(const WCHAR *printer, const WCHAR *curPassKey, const WCHAR *newKey)
 {
     if (!equal(curPassKey, passkey)) return 0;
-    copy(encryptionKey, newKey, KEY_LEN);
+    set("device_info/encryption_key", newKey);
     return 1;
 }
 
 int32_t SetHostAuthenticationKey(const WCHAR *printer, const WCHAR *curPassKey, const WCHAR *newKey)
 {
     if (!equal(curPassKey, passkey)) return 0;
-    copy(hostAuthKey, newKey, KEY_LEN);
+    set("device_info/authentication_key", newKey);
     return 1;
 }
 
 int32_t SetPrinterLockKey(const WCHAR *printer, const WCHAR *curPassKey, const WCHAR *curLockKey, const WCHAR *newLockKey)
 {
-    if (!equal(curPassKey, passkey) || !equal(curLockKey, lockKey)) return 0;
-    copy(lockKey, newLockKey, KEY_LEN);
+    if (!equal(curPassKey, passkey) || !equal(curLockKey, get("device_info/lock_key"))) return 0;
+    set("device_info/lock_key", newLockKey);
     return 1;
 }
 
 int32_t SetWirelessRadioState(const WCHAR *printer, int32_t state) { radioOn = state; return 1; }
 int32_t AdvanceMedia(const WCHAR *printer, int32_t panel) { panelsAdvanced++; return 1; }
 int32_t CleanPrinter(const WCHAR *printer, int32_t path) { return slot(cleanings, 8, path, cleanings[path & 7] + 1); }
-int32_t CleanLaminator(const WCHAR *printer, int32_t path) { return slot(lamCleanings, 8, path, lamCleanings[path & 7] + 1); }
+
+/* Path 0 starts the laminator's cleaning (its heaters off), path 3 ends it. */
+int32_t CleanLaminator(const WCHAR *printer, int32_t path)
+{
+    if (path == 0 || path == 3) set("laminator/heaters", path ? u"enabled" : u"disabled");
+    return slot(lamCleanings, 8, path, lamCleanings[path & 7] + 1);
+}
+
 int32_t EngageComponent(const WCHAR *printer, int32_t component, int32_t engage) { return slot(engaged, 16, component, engage); }
 int32_t InitializeSystem(const WCHAR *printer, int32_t system) { return slot(initialized, 16, system, 1); }
 
@@ -87,7 +100,12 @@ int32_t MotorControl(const WCHAR *printer, int32_t motor, int32_t state, int32_t
     return slot(motors, 16, motor, state);
 }
 
-int32_t RestoreBackupConfiguration(const WCHAR *printer, int32_t type) { restoredType = type; return 1; }
+/* Type 2 restores the factory adjustments. */
+int32_t RestoreBackupConfiguration(const WCHAR *printer, int32_t type)
+{
+    if (type == 2) { set("configuration/imaging_parameters/user_power_adjustments", 0); set("configuration/mech_adjustments", 0); set("configuration/ribbon_sensor_offset", 0); }
+    return 1;
+}
 
 int32_t Calibrate(const WCHAR *printer, int32_t operation, int32_t type, double speed, double torque)
 {
@@ -101,16 +119,6 @@ int32_t SetRFState(const WCHAR *printer, int32_t radio, int32_t enable, int32_t 
 int32_t SendTransportCommand(const WCHAR *printer, int32_t command) { transport = command; return 1; }
 int32_t EnableDoorSensor(const WCHAR *printer, int32_t enable) { doorSensorOn = enable; return 1; }
 int32_t SetEraseCard(const WCHAR *printer, int32_t erase) { eraseCard = erase; return 1; }
-
-int32_t SetJobLogSettings(const WCHAR *printer, int32_t enabled, int32_t eachDay, const WCHAR *file, const WCHAR *format, const WCHAR *separator)
-{
-    jobLogOn = enabled;
-    jobLogEachDay = eachDay;
-    copy(jobLogFile, file, 260);
-    copy(jobLogFormat, format, KEY_LEN);
-    copy(jobLogSeparator, separator, 8);
-    return 1;
-}
 
 int32_t EnableCardFeed(const WCHAR *printer, int32_t enable) { cardFeedOn = enable; return 1; }
 int32_t EjectCard(const WCHAR *printer, int32_t action) { ejected++; return 1; }

@@ -1,11 +1,19 @@
-/* Stand-in for the printer driver's native security library ZXPS9Secure.dll: keeps the printer ids, keys and responses it is given; returns 1 on success. */
+/* Stand-in for the printer driver's native security library ZXPS9Secure.dll: keeps the printer ids and responses it is given; returns 1 on success;
+   what the COM library shows lives in the COM stand-in's state (stubs/ZMOTIFPRINTERLib), which hands over its accessors when it loads. */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 
 typedef uint16_t WCHAR;
 
-static WCHAR printerIds[8][64], authKey[64], encKey[64], lockKey[64], response[4096];
-static int32_t handlesOpen, responseLevel, supportAction = -1;
+static WCHAR printerIds[8][64], response[4096];
+static int32_t responseLevel;
+
+/* The text at a path of the COM stand-in's state. */
+static const WCHAR *(*get)(const char *path);
+static void (*set)(const char *path, const WCHAR *value);
+
+void SetPrinterState(const WCHAR *(*getter)(const char *), void (*setter)(const char *, const WCHAR *)) { get = getter; set = setter; }
 
 static void copy(WCHAR *to, const WCHAR *from, int size)
 {
@@ -32,6 +40,7 @@ int32_t ZMWSetPrinterID(const WCHAR *printer, int32_t field, const WCHAR *value)
 {
     if (field < 0 || field >= 8) return 0;
     copy(printerIds[field], value, 64);
+    if (field == 3) set("device_info/printhead_serial", value);
     return 1;
 }
 
@@ -56,21 +65,16 @@ int32_t ZMWSendResponse(const WCHAR *printer, const WCHAR *xml, int32_t level)
     return 1;
 }
 
-int32_t KeepPrinterHandleOpen(const WCHAR *printer) { handlesOpen++; return 1; }
-
-int32_t KeepPrinterHandleClose(const WCHAR *printer)
+/* Writes the request for the printer (its serial number and the action asked for) to the file the Advanced settings page copies. */
+int32_t GetCustomerSupportXML(const WCHAR *printer, int32_t action)
 {
-    if (handlesOpen == 0) return 0;
-    handlesOpen--;
-    return 1;
-}
-
-int32_t GetCustomerSupportXML(const WCHAR *printer, int32_t action) { supportAction = action; return 1; }
-
-int32_t SaveKeys(const WCHAR *printer, const WCHAR *authenticationKey, const WCHAR *encryptionKey, const WCHAR *printerLockKey)
-{
-    copy(authKey, authenticationKey, 64);
-    copy(encKey, encryptionKey, 64);
-    copy(lockKey, printerLockKey, 64);
+    char name[1024];
+    FILE *f;
+    snprintf(name, sizeof name, "%s\\ZXP Series 9\\temp.bin", getenv("ALLUSERSPROFILE"));
+    if (!(f = fopen(name, "wb"))) return 0;
+    fputs("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<customer_support_request><serial_number>", f);
+    put_utf8(f, get("device_info/serial_number"));
+    fprintf(f, "</serial_number><action>%d</action></customer_support_request>\n", action);
+    fclose(f);
     return 1;
 }

@@ -246,8 +246,7 @@ namespace Zebra.Printing.Communication
       error.description = "";
       try
       {
-        // Switches the printer back to the first installed calibration table. It does not touch
-        // stored table data.
+        // Brings back the printer's default calibration table (slot 1) and its name.
         this.device.ActiveLUTTable = CalibrationTableEnum.LUT1Installed;
       }
       catch (Exception ex)
