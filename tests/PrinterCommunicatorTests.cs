@@ -167,14 +167,21 @@ namespace ZXPToolbox.Tests
         {
             PrinterCommunicator comm = Open();
             int actionID = 0;
-            string lut = "<cal_luts><cal_lut><type>2</type><name>bright</name><yellow>0,255</yellow></cal_lut></cal_luts>";
+            // As the Calibrate page converts a text LUT: the curves follow cal_lut.
+            string lut = "<cal_luts><cal_lut><type>1</type><name>bright</name></cal_lut><yellow>0,255</yellow></cal_luts>";
             Assert.True(comm.UpdateLUT(new ZMotifDevMode(), lut, ref actionID, null, ref this.error), this.error.description);
             string data = "";
-            Assert.True(comm.GetLUTData((CalibrationTableEnum) 2, ref data, ref this.error), this.error.description);
+            Assert.True(comm.GetLUTData((CalibrationTableEnum) 1, ref data, ref this.error), this.error.description);
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(data);
             Assert.Equal("0,255", doc.SelectSingleNode("/cal_luts/cal_lut/yellow").InnerText);
+            comm.ReadPrinterConfig();
             Assert.True(comm.RestoreDefaultLUT(ref this.error), this.error.description);
+            CalOptimize_Calibrate settings = new CalOptimize_Calibrate();
+            comm.GetCalibrateSettings(ref settings, ref this.error);
+            comm.GetLUTData((CalibrationTableEnum) 1, ref data, ref this.error);
+            doc.LoadXml(data);
+            Assert.Equal(new[] { settings.DefaultLUT, settings.DefaultLUT }, new[] { settings.CurrentLUT, doc.SelectSingleNode("/cal_luts/cal_lut/@name").Value });
         }
 
         [Fact]

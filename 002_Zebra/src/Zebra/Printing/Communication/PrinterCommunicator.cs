@@ -246,8 +246,10 @@ namespace Zebra.Printing.Communication
       error.description = "";
       try
       {
-        // Brings back the printer's default calibration table (slot 1) and its name.
+        // Brings back the printer's default calibration table (slot 1) and its name, which the
+        // Calibrate page reads from the configuration.
         this.device.ActiveLUTTable = CalibrationTableEnum.LUT1Installed;
+        this.ReadPrinterConfig();
       }
       catch (Exception ex)
       {
