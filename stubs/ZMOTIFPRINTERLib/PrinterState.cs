@@ -53,8 +53,6 @@ namespace ZMOTIFPRINTERLib
 
         internal static void Set(string path, object value) { lock (Root) E(path).Value = value.ToString(); }
 
-        internal static void SetB(string path, bool value) { Set(path, value ? "yes" : "no"); }
-
         internal static string Xml(string path) { lock (Root) return E(path).ToString(); }
 
         /// <summary>Child elements of path as "Key: value" strings.</summary>
