@@ -73,6 +73,34 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void ColorSaveKeepsYmcReadFromThePrinter()
+        {
+            CommError error = new CommError();
+            CalOptimize_ColorAdjustments color = new CalOptimize_ColorAdjustments();
+            Assert.True(Open().GetColorAdjustments(ref color, ref error), error.description);
+            int magenta = color.Magenta;
+            color.Yellow += 7;
+            Send(CommRequestType.SetColorAdjustments, color);
+            CalOptimize_ColorAdjustments back = new CalOptimize_ColorAdjustments();
+            Assert.True(Open().GetColorAdjustments(ref back, ref error), error.description);
+            Assert.Equal(new[] { color.Yellow, magenta }, new[] { back.Yellow, back.Magenta });
+        }
+
+        [Fact]
+        public void BlackSaveOfFrontKeepsBackIntensity()
+        {
+            CommError error = new CommError();
+            CalOptimize_BlackOptimization black = new CalOptimize_BlackOptimization();
+            Assert.True(Open().GetBlackOptimizationIntensity(ref black, ref error), error.description);
+            int backIntensity = black.BIntensity;
+            black.Intensity = black.FIntensity + 4;
+            Send(CommRequestType.SetBlackOptimization, black);
+            CalOptimize_BlackOptimization back = new CalOptimize_BlackOptimization();
+            Assert.True(Open().GetBlackOptimizationIntensity(ref back, ref error), error.description);
+            Assert.Equal(new[] { black.FIntensity, backIntensity }, new[] { back.FIntensity, back.BIntensity });
+        }
+
+        [Fact]
         public void WorkerOpenReportsMissingPrinter()
         {
             PrinterCommunicationWorker worker;

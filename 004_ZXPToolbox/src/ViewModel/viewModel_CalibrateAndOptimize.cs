@@ -1084,8 +1084,10 @@ public void Fill_ColorOptimization()
     _Filter = (SharpnessLevelEnum)viewModel_Page.devmode.sharpeningFilter;
     _ColorAdjustments.Preheat = viewModel_Page.devmode.colorPreHeat;
 
-    // The ratio flag is derived from the yellow, magenta and cyan values already held in
-    // _ColorAdjustments. It is true only when all three are equal.
+    // Yellow, magenta and cyan are the printer's user power offsets. The ratio flag is true only
+    // when all three are equal.
+    CommError Error = new CommError();
+    (Application.Current as App).Communication.GetColorAdjustments(ref _ColorAdjustments, ref Error);
     if (_ColorAdjustments.Yellow == _ColorAdjustments.Magenta &&
         _ColorAdjustments.Magenta == _ColorAdjustments.Cyan)
         _ColorAdjustments.MaintainYMCRatio = true;
@@ -1124,6 +1126,23 @@ public void Fill_BlackOptimization()
     else
         _BlackOptimization.BackDisable = true;
 
+    // Both sides get their stored values; the Side setter shows the chosen side's.
+    CommError Error = new CommError();
+    (Application.Current as App).Communication.GetBlackOptimizationIntensity(ref _BlackOptimization, ref Error);
+    _BlackOptimization.FOptimization = Array.IndexOf(_KModes, viewModel_Page.devmode.frontMono.kMode);
+    _BlackOptimization.FConversion = GetMonoOptionToConversion(viewModel_Page.devmode.frontMono.monoOption, viewModel_Page.devmode.frontMono.kMode);
+    _BlackOptimization.FThreshold = viewModel_Page.devmode.frontMono.threshold;
+    _BlackOptimization.FBrightness = viewModel_Page.devmode.frontMono.brightness;
+    _BlackOptimization.FContrast = viewModel_Page.devmode.frontMono.contrast;
+    _BlackOptimization.FPreheat = viewModel_Page.devmode.frontMono.kPreHeat;
+    _BlackOptimization.BOptimization = Array.IndexOf(_KModes, viewModel_Page.devmode.backMono.kMode);
+    _BlackOptimization.BConversion = GetMonoOptionToConversion(viewModel_Page.devmode.backMono.monoOption, viewModel_Page.devmode.backMono.kMode);
+    _BlackOptimization.BThreshold = viewModel_Page.devmode.backMono.threshold;
+    _BlackOptimization.BBrightness = viewModel_Page.devmode.backMono.brightness;
+    _BlackOptimization.BContrast = viewModel_Page.devmode.backMono.contrast;
+    _BlackOptimization.BPreheat = viewModel_Page.devmode.backMono.kPreHeat;
+    Side = _Side;
+
     // Side is pushed through the dispatcher, so it is applied after the property-changed
     // notifications below have been raised.
     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -1142,12 +1161,11 @@ public void Fill_BlackOptimization()
 /// </summary>
 /// <returns>The m o n o_ opti o n_ to_ conversion.</returns>
 /// <param name="Conv">Conv.</param>
-public int GetMonoOptionToConversion(MonoConvTypeEnum Conv)
+public int GetMonoOptionToConversion(MonoConvTypeEnum Conv, ZMOTIFPRINTERLib.KPanelOptimizationEnum nRet)
 {
 
-    // The conversion index depends on both the chosen conversion type and the panel mode. Barcode,
-    // Text and Photo use one mapping, Mixed uses another, and any other mode gives 0.
-    ZMOTIFPRINTERLib.KPanelOptimizationEnum nRet = viewModel_Page.devmode.backMono.kMode;
+    // The conversion index depends on both the chosen conversion type and the side's panel mode.
+    // Barcode, Text and Photo use one mapping, Mixed uses another, and any other mode gives 0.
     switch (nRet)
     {
         case ZMOTIFPRINTERLib.KPanelOptimizationEnum.Barcode:
@@ -1577,7 +1595,7 @@ public BlackSide Side
             _BlackOptimization.Threshold = _BlackOptimization.FThreshold;
             _BlackOptimization.Preheat = _BlackOptimization.FPreheat;
             _BlackOptimization.Optimization = _BlackOptimization.FOptimization;
-            _BlackOptimization.Conversion = GetMonoOptionToConversion(viewModel_Page.devmode.frontMono.monoOption);
+            _BlackOptimization.Conversion = GetMonoOptionToConversion(viewModel_Page.devmode.frontMono.monoOption, viewModel_Page.devmode.frontMono.kMode);
             _BlackOptimization.Intensity = _BlackOptimization.FIntensity;
         }
         else
@@ -1587,7 +1605,7 @@ public BlackSide Side
             _BlackOptimization.Threshold = _BlackOptimization.BThreshold;
             _BlackOptimization.Preheat= _BlackOptimization.BPreheat;
             _BlackOptimization.Optimization = _BlackOptimization.BOptimization;
-            _BlackOptimization.Conversion = GetMonoOptionToConversion(viewModel_Page.devmode.backMono.monoOption);
+            _BlackOptimization.Conversion = GetMonoOptionToConversion(viewModel_Page.devmode.backMono.monoOption, viewModel_Page.devmode.backMono.kMode);
             _BlackOptimization.Intensity=_BlackOptimization.BIntensity;
         }
        
