@@ -211,19 +211,22 @@ namespace ZXPToolbox.Tests
             PrinterCommunicator comm = Open();
             AdvancedSettings_PowerAdjustments power = new AdvancedSettings_PowerAdjustments();
             AdvancedSettings_MechanicalAdjustments mech = new AdvancedSettings_MechanicalAdjustments();
-            comm.AdvancedSettings_GetPowerAdjustments(ref power, ref this.error);
-            comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error);
-            int[] factory = { power.yellow, mech.CardCenterXOffset };
+            string backup = Path.GetTempFileName();
+            // Other tests change the adjustments too: the values after a restore are the factory ones.
+            int[] Restore()
+            {
+                comm.RestoreFactoryDefault(backup);
+                comm.ReadPrinterConfig();
+                comm.AdvancedSettings_GetPowerAdjustments(ref power, ref this.error);
+                comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error);
+                return new[] { power.yellow, mech.CardCenterXOffset };
+            }
+            int[] factory = Restore();
             power.yellow += 5;
             mech.CardCenterXOffset += 5;
             Assert.True(comm.SetPowerAdjustments(power, ref this.error) && comm.SetMechanicalAdjustments(mech, ref this.error), this.error.description);
-            string backup = Path.GetTempFileName();
-            comm.RestoreFactoryDefault(backup);
+            Assert.Equal(factory, Restore());
             File.Delete(backup);
-            comm.ReadPrinterConfig();
-            comm.AdvancedSettings_GetPowerAdjustments(ref power, ref this.error);
-            comm.AdvancedSettings_GetMechanicalAdjustments(ref mech, ref this.error);
-            Assert.Equal(factory, new[] { power.yellow, mech.CardCenterXOffset });
         }
 
         [Fact]

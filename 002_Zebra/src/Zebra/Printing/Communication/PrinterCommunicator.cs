@@ -4858,14 +4858,7 @@ namespace Zebra.Printing.Communication
       actionID = 0;
       try
       {
-        OrientationEnum orientation = devmode.dm.dmOrientation == (short) 2 ? OrientationEnum.Landscape : OrientationEnum.Portrait;
-        CardSize cardSize = devmode.dm.dmPaperSize == (short) 0 ? CardSize.CARD_SIZE_P640I : CardSize.CARD_SIZE_ID1;
-        this.GetCardDimensions(cardSize, orientation, ref this.cardWidth, ref this.cardHeight, ref this.leftOffset, ref this.topOffset);
-        this.InitializeJobControlSettings(devmode, PassKey, ref error);
-        this.job.JobControl.MagEncodingType = devmode.magData.magEncodeType;
-        this.job.JobControl.MagCoercivity = devmode.magData.magEncodeCoercivity;
-        this.job.JobControl.MagVerification = devmode.magData.MagVerifyRequired;
-        this.job.JobControl.MagConfiguration(SideEnum.Back, devmode.magData.magEncodeCoercivity, devmode.magData.magEncodeType, devmode.magData.trackAttributes1.trackDataFormat, devmode.magData.trackAttributes2.trackDataFormat, devmode.magData.trackAttributes3.trackDataFormat, devmode.magData.MagVerifyRequired);
+        this.ConfigureMagJob(devmode, PassKey, ref error);
         this.job.ReadMagData(DataSourceEnum.OCPOnly, out track1, out track2, out track3, out actionID);
       }
       catch (Exception ex)
@@ -4874,6 +4867,21 @@ namespace Zebra.Printing.Communication
         return false;
       }
       return true;
+    }
+
+    /// <summary>
+    /// Configures job control and magnetic settings for a stripe read or write, on the back side.
+    /// </summary>
+    private void ConfigureMagJob(ZMotifDevMode devmode, string PassKey, ref CommError error)
+    {
+      OrientationEnum orientation = devmode.dm.dmOrientation == (short) 2 ? OrientationEnum.Landscape : OrientationEnum.Portrait;
+      CardSize cardSize = devmode.dm.dmPaperSize == (short) 0 ? CardSize.CARD_SIZE_P640I : CardSize.CARD_SIZE_ID1;
+      this.GetCardDimensions(cardSize, orientation, ref this.cardWidth, ref this.cardHeight, ref this.leftOffset, ref this.topOffset);
+      this.InitializeJobControlSettings(devmode, PassKey, ref error);
+      this.job.JobControl.MagEncodingType = devmode.magData.magEncodeType;
+      this.job.JobControl.MagCoercivity = devmode.magData.magEncodeCoercivity;
+      this.job.JobControl.MagVerification = devmode.magData.MagVerifyRequired;
+      this.job.JobControl.MagConfiguration(SideEnum.Back, devmode.magData.magEncodeCoercivity, devmode.magData.magEncodeType, devmode.magData.trackAttributes1.trackDataFormat, devmode.magData.trackAttributes2.trackDataFormat, devmode.magData.trackAttributes3.trackDataFormat, devmode.magData.MagVerifyRequired);
     }
 
     /// <summary>
@@ -4886,14 +4894,7 @@ namespace Zebra.Printing.Communication
       actionID = 0;
       try
       {
-        OrientationEnum orientation = devmode.dm.dmOrientation == (short) 2 ? OrientationEnum.Landscape : OrientationEnum.Portrait;
-        CardSize cardSize = devmode.dm.dmPaperSize == (short) 0 ? CardSize.CARD_SIZE_P640I : CardSize.CARD_SIZE_ID1;
-        this.GetCardDimensions(cardSize, orientation, ref this.cardWidth, ref this.cardHeight, ref this.leftOffset, ref this.topOffset);
-        this.InitializeJobControlSettings(devmode, PassKey, ref error);
-        this.job.JobControl.MagEncodingType = devmode.magData.magEncodeType;
-        this.job.JobControl.MagCoercivity = devmode.magData.magEncodeCoercivity;
-        this.job.JobControl.MagVerification = devmode.magData.MagVerifyRequired;
-        this.job.JobControl.MagConfiguration(SideEnum.Back, devmode.magData.magEncodeCoercivity, devmode.magData.magEncodeType, devmode.magData.trackAttributes1.trackDataFormat, devmode.magData.trackAttributes2.trackDataFormat, devmode.magData.trackAttributes3.trackDataFormat, devmode.magData.MagVerifyRequired);
+        this.ConfigureMagJob(devmode, PassKey, ref error);
         this.job.WriteMagData(DataSourceEnum.OCPOnly, track1, track2, track3, out actionID);
       }
       catch (Exception ex)
