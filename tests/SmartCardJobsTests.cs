@@ -74,6 +74,9 @@ namespace ZXPToolbox.Tests
             PrinterCommunicator comm = Connected(true);
             Assert.Contains("Write Data Successfully Completed", comm.WriteRawData(Card(true, 60, "524157")).strCardStatusMessage);
             Assert.EndsWith("\t52 41 57\r\n", comm.ReadData(Card(true, 60, "", "FFFF", 3), 1).strCardStatusMessage);
+            Assert.Contains("Write Data Failed", comm.WriteRawData(Card(true, 60, "ABC")).strCardStatusMessage);
+            Assert.Contains("Write Data Failed", comm.WriteRawData(Card(true, 60, "4F,4B")).strCardStatusMessage);
+            Assert.EndsWith("\t52 41 57\r\n", comm.ReadData(Card(true, 60, "", "FFFF", 3), 1).strCardStatusMessage);
         }
 
         [Fact]

@@ -17,11 +17,13 @@ namespace ZXPToolbox
     {
         public ObservableCollection<_SecurityRoleStruct> SecurityRoles = new ObservableCollection<_SecurityRoleStruct>();
         /// <summary>
-        /// The role of SelUser; the pages disable a feature whose page flag is false.
+        /// The role of the user running the toolbox (the first SelUser, set at start); the pages
+        /// disable a feature whose page flag is false.
         /// </summary>
         public static _SecurityRoleStruct UserRole;
         private string _SelUser;
         private Views.Dashboard pageDashboard;
+        private bool bPrinterOpen;
 
         public MainWindow()
         {
@@ -48,14 +50,16 @@ namespace ZXPToolbox
                 {
                     if (role.UserName == value)
                     {
-                        UserRole = role;
+                        if (UserRole == null)
+                            UserRole = role;
                         return;
                     }
                 }
                 _SecurityRoleStruct newRole = new _SecurityRoleStruct();
                 newRole.UserName = value;
                 newRole.page1 = newRole.page2 = newRole.page3 = newRole.page4 = newRole.page5 = newRole.page6 = newRole.page7 = true;
-                UserRole = newRole;
+                if (UserRole == null)
+                    UserRole = newRole;
                 SecurityRoles.Add(newRole);
             }
         }
@@ -85,6 +89,7 @@ namespace ZXPToolbox
         public bool OpenPrinter()
         {
             App app = (App)Application.Current;
+            bPrinterOpen = false;
             CommError error = new CommError();
             txtPrinter.Text = app.SelectedPrinterName;
             if (App.Worker != null)
@@ -101,15 +106,22 @@ namespace ZXPToolbox
             PrinterIDInfo printerInfo = new PrinterIDInfo();
             app.Communication.GetPrinterInfo(ref printerInfo, ref error);
             viewModel_Page.m_Caps.WirelessAvailable = printerInfo.WirelessMAC != null && printerInfo.WirelessMAC.Length > 0;
-            viewModel_Page.ReadPrinterSetting(app.SelectedPrinterName, app.Standalone);
-            return true;
+            if (!viewModel_Page.ReadPrinterSetting(app.SelectedPrinterName, app.Standalone))
+            {
+                MessageBox.Show("Failed to read the printer's driver settings", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
+            return bPrinterOpen = true;
         }
 
         /// <summary>
-        /// Shows the page of a side-menu entry and loads it from the printer.
+        /// Shows the page of a side-menu entry and loads it from the printer; while no printer is
+        /// open, the selection page stays.
         /// </summary>
         public void ShowPage(string name)
         {
+            if (!bPrinterOpen)
+                return;
             Page page = null;
             switch (name)
             {

@@ -565,7 +565,17 @@ namespace Zebra.Printing.Communication
             strMsg = "";
             UInt32 retCode = 1;       
             
-            byte[] WriteResult = GetPinByteValue(strWriteData);
+            byte[] WriteResult;
+            try
+            {
+                WriteResult = GetPinByteValue(strWriteData);
+            }
+            catch (Exception)
+            {
+                // Odd-length or non-hex text is reported as a failed write; the card is not touched.
+                strMsg += "\tWrite Data Failed :(";
+                return false;
+            }
             Int32 nBufferMemory = WriteResult.Length;
 
 
