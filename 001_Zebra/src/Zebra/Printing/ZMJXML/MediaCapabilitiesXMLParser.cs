@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -38,9 +39,9 @@ namespace Zebra.Printing.ZMJXML
                     XmlNode node = informationNode.SelectSingleNode("type");
                     if (node != null)
                     {
-                        // Int32.Parse and float.Parse use the current culture. Under a culture
-                        // with a comma decimal separator, "0.76" for thickness throws or reads
-                        // wrongly, and the exception text ends up in errorText.
+                        // Int32.Parse uses the current culture. float.Parse reads with the
+                        // invariant culture, so "0.76" for thickness reads the same under a
+                        // culture with a comma decimal separator.
                         customCardInfo.type = Int32.Parse(node.InnerText);
                         node = null;
                     }
@@ -62,7 +63,7 @@ namespace Zebra.Printing.ZMJXML
                     node = informationNode.SelectSingleNode("thickness");
                     if (node != null)
                     {
-                        customCardInfo.thickness = float.Parse(node.InnerText);
+                        customCardInfo.thickness = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
 
@@ -151,28 +152,28 @@ namespace Zebra.Printing.ZMJXML
                         // No MinMaxVal is created here, unlike the temperature fields, so this
                         // relies on inputSingle already being usable after CustomCardInfo is
                         // constructed.
-                        customCardInfo.transferSpeed.inputSingle.val = float.Parse(node.InnerText);
+                        customCardInfo.transferSpeed.inputSingle.val = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
 
                     node = speedNode.SelectSingleNode("input_double");
                     if (node != null)
                     {
-                        customCardInfo.transferSpeed.inputDouble.val = float.Parse(node.InnerText);
+                        customCardInfo.transferSpeed.inputDouble.val = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
 
                     node = speedNode.SelectSingleNode("output_single");
                     if (node != null)
                     {
-                        customCardInfo.transferSpeed.outputSingle.val = float.Parse(node.InnerText);
+                        customCardInfo.transferSpeed.outputSingle.val = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
 
                     node = speedNode.SelectSingleNode("output_double");
                     if (node != null)
                     {
-                        customCardInfo.transferSpeed.outputDouble.val = float.Parse(node.InnerText);
+                        customCardInfo.transferSpeed.outputDouble.val = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
                 }
@@ -199,7 +200,7 @@ namespace Zebra.Printing.ZMJXML
                     node = lamAdjustmentsNode.SelectSingleNode("speed_adjust");
                     if (node != null)
                     {
-                        customCardInfo.lamAdjustments.speedAdjust.val = float.Parse(node.InnerText);
+                        customCardInfo.lamAdjustments.speedAdjust.val = float.Parse(node.InnerText, CultureInfo.InvariantCulture);
                         node = null;
                     }
                 }
