@@ -300,6 +300,28 @@ namespace ZXPToolbox.Tests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(xml, "<lcd_contrast"));
         }
 
+        // On a host whose culture writes a decimal comma, the printer's decimal points are still read and written.
+        [Fact]
+        public void DecimalsKeepTheirPointUnderACommaCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                MediaParse();
+                ZMConfiguration config = new ZMConfiguration();
+                config.custom1 = new CustomCardInfo { type = 0, description = "custom", thickness = 0.76f };
+                config.custom1.transferSpeed.inputSingle.val = 1.5f;
+                string xml = Compose(config, ConfigType.SC_card);
+                Assert.Contains("<thickness>0.76</thickness>", xml);
+                Assert.Equal(1.5f, Parse(xml).custom1.transferSpeed.inputSingle.val);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Theory]
         [InlineData("UcYMCK", RibbonName.RIBBON_NAME_UCYMCK)]
         [InlineData("Black Wax", RibbonName.RIBBON_NAME_BLACK_WAX)]

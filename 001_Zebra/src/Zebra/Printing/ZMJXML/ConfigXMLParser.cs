@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 using ZMOTIFPRINTERLib;
@@ -308,13 +309,13 @@ namespace Zebra.Printing.ZMJXML
         // util function that gets the min and max values
         private void GetMinMaxValueFloat(XmlNode xmlNode, ref MinMaxValFloat minMaxVal)
         {
-            minMaxVal.val = float.Parse(xmlNode.InnerText);
+            minMaxVal.val = float.Parse(xmlNode.InnerText, CultureInfo.InvariantCulture);
 
             String strAtrributeValue = xmlNode.Attributes["min"].Value;
-            minMaxVal.min = float.Parse(strAtrributeValue);
+            minMaxVal.min = float.Parse(strAtrributeValue, CultureInfo.InvariantCulture);
 
             strAtrributeValue = xmlNode.Attributes["max"].Value;
-            minMaxVal.max = float.Parse(strAtrributeValue);
+            minMaxVal.max = float.Parse(strAtrributeValue, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -787,7 +788,7 @@ namespace Zebra.Printing.ZMJXML
                     {
                         // VtoI carries only a value. Its min and max are not read, so its limits
                         // keep whatever they held before.
-                        motorParams.vtoI.val = float.Parse(xmlNode2.InnerText);
+                        motorParams.vtoI.val = float.Parse(xmlNode2.InnerText, CultureInfo.InvariantCulture);
                         xmlNode2 = null;
                     }
                 }
@@ -1103,7 +1104,7 @@ namespace Zebra.Printing.ZMJXML
                 subNode = infoNode.SelectSingleNode("thickness");
                 if (subNode != null)
                 {
-                    customCardInfo.thickness = float.Parse(subNode.InnerText);
+                    customCardInfo.thickness = float.Parse(subNode.InnerText, CultureInfo.InvariantCulture);
                     subNode = null;
                 }
 

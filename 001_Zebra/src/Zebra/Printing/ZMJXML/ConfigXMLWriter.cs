@@ -196,12 +196,12 @@ namespace Zebra.Printing.ZMJXML
 		void WriteMinMaxValueFloat(ref System.Xml.XmlWriter xmlWriter, string element, MinMaxValFloat minMaxValue)
 		{
 			// Unlike WriteMinMaxValue, this has no null check, so the element is always written.
-			// The numbers come from ToString() with the current culture, so a value of 1.5 may
-			// appear as "1,5" under some locales.
+			// The numbers are formatted with the invariant culture, so a value of 1.5 always
+			// appears as "1.5".
 			xmlWriter.WriteStartElement(element);
-			xmlWriter.WriteAttributeString("min", minMaxValue.min.ToString());
-			xmlWriter.WriteAttributeString("max", minMaxValue.max.ToString());
-			xmlWriter.WriteString(minMaxValue.val.ToString());
+			xmlWriter.WriteAttributeString("min", minMaxValue.min.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			xmlWriter.WriteAttributeString("max", minMaxValue.max.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			xmlWriter.WriteString(minMaxValue.val.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			xmlWriter.WriteEndElement();
 		}
 
@@ -321,7 +321,7 @@ namespace Zebra.Printing.ZMJXML
 			xmlWriter.WriteStartElement("information");
 			xmlWriter.WriteElementString("type", customCardInfo.type.ToString());
 			xmlWriter.WriteElementString("description", customCardInfo.description);
-			xmlWriter.WriteElementString("thickness", customCardInfo.thickness.ToString());
+			xmlWriter.WriteElementString("thickness", customCardInfo.thickness.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			// Card booleans use "yes" or "no", whereas network flags use "enabled" or "disabled".
 			xmlWriter.WriteElementString("mag_stripe", customCardInfo.magStripe ? "yes" : "no");
 			xmlWriter.WriteElementString("coercivity", CoercivityToString(customCardInfo.coercivity));

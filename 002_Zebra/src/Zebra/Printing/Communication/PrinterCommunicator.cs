@@ -1994,7 +1994,7 @@ namespace Zebra.Printing.Communication
                 SensorValues.tricolorError = int.Parse(str.Substring(length + 2));
                 continue;
               case "Voltage24":
-                SensorValues.volt24 = float.Parse(str.Substring(length + 2));
+                SensorValues.volt24 = float.Parse(str.Substring(length + 2), CultureInfo.InvariantCulture);
                 continue;
               case "VoltageAC":
                 SensorValues.voltAC = int.Parse(str.Substring(length + 2));
