@@ -42,6 +42,17 @@ namespace ZXPToolbox.Tests
             Assert.Equal("Invalid smart card reader", errMsg);
         }
 
+        // Data that is not hex fails the test; a reader that isn't there leaves a context the next test can use.
+        [Fact]
+        public void Acr38CcidTestFailsOnBadDataAndRecoversFromAMissingReader()
+        {
+            ZMotifOpsContactACR38 ops = new ZMotifOpsContactACR38();
+            string atr, errMsg;
+            Assert.False(ops.ContactTest("SLE4442", Ccid, Pin4442, out atr, false, "ZZ", out errMsg));
+            Assert.False(ops.ContactTest("SLE4442", "ACS CCID USB Reader 9", Pin4442, out atr, false, out errMsg));
+            Assert.True(ops.ContactTest("SLE4442", Ccid, Pin4442, out atr, false, out errMsg), errMsg);
+        }
+
         [Fact]
         public void Acr38ConnectAndDisconnect()
         {

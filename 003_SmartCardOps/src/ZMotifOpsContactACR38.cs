@@ -340,6 +340,7 @@ namespace SmartCardOps
             }
             catch (Exception ex)
             {
+                result = false;
                 errMsg = ex.Message;
             }
             return result;
@@ -390,6 +391,7 @@ namespace SmartCardOps
             }
             catch (Exception ex)
             {
+                result = false;
                 errMsg = ex.Message;
             }
             return result;
@@ -642,6 +644,7 @@ namespace SmartCardOps
             if (rv != 0)
             {
                 WinSCard.SCardReleaseContext(_context);
+                _context = IntPtr.Zero;
                 WinSCard.SCardDisconnect(_hCard, (int)WinSCard.SCARD_DISCONNECT.Unpower);
                 errMsg = WinSCard.GetSCardErrMsg(rv);
             }
@@ -2320,10 +2323,11 @@ namespace SmartCardOps
                                 testData[i] = fillByte++;
                             }
 
-                            result = MemoryWriteACS((byte)addr, (byte)bytesToRead, testData);
+                            result = MemoryWriteACS_CCID((byte)((addr & 0xFF00) >> 8), (byte)(addr & 0x00FF), (byte)bytesToRead, testData);
                             if (result)
                             {
-                                result = MemoryReadACS(smartCardType, (byte)addr, (byte)bytesToWrite, ref returnData);
+                                if (returnData == null) returnData = new byte[bytesToWrite + 6];
+                                result = MemoryReadACS_CCID(smartCardType, (byte)((addr & 0xFF00) >> 8), (byte)(addr & 0x00FF), (byte)bytesToWrite, ref returnData);
                                 if (result)
                                 {
                                     if (bytesToWrite <= 0)
@@ -2502,10 +2506,11 @@ namespace SmartCardOps
                                 testData[i] = dataEncoded;
                             }
 
-                            result = MemoryWriteACS((byte)addr, (byte)bytesToRead, testData);
+                            result = MemoryWriteACS_CCID((byte)((addr & 0xFF00) >> 8), (byte)(addr & 0x00FF), (byte)bytesToRead, testData);
                             if (result)
                             {
-                                result = MemoryReadACS(smartCardType, (byte)addr, (byte)bytesToWrite, ref returnData);
+                                if (returnData == null) returnData = new byte[bytesToWrite + 6];
+                                result = MemoryReadACS_CCID(smartCardType, (byte)((addr & 0xFF00) >> 8), (byte)(addr & 0x00FF), (byte)bytesToWrite, ref returnData);
                                 if (result)
                                 {
                                     if (bytesToWrite <= 0)
@@ -2682,7 +2687,7 @@ namespace SmartCardOps
             PUT_DATA_Command[1] = 0xD0;
             PUT_DATA_Command[2] = 0;
             // This is a single address byte with P1 fixed at 0, so blocks start at 255 or lower.
-            // The SLExx28 test on this path stays below that limit only with a short run.
+            // The SLExx28 test on this path sends MSB and LSB through MemoryWriteACS_CCID instead.
             PUT_DATA_Command[3] = addr;
             PUT_DATA_Command[4] = length;
             for (int i = 0; i < length; i++)
