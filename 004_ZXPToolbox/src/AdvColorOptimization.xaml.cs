@@ -11,6 +11,8 @@ namespace ZXPToolbox
     {
         public viewModel_CalibrateAndOptimize m_oColor;
 
+        private int m_nOrigBlue, m_nOrigGamma, m_nOrigGreen, m_nOrigRed, m_nOrigSaturation;
+
         //-----------------------------------------------------
 
         public AdvColorOptimization(viewModel_CalibrateAndOptimize oColor)
@@ -18,6 +20,12 @@ namespace ZXPToolbox
             InitializeComponent();
 
             m_oColor = oColor;
+
+            m_nOrigBlue = oColor.ColorAdjustments.Blue;
+            m_nOrigGamma = oColor.ColorAdjustments.Gamma;
+            m_nOrigGreen = oColor.ColorAdjustments.Green;
+            m_nOrigRed = oColor.ColorAdjustments.Red;
+            m_nOrigSaturation = oColor.ColorAdjustments.Saturation;
 
             // Each assignment fires that slider's ValueChanged, which writes the value back and
             // redraws the preview before every slider is loaded.
@@ -33,7 +41,7 @@ namespace ZXPToolbox
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             // The slider handlers already wrote these values into the shared object, so a Cancel
-            // leaves the live edits in place; these lines only restate the final positions.
+            // restores the saved originals; these lines only restate the final positions.
             m_oColor.ColorAdjustments.Blue = (int)sliderBlue.Value;
             m_oColor.ColorAdjustments.Gamma = (int)sliderGamma.Value;
             m_oColor.ColorAdjustments.Green = (int)sliderGreen.Value;
@@ -47,6 +55,11 @@ namespace ZXPToolbox
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            m_oColor.ColorAdjustments.Blue = m_nOrigBlue;
+            m_oColor.ColorAdjustments.Gamma = m_nOrigGamma;
+            m_oColor.ColorAdjustments.Green = m_nOrigGreen;
+            m_oColor.ColorAdjustments.Red = m_nOrigRed;
+            m_oColor.ColorAdjustments.Saturation = m_nOrigSaturation;
             DialogResult = false;
             Close();
         }
