@@ -143,6 +143,16 @@ namespace ZXPToolbox
                             this.pbStatus.Value = 100;
                         }
 
+                        if ((status.status == ZMPrinterStatus.error && !(status.status == ZMPrinterStatus.out_of_ribbon && status.error == 6)) ||
+                            status.status == ZMPrinterStatus.fatal_error)
+                        {
+                            lblMessage.Text = "Calibration stopped: " + PrinterCommunicator.PrinterstatusToString(status.status, status.error);
+                            this.Cancel.Content = "Close";
+                            this.Cancel.IsEnabled = true;
+                            bExit = true;
+                            this.pbStatus.Value = 100;
+                        }
+                        else
                         switch (m_Data.Command)
                         {
                             case "ribbon damping":
