@@ -142,13 +142,6 @@ namespace ZXPToolbox.Controls
                     CanvasTop = cy - tempPoint.Y;
                     CanvasLeft = cx - tempPoint.X;
 
-                    //Stop moving rectanlge if it goes off the canvas
-                    if (( CanvasTop + ClickedRectangle.Height) > cvDrawingArea.Height ||
-                        ( CanvasLeft + ClickedRectangle.Width) > cvDrawingArea.Width ||
-                        CanvasTop < 0 ||
-                        CanvasLeft < 0)
-                        return;
-
                     //Get current position and dimensions
                     double currTop = Canvas.GetLeft(ClickedRectangle);
                     double currLeft = Canvas.GetTop(ClickedRectangle);
@@ -199,6 +192,13 @@ namespace ZXPToolbox.Controls
                             currHeight -= dragY;
                             break;
                     }
+
+                    //Stop moving rectanlge if it goes off the canvas
+                    if ((currLeft + currHeight) > cvDrawingArea.Height ||
+                        (currTop + currWidth) > cvDrawingArea.Width ||
+                        currLeft < 0 ||
+                        currTop < 0)
+                        return;
 
                     //Set new postion, dimensions, and position for next move
                     if (currWidth >= 0 && currHeight >= 0)
@@ -458,7 +458,7 @@ namespace ZXPToolbox.Controls
             double Multiplier = 5;
 
             //Display position and dimension for selcted rectangle
-            if (rectSelectArea != null)
+            if (rectSelectArea != null && (rdSelectRect.IsChecked != true || ClickedRectangle == null))
                 sRect = rectSelectArea;
             else if (ClickedRectangle != null)
                 sRect = ClickedRectangle;
