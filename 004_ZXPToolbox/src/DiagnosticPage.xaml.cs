@@ -171,8 +171,8 @@ namespace ZXPToolbox
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     // Door open, misfeed, motor over-temperature and laminator error also end the
-                    // wait. They show the same success text as OK, and the actual state goes only
-                    // into pbStatus.Tag.
+                    // wait. They show a failure text that names the printer state, and the state
+                    // also goes into pbStatus.Tag.
                     if (status.status == Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusOK || status.status == Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusDoorOpen
                     || status.status == Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusCardMisfeed || status.status == Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusMotorOverTempShutdown
                     || status.status == Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusLaminatorError)
@@ -250,6 +250,10 @@ namespace ZXPToolbox
                                     lblMessage.Text = "Restoring laminator factory defaults completed successfully.";
                                 }
                                 break;
+                        }
+                        if (status.status != Zebra.Printing.Communication.ZMPrinterStatus.ZMPrinterStatusOK)
+                        {
+                            lblMessage.Text = "Action did not complete: " + Zebra.Printing.Communication.PrinterCommunicator.PrinterstatusToString(status.status, status.error);
                         }
                     }
                     pbStatus.Tag = Zebra.Printing.Communication.PrinterCommunicator.PrinterstatusToString(status.status, status.error);
