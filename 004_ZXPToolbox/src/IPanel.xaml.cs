@@ -216,14 +216,15 @@ namespace ZXPToolbox
                     }
                     string SelectedPrinterName = ((App)System.Windows.Application.Current).SelectedPrinterName;
 
-                    // Any write failure is swallowed, so the dialog still closes with DialogResult
-                    // true.
+                    // A write failure is reported and the dialog stays open.
                     try
                     {
                         SetInhibitImagePath(SelectedPrinterName, txtBitmapBasedInhibit.Text);
                     }
                     catch (Exception ex)
                     {
+                        System.Windows.MessageBox.Show("Unable to save the bitmap path: " + ex.Message, "ZXP Series 9 Card Printer", MessageBoxButton.OK, MessageBoxImage.Hand);
+                        return;
                     }
                     break;
                 case InhibitType.InhibitNone_BuildInObject:
