@@ -398,12 +398,14 @@ namespace ZXPToolbox
                     }
                     try
                     {
-                        // A registry write failure is swallowed. The success message still appears
-                        // even though the path was not stored.
+                        // A registry write failure is reported and the dialog stays open, so no
+                        // success message appears for a path that was not stored.
                         this.SetUvImagePath(((App) Application.Current).SelectedPrinterName, this.TextFilename.Text);
                     }
                     catch (Exception)
                     {
+                        MessageBox.Show("The bitmap path could not be saved to the printer settings. Please try again.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Hand);
+                        return;
                     }
                     break;
 
