@@ -187,7 +187,7 @@ namespace ZXPToolbox.Views {
                 if ((ch[0] == (char)0x08)
                     || (ch[0] == (char)0x3d)) // = 
                 {
-                    e.Handled = true;
+                    e.Handled = false;
                     return;
                 }
 
@@ -419,9 +419,8 @@ namespace ZXPToolbox.Views {
                 bChar = false;
                 // if ASCII Mode is selected
                 if (btnHex.IsChecked == false) {
-                    // Only digits pass in ASCII mode, matching the typed-input rule except that
-                    // backspace and '=' are not checked on their own here.
-                    bChar = char.IsNumber(ch[i]);
+                    // Digits and '=' pass in ASCII mode, as in typed input.
+                    bChar = char.IsNumber(ch[i]) || ch[i] == '=';
                 }
                 // else HEX Mode is selected
                 else {
