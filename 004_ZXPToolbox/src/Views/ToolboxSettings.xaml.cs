@@ -133,7 +133,7 @@ namespace ZXPToolbox.Views
 
         /// <summary>
         /// Handles an already-verified result, unlike btnKeys_Click, which verifies the entry
-        /// itself. This path does not copy the pass-phrase into CurrentPasskey before opening
+        /// itself. This path also copies the pass-phrase into CurrentPasskey before opening
         /// PrinterKeys.
         /// </summary>
         public void Confirmpasskey_Completed(bool bVerified)
@@ -142,9 +142,11 @@ namespace ZXPToolbox.Views
             {
                 if (!bSelectPrinter)
                 {
+                    viewModel.PrinterSecurity.CurrentPasskey = (Application.Current as App).Passkey;
                     PrinterKeys ptr = new PrinterKeys(viewModel.PrinterSecurity, viewModel);
                     ptr.Owner = Application.Current.MainWindow;
                     ptr.ShowDialog();
+                    viewModel.PrinterSecurity.CurrentPasskey = "";
                 }
             }
             else
