@@ -82,7 +82,7 @@ namespace ZXPToolbox
             // Scale between stored area coordinates and canvas units. For example, a stored left
             // of 250 is placed at 50 on the canvas; OK multiplies by the same 5, so the two must
             // stay equal.
-            double num = 5;
+            double canvasScale = 5;
             this.InitializeComponent();
             this.ComboUvType.Items.Add("Disable Uv");
             this.ComboUvType.Items.Add("Bitmap based Uv Print");
@@ -188,40 +188,40 @@ namespace ZXPToolbox
                         case 0:
                             // The height is bottom minus top, scaled by 5. For example, top 100
                             // and bottom 600 give a height of 100.
-                            rectangle.Height = (this.m_Uv.Area0.bottom - this.m_Uv.Area0.top) / num;
-                            rectangle.Width = (this.m_Uv.Area0.right - this.m_Uv.Area0.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area0.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area0.top / num);
+                            rectangle.Height = (this.m_Uv.Area0.bottom - this.m_Uv.Area0.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area0.right - this.m_Uv.Area0.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area0.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area0.top / canvasScale);
                             break;
                         case 1:
-                            rectangle.Height = (this.m_Uv.Area1.bottom - this.m_Uv.Area1.top) / num;
-                            rectangle.Width = (this.m_Uv.Area1.right - this.m_Uv.Area1.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area1.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area1.top / num);
+                            rectangle.Height = (this.m_Uv.Area1.bottom - this.m_Uv.Area1.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area1.right - this.m_Uv.Area1.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area1.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area1.top / canvasScale);
                             break;
                         case 2:
-                            rectangle.Height = (this.m_Uv.Area2.bottom - this.m_Uv.Area2.top) / num;
-                            rectangle.Width = (this.m_Uv.Area2.right - this.m_Uv.Area2.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area2.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area2.top / num);
+                            rectangle.Height = (this.m_Uv.Area2.bottom - this.m_Uv.Area2.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area2.right - this.m_Uv.Area2.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area2.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area2.top / canvasScale);
                             break;
                         case 3:
-                            rectangle.Height = (this.m_Uv.Area3.bottom - this.m_Uv.Area3.top) / num;
-                            rectangle.Width = (this.m_Uv.Area3.right - this.m_Uv.Area3.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area3.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area3.top / num);
+                            rectangle.Height = (this.m_Uv.Area3.bottom - this.m_Uv.Area3.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area3.right - this.m_Uv.Area3.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area3.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area3.top / canvasScale);
                             break;
                         case 4:
-                            rectangle.Height = (this.m_Uv.Area4.bottom - this.m_Uv.Area4.top) / num;
-                            rectangle.Width = (this.m_Uv.Area4.right - this.m_Uv.Area4.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area4.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area4.top / num);
+                            rectangle.Height = (this.m_Uv.Area4.bottom - this.m_Uv.Area4.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area4.right - this.m_Uv.Area4.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area4.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area4.top / canvasScale);
                             break;
                         case 5:
-                            rectangle.Height = (this.m_Uv.Area5.bottom - this.m_Uv.Area5.top) / num;
-                            rectangle.Width = (this.m_Uv.Area5.right - this.m_Uv.Area5.left) / num;
-                            Canvas.SetLeft(rectangle, this.m_Uv.Area5.left / num);
-                            Canvas.SetTop(rectangle, this.m_Uv.Area5.top / num);
+                            rectangle.Height = (this.m_Uv.Area5.bottom - this.m_Uv.Area5.top) / canvasScale;
+                            rectangle.Width = (this.m_Uv.Area5.right - this.m_Uv.Area5.left) / canvasScale;
+                            Canvas.SetLeft(rectangle, this.m_Uv.Area5.left / canvasScale);
+                            Canvas.SetTop(rectangle, this.m_Uv.Area5.top / canvasScale);
                             break;
                     }
                     // In undefined-areas mode the colours are swapped: white areas on black. The
@@ -430,7 +430,7 @@ namespace ZXPToolbox
                     {
                         IEnumerable<Rectangle> enumerable = this.areaManager.cvDrawingArea.Children.OfType<Rectangle>();
                         int num = 0;
-                        double sq = 5;
+                        double canvasScale = 5;
                         // The canvas children are read in canvas order, so the area slots follow
                         // drawing order. Only the first six rectangles are stored.
                         using (IEnumerator<Rectangle> enumerator = enumerable.GetEnumerator())
@@ -441,47 +441,47 @@ namespace ZXPToolbox
                                 switch (num)
                                 {
                                     case 0:
-                                        this.m_Uv.Area0.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area0.top = (float) (Canvas.GetTop(current) * sq);
+                                        this.m_Uv.Area0.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area0.top = (float) (Canvas.GetTop(current) * canvasScale);
                                         // The right edge is (left + width) × 5. For example, a
                                         // left of 50 and a width of 100 give 750.
-                                        this.m_Uv.Area0.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area0.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area0.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area0.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
 
                                     case 1:
-                                        this.m_Uv.Area1.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area1.top = (float) (Canvas.GetTop(current) * sq);
-                                        this.m_Uv.Area1.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area1.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area1.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area1.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                        this.m_Uv.Area1.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area1.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
 
                                     case 2:
-                                        this.m_Uv.Area2.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area2.top = (float) (Canvas.GetTop(current) * sq);
-                                        this.m_Uv.Area2.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area2.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area2.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area2.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                        this.m_Uv.Area2.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area2.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
 
                                     case 3:
-                                        this.m_Uv.Area3.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area3.top = (float) (Canvas.GetTop(current) * sq);
-                                        this.m_Uv.Area3.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area3.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area3.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area3.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                        this.m_Uv.Area3.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area3.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
 
                                     case 4:
-                                        this.m_Uv.Area4.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area4.top = (float) (Canvas.GetTop(current) * sq);
-                                        this.m_Uv.Area4.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area4.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area4.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area4.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                        this.m_Uv.Area4.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area4.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
 
                                     case 5:
-                                        this.m_Uv.Area5.left = (float) (Canvas.GetLeft(current) * sq);
-                                        this.m_Uv.Area5.top = (float) (Canvas.GetTop(current) * sq);
-                                        this.m_Uv.Area5.right = (float) ((Canvas.GetLeft(current) + current.Width) * sq);
-                                        this.m_Uv.Area5.bottom = (float) ((Canvas.GetTop(current) + current.Height) * sq);
+                                        this.m_Uv.Area5.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                        this.m_Uv.Area5.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                        this.m_Uv.Area5.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                        this.m_Uv.Area5.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
                                 }
                                 num++;
