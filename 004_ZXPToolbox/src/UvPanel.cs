@@ -429,7 +429,7 @@ namespace ZXPToolbox
                     if (!this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
                     {
                         IEnumerable<Rectangle> enumerable = this.areaManager.cvDrawingArea.Children.OfType<Rectangle>();
-                        int num = 0;
+                        int areaIndex = 0;
                         double canvasScale = 5;
                         // The canvas children are read in canvas order, so the area slots follow
                         // drawing order. Only the first six rectangles are stored.
@@ -438,7 +438,7 @@ namespace ZXPToolbox
                             while (enumerator.MoveNext())
                             {
                                 Rectangle current = enumerator.Current;
-                                switch (num)
+                                switch (areaIndex)
                                 {
                                     case 0:
                                         this.m_Uv.Area0.left = (float) (Canvas.GetLeft(current) * canvasScale);
@@ -484,7 +484,7 @@ namespace ZXPToolbox
                                         this.m_Uv.Area5.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
                                         break;
                                 }
-                                num++;
+                                areaIndex++;
                             }
                         }
                         // This counts every canvas child, not just rectangles. Any other element
