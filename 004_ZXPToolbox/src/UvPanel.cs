@@ -365,10 +365,10 @@ namespace ZXPToolbox
         {
             SecurityID security = new SecurityID(this.m_Uv.securityID, this.m_Uv.securityIdEnabled == 1, this.m_FrontSide);
             security.Owner = Application.Current.MainWindow;
-            Nullable<bool> flag = security.ShowDialog();
+            Nullable<bool> accepted = security.ShowDialog();
             // The security ID is written to m_Uv at once. Cancelling the UV dialog afterwards does
             // not undo it.
-            if (flag.GetValueOrDefault() && flag.HasValue)
+            if (accepted.GetValueOrDefault() && accepted.HasValue)
             {
                 this.m_Uv.securityID = security.m_ID;
                 this.m_Uv.securityIdEnabled = security.SecurityEnabled ? 1 : 0;
