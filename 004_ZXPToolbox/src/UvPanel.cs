@@ -244,11 +244,11 @@ namespace ZXPToolbox
             }
             if (this.m_Uv.type == UvType.uvBitmapBased)
             {
-                string appPath = ((App) Application.Current).SelectedPrinterName;
+                string printerName = ((App) Application.Current).SelectedPrinterName;
                 string filepath = "";
                 // The returned bool is always true and is ignored. A missing registry key throws
                 // out of the constructor.
-                this.GetUvImagePath(appPath, ref filepath);
+                this.GetUvImagePath(printerName, ref filepath);
                 this.TextFilename.Text = filepath;
             }
         }
@@ -428,12 +428,12 @@ namespace ZXPToolbox
                     // the old area data.
                     if (!this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
                     {
-                        IEnumerable<Rectangle> enumerable = this.areaManager.cvDrawingArea.Children.OfType<Rectangle>();
+                        IEnumerable<Rectangle> rectangles = this.areaManager.cvDrawingArea.Children.OfType<Rectangle>();
                         int areaIndex = 0;
                         double canvasScale = 5;
                         // The canvas children are read in canvas order, so the area slots follow
                         // drawing order. Only the first six rectangles are stored.
-                        using (IEnumerator<Rectangle> enumerator = enumerable.GetEnumerator())
+                        using (IEnumerator<Rectangle> enumerator = rectangles.GetEnumerator())
                         {
                             while (enumerator.MoveNext())
                             {
