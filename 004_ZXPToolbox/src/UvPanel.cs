@@ -259,8 +259,7 @@ namespace ZXPToolbox
         /// </summary>
         private void ComboUvType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            int selectedIndex = this.ComboUvType.SelectedIndex;
-            switch (selectedIndex)
+            switch (this.ComboUvType.SelectedIndex)
             {
                 case 0:
                     this.GroupBitmapBasedUvPrint.IsEnabled = false;
@@ -319,8 +318,7 @@ namespace ZXPToolbox
         /// </summary>
         private void DefinedAreas_Checked(object sender, RoutedEventArgs e)
         {
-            string programId = ((RadioButton) sender).Name;
-            switch (programId)
+            switch (((RadioButton) sender).Name)
             {
                 case "DefinedAreas":
                     this.areaManager.IsEnabled = true;
@@ -386,8 +384,7 @@ namespace ZXPToolbox
             // The combo index becomes the enum value directly, which depends on the order of items
             // set in the constructor.
             this.m_Uv.type = (UvType) this.ComboUvType.SelectedIndex;
-            UvType type = this.m_Uv.type;
-            switch (type)
+            switch (this.m_Uv.type)
             {
                 case UvType.uvBitmapBased:
                     // The dialog stays open until a bitmap path is given for bitmap-based UV.
