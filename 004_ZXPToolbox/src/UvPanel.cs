@@ -94,13 +94,13 @@ namespace ZXPToolbox
             // therefore runs before the checkboxes and radio buttons below are set, and reads
             // m_Uv.subType directly.
             this.ComboUvType.SelectedIndex = (int) this.m_Uv.type;
-            this.Rotate180.IsChecked = new bool?(this.m_Uv.rotationEnabled == 1);
+            this.Rotate180.IsChecked = this.m_Uv.rotationEnabled == 1;
             if (this.PVC)
             {
                 // Double pass is offered only for PVC cards. Otherwise it is forced off, so OK
                 // always saves 0 for it.
                 this.DoublePass.IsEnabled = true;
-                this.DoublePass.IsChecked = new bool?(this.m_Uv.doublePass == 1);
+                this.DoublePass.IsChecked = this.m_Uv.doublePass == 1;
             }
             else
             {
