@@ -143,8 +143,8 @@ namespace ZXPToolbox.Controls
                     CanvasLeft = cx - tempPoint.X;
 
                     //Get current position and dimensions
-                    double currTop = Canvas.GetLeft(ClickedRectangle);
-                    double currLeft = Canvas.GetTop(ClickedRectangle);
+                    double currLeft = Canvas.GetLeft(ClickedRectangle);
+                    double currTop = Canvas.GetTop(ClickedRectangle);
                     double currWidth = ClickedRectangle.Width;
                     double currHeight = ClickedRectangle.Height;
 
@@ -152,19 +152,19 @@ namespace ZXPToolbox.Controls
                     switch (MouseHitType)
                     {
                         case HitType.Body:
-                            currTop += dragX;
-                            currLeft += dragY;
+                            currLeft += dragX;
+                            currTop += dragY;
                             break;
                         case HitType.UL:
                             // Dragging the upper-left corner moves the origin and shrinks the size
                             // by the same amount, so the lower-right corner stays fixed.
-                            currTop += dragX;
-                            currLeft += dragY;
+                            currLeft += dragX;
+                            currTop += dragY;
                             currWidth -= dragX;
                             currHeight -= dragY;
                             break;
                         case HitType.UR:
-                            currLeft += dragY;
+                            currTop += dragY;
                             currWidth += dragX;
                             currHeight -= dragY;
                             break;
@@ -173,12 +173,12 @@ namespace ZXPToolbox.Controls
                             currHeight += dragY;
                             break;
                         case HitType.LL:
-                            currTop += dragX;
+                            currLeft += dragX;
                             currWidth -= dragX;
                             currHeight += dragY;
                             break;
                         case HitType.L:
-                            currTop += dragX;
+                            currLeft += dragX;
                             currWidth -= dragX;
                             break;
                         case HitType.R:
@@ -188,23 +188,23 @@ namespace ZXPToolbox.Controls
                             currHeight += dragY;
                             break;
                         case HitType.T:
-                            currLeft += dragY;
+                            currTop += dragY;
                             currHeight -= dragY;
                             break;
                     }
 
                     //Stop moving rectanlge if it goes off the canvas
-                    if ((currLeft + currHeight) > cvDrawingArea.Height ||
-                        (currTop + currWidth) > cvDrawingArea.Width ||
-                        currLeft < 0 ||
-                        currTop < 0)
+                    if ((currTop + currHeight) > cvDrawingArea.Height ||
+                        (currLeft + currWidth) > cvDrawingArea.Width ||
+                        currTop < 0 ||
+                        currLeft < 0)
                         return;
 
                     //Set new postion, dimensions, and position for next move
                     if (currWidth >= 0 && currHeight >= 0)
                     {
-                        Canvas.SetLeft(ClickedRectangle, currTop);
-                        Canvas.SetTop(ClickedRectangle, currLeft);
+                        Canvas.SetLeft(ClickedRectangle, currLeft);
+                        Canvas.SetTop(ClickedRectangle, currTop);
                         ClickedRectangle.Width = currWidth;
                         ClickedRectangle.Height = currHeight;
                         LastPoint = pos;
