@@ -37,7 +37,6 @@ namespace ZXPToolbox.Controls
         /// </summary>
         private Point startPoint;
         private Rectangle rectSelectArea;
-        private double CanvasLeft, CanvasTop;
         /// <summary>
         /// Pointer position and rectangle top-left captured at mouse down; together they keep the
         /// grab offset constant while moving.
@@ -128,19 +127,6 @@ namespace ZXPToolbox.Controls
                     // Incremental drag since the last applied step, used by every hit type.
                     double dragX = pos.X - LastPoint.X;
                     double dragY = pos.Y - LastPoint.Y;
-                    double cx, cy;
-                    Point tempPoint;
-
-                    //Get distance object traveled between positions and set
-                    //drag the line of the object along an axis
-                    cx = startPt.X + (e.GetPosition(cvDrawingArea).X - startPt.X);
-                    cy = startPt.Y + (e.GetPosition(cvDrawingArea).Y - startPt.Y);
-
-                    // Offset from the rectangle's top-left to the grab point, e.g. grab at (50,40)
-                    // on a rectangle at (30,30) gives (20,10).
-                    tempPoint = new Point(startPt.X - lastLoc.X, startPt.Y - lastLoc.Y);
-                    CanvasTop = cy - tempPoint.Y;
-                    CanvasLeft = cx - tempPoint.X;
 
                     //Get current position and dimensions
                     double currLeft = Canvas.GetLeft(ClickedRectangle);
