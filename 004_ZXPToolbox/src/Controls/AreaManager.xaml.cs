@@ -454,22 +454,22 @@ namespace ZXPToolbox.Controls
                 if (cmbUnits.SelectedIndex == 0)            //Get point in inches
                 {
                     //Update dimension values for each unit
-                    fXDim = (double)((sRect.Width * Multiplier) / 300);
-                    fYDim = (double)((sRect.Height * Multiplier) / 300);
+                    fXDim = (sRect.Width * Multiplier) / 300;
+                    fYDim = (sRect.Height * Multiplier) / 300;
 
                     //Update offset for each unit
-                    fXOffset = (double)((Canvas.GetLeft(sRect) * Multiplier) / 300);
-                    fYOffset = (double)((Canvas.GetTop(sRect) * Multiplier) / 300);
+                    fXOffset = (Canvas.GetLeft(sRect) * Multiplier) / 300;
+                    fYOffset = (Canvas.GetTop(sRect) * Multiplier) / 300;
                 }
                 else
                 {                                           //Get point in Milimetars
                     //Update dimension values for each unit
-                    fXDim = (double)((double)((sRect.Width * Multiplier) / 300) * 25.4);
-                    fYDim = (double)((double)((sRect.Height * Multiplier) / 300) * 25.4);
+                    fXDim = ((sRect.Width * Multiplier) / 300) * 25.4;
+                    fYDim = ((sRect.Height * Multiplier) / 300) * 25.4;
 
                     //Update offset for each unit
-                    fXOffset = (double)((double)((Canvas.GetLeft(sRect) * Multiplier) / 300) * 25.4);
-                    fYOffset = (double)((double)((Canvas.GetTop(sRect) * Multiplier) / 300) * 25.4);
+                    fXOffset = ((Canvas.GetLeft(sRect) * Multiplier) / 300) * 25.4;
+                    fYOffset = ((Canvas.GetTop(sRect) * Multiplier) / 300) * 25.4;
                 }
 
                 // The "0.##" format drops trailing zeros, so whole values show as e.g. "1" rather
