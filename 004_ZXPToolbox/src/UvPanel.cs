@@ -148,14 +148,14 @@ namespace ZXPToolbox
             // means full card. OK writes 3 for full card.
             if (this.m_Uv.type == UvType.uvImageAreaExtraction)
             {
-                if (this.m_Uv.subType == 1)
+                if (this.m_Uv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_BLANK)
                 {
                     this.areaManager.IsEnabled = true;
                     this.FullCard.IsChecked = false;
                     this.DefinedAreas.IsChecked = false;
                     this.UndefinedAreas.IsChecked = true;
                 }
-                else if (this.m_Uv.subType == 2)
+                else if (this.m_Uv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV)
                 {
                     this.areaManager.IsEnabled = true;
                     this.FullCard.IsChecked = false;
@@ -178,7 +178,7 @@ namespace ZXPToolbox
             // Rectangles are rebuilt for any subType except 3, even when the type is not area
             // extraction. At most six areas can be shown; an areaCnt above 6 adds empty
             // rectangles.
-            if (this.m_Uv.subType != 3)
+            if (this.m_Uv.subType != DevModeParser.UV_SUBTYPE_FULL)
             {
                 for (int i = 0; i < this.m_Uv.areaCnt; i++)
                 {
@@ -288,15 +288,15 @@ namespace ZXPToolbox
                     {
                         this.areaManager.IsEnabled = true;
                     }
-                    if (this.m_Uv.subType == 1)
+                    if (this.m_Uv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_BLANK)
                     {
                         this.UndefinedAreas.IsChecked = true;
                     }
-                    else if (this.m_Uv.subType == 2)
+                    else if (this.m_Uv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV)
                     {
                         this.DefinedAreas.IsChecked = true;
                     }
-                    else if (this.m_Uv.subType == 3)
+                    else if (this.m_Uv.subType == DevModeParser.UV_SUBTYPE_FULL)
                     {
                         this.FullCard.IsChecked = true;
                     }
@@ -411,15 +411,15 @@ namespace ZXPToolbox
                     // none is checked, subType keeps its previous value.
                     if (this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
                     {
-                        this.m_Uv.subType = 3;
+                        this.m_Uv.subType = DevModeParser.UV_SUBTYPE_FULL;
                     }
                     else if (this.DefinedAreas.IsChecked.GetValueOrDefault() && this.DefinedAreas.IsChecked.HasValue)
                     {
-                        this.m_Uv.subType = 2;
+                        this.m_Uv.subType = DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV;
                     }
                     else if (this.UndefinedAreas.IsChecked.GetValueOrDefault() && this.UndefinedAreas.IsChecked.HasValue)
                     {
-                        this.m_Uv.subType = 1;
+                        this.m_Uv.subType = DevModeParser.UV_SUBTYPE_SELECTED_AREA_BLANK;
                     }
                     // The canvas is read back only when full card is not selected; full card keeps
                     // the old area data.
