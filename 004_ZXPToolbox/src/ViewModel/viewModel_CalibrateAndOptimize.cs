@@ -1148,7 +1148,7 @@ public void Fill_BlackOptimization()
     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
     {
         _BlackOptimization.Side = (int)_Side;
-    }), new object[0]);
+    }));
     
     
 
