@@ -220,7 +220,7 @@ namespace SmartCardOps
             byte[] aW = null;
             byte[] r = null;
             bool unequal = false;
-            int max_retries = 1;
+            int max_retries = (int)CONNECTION_MODE.INTELLIGENT;
 
             int rc = 0;
 
@@ -737,7 +737,7 @@ namespace SmartCardOps
             try
             {
                 int number_of_rows = 0;
-                int max_retr = 1;
+                int max_retr = (int)CONNECTION_MODE.INTELLIGENT;
                 int somelength = 0;
                 int readlength = 0;
                 int tn = 65, n, y;
@@ -1090,7 +1090,7 @@ namespace SmartCardOps
 
             try
             {
-                int max_retries = 1;
+                int max_retries = (int)CONNECTION_MODE.INTELLIGENT;
                 int version = 0;
 
                 //*********************************************************************
@@ -1246,7 +1246,7 @@ namespace SmartCardOps
                 int y = 0;
                 int number_of_rows = 0;
                 int rownumber;
-                int max_retr = 1;
+                int max_retr = (int)CONNECTION_MODE.INTELLIGENT;
                 int somelength;
 
                 int version = 0;
@@ -1819,7 +1819,7 @@ namespace SmartCardOps
         }
 
         /// <summary>
-        /// Values for MCardConnect's connectMode. Callers pass 1 (INTELLIGENT) as a plain int.
+        /// Values for MCardConnect's connectMode. Callers pass INTELLIGENT cast to int.
         /// </summary>
         private enum CONNECTION_MODE : int
         {
