@@ -292,7 +292,7 @@ namespace ZXPToolbox.Views
             {
                 // Same 16.65 scale as the trailing margin: 49.95 / 16.65 = 3, matching the ±3
                 // limit in PPA_TextChanged.
-                double textvalue = (double)sliderPatch.Value / 16.65;
+                double textvalue = sliderPatch.Value / 16.65;
                 PPA.Text = string.Format("{0:0.##}", textvalue);
             }
             else
