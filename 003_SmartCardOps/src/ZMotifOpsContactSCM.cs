@@ -220,7 +220,7 @@ namespace SmartCardOps
             byte[] aW = null;
             byte[] r = null;
             bool unequal = false;
-            int max_retries = (int)CONNECTION_MODE.INTELLIGENT;
+            int connectMode = (int)CONNECTION_MODE.INTELLIGENT;
 
             int rc = 0;
 
@@ -266,10 +266,9 @@ namespace SmartCardOps
                 // attempts.
                 do
                 {
-                    // max_retries is not a count: it is passed to Connect as the connection mode,
-                    // and 1 matches CONNECTION_MODE.INTELLIGENT. _smartCardType here is the type
-                    // from this object's previous run, or 0 on a new instance.
-                    rc = Connect(_smartCardType, max_retries);
+                    // _smartCardType here is the type from this object's previous run, or 0 on a
+                    // new instance.
+                    rc = Connect(_smartCardType, connectMode);
 
                     if (rc == 0)
                         break;
@@ -730,14 +729,13 @@ namespace SmartCardOps
             byte[] data = null;
             byte[] r = null;
             bool unequal = false;
-            // max_retries holds each call's return code and is the method's result. max_retr is
-            // the connection mode, 1 as in CONNECTION_MODE.INTELLIGENT.
-            int max_retries = 0;
+            // rc holds each call's return code and is the method's result.
+            int rc = 0;
 
             try
             {
                 int number_of_rows = 0;
-                int max_retr = (int)CONNECTION_MODE.INTELLIGENT;
+                int connectMode = (int)CONNECTION_MODE.INTELLIGENT;
                 int somelength = 0;
                 int readlength = 0;
                 int tn = 65, n, y;
@@ -751,24 +749,24 @@ namespace SmartCardOps
                 //*********************************************************************
                 // Establish Context
                 //*********************************************************************
-                max_retries = EstablishContext();
-                if (max_retries != 0)
+                rc = EstablishContext();
+                if (rc != 0)
                 {
                     errMsg = "SCM: Establish Context Failed";
                     LogEntries.LogAppend(errMsg);
-                    return max_retries;
+                    return rc;
                 }
 
                 //*********************************************************************
                 // Initialize context
                 //*********************************************************************
-                max_retries = Initialize(readerName, out version);
-                if (max_retries != 0)
+                rc = Initialize(readerName, out version);
+                if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Initialization Error: ";
-                    errMsg += GetMCardErrMsg((uint)max_retries);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
-                    return max_retries;
+                    return rc;
                 }
 
                 //*********************************************************************
@@ -793,9 +791,9 @@ namespace SmartCardOps
                 // seconds the last Connect code is returned.
                 do
                 {
-                    max_retries = Connect(_smartCardType, max_retr);
+                    rc = Connect(_smartCardType, connectMode);
 
-                    if (max_retries == 0)
+                    if (rc == 0)
                         break;
 
                     DateTime end = DateTime.Now;
@@ -812,12 +810,12 @@ namespace SmartCardOps
                 while (true);
 
 
-                if (max_retries != 0)
+                if (rc != 0)
                 {
                     errMsg = "SCM: Contact Smart Card Connection Error: ";
-                    errMsg += GetMCardErrMsg((uint)max_retries);
+                    errMsg += GetMCardErrMsg((uint)rc);
                     LogEntries.LogAppend(errMsg);
-                    return max_retries;
+                    return rc;
                 }
 
                 switch (_smartCardType)
@@ -825,11 +823,11 @@ namespace SmartCardOps
                     //-----------------------------------------------------------------------
                     case (byte)CardType.SLE4428:
                         smartCardType = "SLExx28";
-                        max_retries = Authenticate(0, key, 2);
-                        if (max_retries != 0)
+                        rc = Authenticate(0, key, 2);
+                        if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx28: Verify Pin Error: ";
-                            errMsg += GetMCardErrMsg((uint)max_retries);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                             // break returns the nonzero PIN code after teardown.
                             break;
@@ -850,13 +848,13 @@ namespace SmartCardOps
                             // somelength is passed by ref and is not reset in this loop. The next
                             // row's pattern and write length therefore use whatever value the
                             // library leaves in it.
-                            max_retries = MemoryWrite(0, n, data, ref somelength);
-                            if (max_retries != 0)
+                            rc = MemoryWrite(0, n, data, ref somelength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx28: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             j = ++i;
                         }
@@ -870,13 +868,13 @@ namespace SmartCardOps
                             {
                                 data[y] = j++;
                             }
-                            max_retries = MemoryRead(0, n, r, ref readlength);
-                            if (max_retries != 0)
+                            rc = MemoryRead(0, n, r, ref readlength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             // Only the length of row 1007 is checked here. Other rows compare
                             // readlength bytes, however many the library returned.
@@ -907,11 +905,11 @@ namespace SmartCardOps
                     //-----------------------------------------------------------------------
                     case (byte)CardType.SLE42X2:
                         smartCardType = "SLExx42";
-                        max_retries = Authenticate(0, key, 3);
-                        if (max_retries != 0)
+                        rc = Authenticate(0, key, 3);
+                        if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLExx42: Verify Pin Error: ";
-                            errMsg += GetMCardErrMsg((uint)max_retries);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                             break;
                         }
@@ -927,13 +925,13 @@ namespace SmartCardOps
                             }
                             somelength = 16;
 
-                            max_retries = MemoryWrite(0, n, data, ref somelength);
-                            if (max_retries != 0)
+                            rc = MemoryWrite(0, n, data, ref somelength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             j = ++i;
                         }
@@ -948,13 +946,13 @@ namespace SmartCardOps
                             }
 
                             readlength = 16;
-                            max_retries = MemoryRead(0, n, r, ref readlength);
-                            if (max_retries != 0)
+                            rc = MemoryRead(0, n, r, ref readlength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLExx42: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             unequal = true;
                             // Compares all 20 bytes of data and r, not only the 16 read. Indexes
@@ -980,11 +978,11 @@ namespace SmartCardOps
                     case (byte)CardType.SLE6636:
                         smartCardType = "SLE6636";
                         byte[] key1 = { 0x00, 0x00, 0x00 };
-                        max_retries = Authenticate(0, key1, 3);
-                        if (max_retries != 0)
+                        rc = Authenticate(0, key1, 3);
+                        if (rc != 0)
                         {
                             errMsg = "SCM: Contact Smart Card SLE6636: Verify Pin Error: ";
-                            errMsg += GetMCardErrMsg((uint)max_retries);
+                            errMsg += GetMCardErrMsg((uint)rc);
                             LogEntries.LogAppend(errMsg);
                             break;
                         }
@@ -999,13 +997,13 @@ namespace SmartCardOps
                             {
                                 data[y] = j++;
                             }
-                            max_retries = MemoryWrite(0, n, data, ref somelength);
-                            if (max_retries != 0)
+                            rc = MemoryWrite(0, n, data, ref somelength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE6636: Write Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             j = ++i;
                         }
@@ -1019,13 +1017,13 @@ namespace SmartCardOps
                             {
                                 data[y] = j++;
                             }
-                            max_retries = MemoryRead(0, n, r, ref readlength);
-                            if (max_retries != 0)
+                            rc = MemoryRead(0, n, r, ref readlength);
+                            if (rc != 0)
                             {
                                 errMsg = "SCM: Contact Smart Card SLE44xx: Read Memory Address [" + n.ToString() + "] Error: ";
-                                errMsg += GetMCardErrMsg((uint)max_retries);
+                                errMsg += GetMCardErrMsg((uint)rc);
                                 LogEntries.LogAppend(errMsg);
-                                return max_retries;
+                                return rc;
                             }
                             if (n == 1007 && readlength != 13)
                             {
@@ -1053,7 +1051,7 @@ namespace SmartCardOps
                         break;
                     //-----------------------------------------------------------------------
                     default:
-                        max_retries = -1;
+                        rc = -1;
                         errMsg = "SCM: Contact Smart Card: Unknown Card";
                         LogEntries.LogAppend(errMsg);
                         unequal = false;
@@ -1074,7 +1072,7 @@ namespace SmartCardOps
                 ReleaseContext();
             }
 
-            return max_retries;
+            return rc;
         }
 
         /// <summary>
@@ -1090,7 +1088,7 @@ namespace SmartCardOps
 
             try
             {
-                int max_retries = (int)CONNECTION_MODE.INTELLIGENT;
+                int connectMode = (int)CONNECTION_MODE.INTELLIGENT;
                 int version = 0;
 
                 //*********************************************************************
@@ -1123,8 +1121,7 @@ namespace SmartCardOps
 
                 do
                 {
-                    // max_retries is the connection mode here, not a count.
-                    rc = Connect(_smartCardType, max_retries);
+                    rc = Connect(_smartCardType, connectMode);
 
                     if (rc == 0)
                         break;
@@ -1246,7 +1243,7 @@ namespace SmartCardOps
                 int y = 0;
                 int number_of_rows = 0;
                 int rownumber;
-                int max_retr = (int)CONNECTION_MODE.INTELLIGENT;
+                int connectMode = (int)CONNECTION_MODE.INTELLIGENT;
                 int somelength;
 
                 int version = 0;
@@ -1281,8 +1278,7 @@ namespace SmartCardOps
 
                 do
                 {
-                    // max_retr is passed to Connect as the connection mode.
-                    rc = Connect(_smartCardType, max_retr);
+                    rc = Connect(_smartCardType, connectMode);
 
                     if (rc == 0)
                         break;
