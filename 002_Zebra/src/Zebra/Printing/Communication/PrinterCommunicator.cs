@@ -711,30 +711,21 @@ namespace Zebra.Printing.Communication
             switch (str.Substring(0, length))
             {
               case "BottomBulbOnTime":
-                double num1 = double.Parse(str.Substring(length + 2));
+                double bottomBulbSeconds = double.Parse(str.Substring(length + 2));
                 // The odometer reports seconds. Dividing by 86400 gives days; for example 129600
                 // seconds shows as "1.5 days".
-                double num2 = num1 / 86400.0;
-                laminatorInfo.BottomBulpontime = string.Format("{0:0.##} days", new object[1]
-                {
-                  (object) num2
-                });
+                double bottomBulbDays = bottomBulbSeconds / 86400.0;
+                laminatorInfo.BottomBulpontime = string.Format("{0:0.##} days", bottomBulbDays);
                 continue;
               case "TopBulbOnTime":
-                double num3 = double.Parse(str.Substring(length + 2));
-                double num4 = num3 / 86400.0;
-                laminatorInfo.TopBulpontime = string.Format("{0:0.##} days", new object[1]
-                {
-                  (object) num4
-                });
+                double topBulbSeconds = double.Parse(str.Substring(length + 2));
+                double topBulbDays = topBulbSeconds / 86400.0;
+                laminatorInfo.TopBulpontime = string.Format("{0:0.##} days", topBulbDays);
                 continue;
               case "TotalUpTime":
-                double num5 = double.Parse(str.Substring(length + 2));
-                double num6 = num5 / 86400.0;
-                laminatorInfo.TotalUptime = string.Format("{0:0.##} days", new object[1]
-                {
-                  (object) num6
-                });
+                double totalUpSeconds = double.Parse(str.Substring(length + 2));
+                double totalUpDays = totalUpSeconds / 86400.0;
+                laminatorInfo.TotalUptime = string.Format("{0:0.##} days", totalUpDays);
                 continue;
               default:
                 continue;
