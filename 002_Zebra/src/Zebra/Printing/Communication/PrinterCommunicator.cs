@@ -509,45 +509,45 @@ namespace Zebra.Printing.Communication
         MediaInfo.ribbonDescription = description;
         MediaInfo.ribbonInitialsize = initialSize;
         MediaInfo.ribbonRemaining = panelsRemaining;
-        string str1;
+        string ribbonName;
         // Maps the ribbon description, case-insensitively, to the display spelling. Anything not
         // listed, including an empty string, shows as "Monochrome". A null description makes
         // ToLower throw.
         switch (MediaInfo.ribbonDescription.ToLower())
         {
           case "ymc":
-            str1 = "YMC";
+            ribbonName = "YMC";
             break;
           case "ymck":
-            str1 = "YMCK";
+            ribbonName = "YMCK";
             break;
           case "ymckk":
-            str1 = "YMCKK";
+            ribbonName = "YMCKK";
             break;
           case "ymckh":
-            str1 = "YMCKH";
+            ribbonName = "YMCKH";
             break;
           case "ymcki":
-            str1 = "YMCKI";
+            ribbonName = "YMCKI";
             break;
           case "ymckki":
-            str1 = "YMCKKI";
+            ribbonName = "YMCKKI";
             break;
           case "ymcuvk":
-            str1 = "YMCUvK";
+            ribbonName = "YMCUvK";
             break;
           case "ymcuvkh":
-            str1 = "YMCUvKH";
+            ribbonName = "YMCUvKH";
             break;
           case "monochrome":
           case "black mono":
-            str1 = "Monochrome";
+            ribbonName = "Monochrome";
             break;
           default:
-            str1 = "Monochrome";
+            ribbonName = "Monochrome";
             break;
         }
-        MediaInfo.ribbonDescription = str1;
+        MediaInfo.ribbonDescription = ribbonName;
         string description1;
         int panelsRemaining1;
         try
@@ -1062,20 +1062,20 @@ namespace Zebra.Printing.Communication
         WirelessNetwork.Subnetmask = PrinterCommunicator.printerConfig.wireless.netMask;
         WirelessNetwork.SSID = PrinterCommunicator.printerConfig.wireless.ssid;
         WirelessNetwork.SNMP = PrinterCommunicator.printerConfig.wireless.snmpEnabled;
-        string str1;
+        string securityMode;
         switch (PrinterCommunicator.printerConfig.wireless.wirelessSecurity.ToString())
         {
           case "WPA":
-            str1 = "wpa-psk";
+            securityMode = "wpa-psk";
             break;
           case "WPA2":
-            str1 = "wpa2-psk";
+            securityMode = "wpa2-psk";
             break;
           default:
-            str1 = PrinterCommunicator.printerConfig.wireless.wirelessSecurity.ToString().ToLower();
+            securityMode = PrinterCommunicator.printerConfig.wireless.wirelessSecurity.ToString().ToLower();
             break;
         }
-        WirelessNetwork.Security = str1;
+        WirelessNetwork.Security = securityMode;
         WirelessNetwork.PassPhrase = PrinterCommunicator.printerConfig.wireless.wirelessKey;
       }
       catch (Exception ex)
@@ -4614,66 +4614,66 @@ namespace Zebra.Printing.Communication
       this.parseJobLog(devmode.logFormat, szSeperator, ref JobLog);
       if (devmode.logEnabled)
       {
-        string empty1 = string.Empty;
-        string str1;
+        string logLine = string.Empty;
+        string logFilePath;
         if (JobLog.createLogEachDay)
         {
           // Daily files are named ZXPLog_yyyy_MM_dd.log, for example ZXPLog_2020_03_07.log.
-          str1 = "ZXPLog_" + DateTime.Now.ToString("yyyy") + "_" + DateTime.Now.ToString("MM") + "_" + DateTime.Now.ToString("dd");
-          str1 = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\" + str1;
+          logFilePath = "ZXPLog_" + DateTime.Now.ToString("yyyy") + "_" + DateTime.Now.ToString("MM") + "_" + DateTime.Now.ToString("dd");
+          logFilePath = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\" + logFilePath;
         }
         else
-          str1 = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\" + devmode.logFileName;
+          logFilePath = Environment.GetEnvironmentVariable("ALLUSERSPROFILE") + "\\ZXP Series 9\\" + devmode.logFileName;
         // ".log" is added when the name lacks it, so a name given as "jobs" writes to jobs.log.
-        if (!str1.EndsWith(".log"))
-          str1 += ".log";
+        if (!logFilePath.EndsWith(".log"))
+          logFilePath += ".log";
         if (JobLog.Time)
         {
           DateTime now = DateTime.Now;
-          empty1 += now.ToString("HH:mm:ss");
-          empty1 += JobLog.Seperator;
+          logLine += now.ToString("HH:mm:ss");
+          logLine += JobLog.Seperator;
         }
         if (JobLog.Date)
         {
           DateTime date = DateTime.Today.Date;
           // The date uses colons as separators, for example 2020:03:07.
-          empty1 += date.ToString("yyyy:MM:dd");
-          empty1 += JobLog.Seperator;
+          logLine += date.ToString("yyyy:MM:dd");
+          logLine += JobLog.Seperator;
         }
         if (JobLog.PrinterSerialNo)
         {
-          empty1 += printerIDInfo.serialNumber;
-          empty1 += JobLog.Seperator;
+          logLine += printerIDInfo.serialNumber;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.StaticText)
         {
-          empty1 += JobLog.StaticTextVal;
-          empty1 += JobLog.Seperator;
+          logLine += JobLog.StaticTextVal;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.IPAddress)
         {
-          empty1 += printerConfig.network.ipv4Address;
-          empty1 += JobLog.Seperator;
+          logLine += printerConfig.network.ipv4Address;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.MagneticTrack1)
         {
-          empty1 += Track1;
-          empty1 += JobLog.Seperator;
+          logLine += Track1;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.MagneticTrack2)
         {
-          empty1 += Track2;
-          empty1 += JobLog.Seperator;
+          logLine += Track2;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.MagneticTrack3)
         {
-          empty1 += Track3;
-          empty1 += JobLog.Seperator;
+          logLine += Track3;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.UserName)
         {
-          empty1 += Environment.UserName;
-          empty1 += JobLog.Seperator;
+          logLine += Environment.UserName;
+          logLine += JobLog.Seperator;
         }
         if (JobLog.ZMJJobID)
         {
@@ -4695,13 +4695,13 @@ namespace Zebra.Printing.Communication
             if (!jobUuid.Equals("00000000-0000-0000-0000-000000000000"))
               break;
           }
-          empty1 += jobUuid;
+          logLine += jobUuid;
           // The line break is only added when the job ID field is on. Without it, consecutive
           // entries run together on one line.
-          empty1 += "\r\n";
+          logLine += "\r\n";
         }
-        string Contents = PrinterCommunicator.Utf8ToUtf16(empty1);
-        PrinterCommunicator.ZMWSaveLog(str1, Contents);
+        string Contents = PrinterCommunicator.Utf8ToUtf16(logLine);
+        PrinterCommunicator.ZMWSaveLog(logFilePath, Contents);
       }
       return true;
     }
