@@ -1175,17 +1175,17 @@ namespace Zebra.Printing.Communication
     /// </summary>
     public bool ReadLaminatorSettings(ref CommError Error)
     {
-      bool flag = false;
+      bool loaded = false;
       try
       {
         this.job.Laminator.LoadParameters();
-        flag = true;
+        loaded = true;
       }
       catch (Exception ex)
       {
-        flag = false;
+        loaded = false;
       }
-      return flag;
+      return loaded;
     }
 
     public bool AdvancedSettings_GetLaminatorAdjustments(ref AdvancedSettings_LaminatorAdjustments Laminator, ref CommError Error)
@@ -1614,17 +1614,17 @@ namespace Zebra.Printing.Communication
       error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        bool flag = false;
+        bool configChanged = false;
         switch (requestType)
         {
           case CommRequestType.SetLaminatorTempOffsets:
             PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.tempAdjust.val = laminatorAdjustments.TopRollerTempOffset.val;
             PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.tempAdjust.val = laminatorAdjustments.BottomRollerTempOffset.val;
-            flag = true;
+            configChanged = true;
             break;
           case CommRequestType.SetLaminatorSpeedOffset:
             PrinterCommunicator.printerConfig.lamination.common.speedAdjust.val = laminatorAdjustments.LaminatorSpeedOffset.val;
-            flag = true;
+            configChanged = true;
             break;
           case CommRequestType.SetLaminatorMargins:
             // Margins are negated to go back to the stored fine-offset sign; see
@@ -1633,7 +1633,7 @@ namespace Zebra.Printing.Communication
             PrinterCommunicator.printerConfig.lamination.botLaminate.laminateControl.xAdjFineOffset.val = -laminatorAdjustments.BottomLeadingEdgeMargin.val;
             PrinterCommunicator.printerConfig.lamination.common.coarseXOffset.val = laminatorAdjustments.PatchPlacementAdjust.val;
             PrinterCommunicator.printerConfig.lamination.common.patchLengthAdj.val = laminatorAdjustments.TrailingEdgeMargin.val;
-            flag = true;
+            configChanged = true;
             break;
           case CommRequestType.SaveLamAll:
             PrinterCommunicator.printerConfig.lamination.topLaminate.laminateControl.tempAdjust.val = laminatorAdjustments.TopRollerTempOffset.val;
@@ -1657,7 +1657,7 @@ namespace Zebra.Printing.Communication
             int lamSpeed;
             int passThroughSpeed;
             this.job.Laminator.GetLaminationSpeedOffsets(out lamSpeed, out passThroughSpeed);
-            flag = true;
+            configChanged = true;
             break;
           case CommRequestType.RestoreLaminatorDefaults:
             this.job.Laminator.RestoreDefaultConfiguration();
@@ -1668,7 +1668,7 @@ namespace Zebra.Printing.Communication
           case CommRequestType.WriteLaminatorSettingsToEEPROM:
             break;
         }
-        if (flag)
+        if (configChanged)
         {
           ConfigXMLWriter configXmlWriter = new ConfigXMLWriter(false);
           string configXML = "";
@@ -3404,7 +3404,7 @@ namespace Zebra.Printing.Communication
     /// </summary>
     public uint StringToPrinterID(string szSerialNumber)
     {
-      bool flag = false;
+      bool prefixFound = false;
       PrinterCommunicator.ZXPSerialNumber zxpSerialNumber = new PrinterCommunicator.ZXPSerialNumber();
       string szPrefix = szSerialNumber.Substring(0, 3);
       // The prefix is stored as its index in szPrefixes, not as text, so the table order is part
@@ -3414,13 +3414,13 @@ namespace Zebra.Printing.Communication
         if (this.szPrefixes[(int) index].CompareTo(szPrefix) == 0)
         {
           zxpSerialNumber.Prefix = index;
-          flag = true;
+          prefixFound = true;
           break;
         }
       }
       // A prefix not in the table is encoded as index 7. On decode that index gives back "12A",
       // not the original text.
-      if (!flag)
+      if (!prefixFound)
         zxpSerialNumber.Prefix = 7U;
       string s1 = szSerialNumber.Substring(3, 2);
       // Convert.ToInt32 throws on non-digit characters. The caller's try block, where there is
