@@ -1787,45 +1787,44 @@ namespace Zebra.Printing.Communication
     /// </summary>
     public bool RestorePrinterSettings(string strFilename)
     {
-      bool flag1 = false;
+      bool applied = false;
       string configXML = "";
       string printerXML = "";
       StreamReader streamReader = new StreamReader(strFilename);
       string end = streamReader.ReadToEnd();
       streamReader.Close();
-      int startIndex1 = end.IndexOf("<capabilities>");
+      int capabilitiesStart = end.IndexOf("<capabilities>");
       // Configuration is only applied when a capabilities block follows it. A match at index 0 is
       // treated as absent, because configuration always comes first in the saved file.
-      if (startIndex1 > 0)
+      if (capabilitiesStart > 0)
       {
         int length = end.IndexOf("</configuration>");
         if (length > 0)
         {
           // 16 is the length of "</configuration>", so the substring runs through the closing tag.
-          int num = length + 16;
-          configXML = end.Substring(0, num);
+          configXML = end.Substring(0, length + 16);
           this.device.SetConfiguration(configXML);
           this.ReadPrinterConfig();
-          flag1 = true;
+          applied = true;
         }
       }
-      int num1 = end.IndexOf("</capabilities>");
-      if (num1 > 0)
+      int capabilitiesEnd = end.IndexOf("</capabilities>");
+      if (capabilitiesEnd > 0)
       {
         // 15 is the length of "</capabilities>". The capabilities text is cut out but not applied
         // to the printer.
-        num1 += 15;
-        end.Substring(startIndex1, num1 - startIndex1);
+        capabilitiesEnd += 15;
+        end.Substring(capabilitiesStart, capabilitiesEnd - capabilitiesStart);
       }
-      if (num1 > 0)
+      if (capabilitiesEnd > 0)
       {
-        int num2 = end.IndexOf("</printer_id>");
-        if (num2 > 0)
+        int printerIdTagIndex = end.IndexOf("</printer_id>");
+        if (printerIdTagIndex > 0)
         {
           // 13 is the length of "</printer_id>". The printer XML is taken from the end of the
           // capabilities block through that tag.
-          int startIndex2 = num2 + 13;
-          printerXML = end.Substring(num1, startIndex2 - num1);
+          int printerIdEnd = printerIdTagIndex + 13;
+          printerXML = end.Substring(capabilitiesEnd, printerIdEnd - capabilitiesEnd);
           SetPrinterID setPrinterId = new SetPrinterID();
           PrinterIDInfo printerIdInfo = new PrinterIDInfo();
           if (setPrinterId.GetPrinterIDInformation(printerXML, ref printerIdInfo))
@@ -1833,11 +1832,11 @@ namespace Zebra.Printing.Communication
             // The printer-id part only has its serial number parsed. It is not sent to the printer
             // here.
             this.StringToPrinterID(printerIdInfo.serialNumber);
-            flag1 = true;
+            applied = true;
           }
         }
       }
-      return flag1;
+      return applied;
     }
 
     /// <summary>
