@@ -3851,7 +3851,7 @@ namespace Zebra.Printing.Communication
     /// </summary>
     private bool ExtractKImage(ref byte[] mainImage, ZMotifDevMode devmode, CardImageInfo imageInfo, bool front, out byte[] colorImage, out byte[] blackImage, ref CommError error)
     {
-      bool flag = false;
+      bool extracted = false;
       ZMTGraphics.ZMotifGraphics objMotifGraphics = (ZMTGraphics.ZMotifGraphics) null;
       colorImage = (byte[]) null;
       blackImage = (byte[]) null;
@@ -3861,7 +3861,7 @@ namespace Zebra.Printing.Communication
       {
         KPanel panel = front ? devmode.frontK : devmode.backK;
         if (panel.monoExtraction == (byte) 0 || panel.disableExtraction == (byte) 1)
-          return flag;
+          return extracted;
         objMotifGraphics = new ZMTGraphics.ZMotifGraphics();
         ZMTGraphics.ZMotifGraphics.ImageOrientationEnum orient = devmode.dm.dmOrientation == (short) 1 ? ZMTGraphics.ZMotifGraphics.ImageOrientationEnum.PORTRAIT : ZMTGraphics.ZMotifGraphics.ImageOrientationEnum.LANDSCAPE;
         ZMTGraphics.ZMotifGraphics.RibbonTypeEnum RibbonType = ZMTGraphics.ZMotifGraphics.RibbonTypeEnum.RIBBON_MONO_K;
@@ -3871,116 +3871,116 @@ namespace Zebra.Printing.Communication
         objMotifGraphics.ClearGraphics();
         objMotifGraphics.Dispose();
         objMotifGraphics = (ZMTGraphics.ZMotifGraphics) null;
-        flag = true;
+        extracted = true;
         // A colorExtraction value of exactly 16 keeps the library's split as is. Other values
         // apply per-area rules to the two layers.
         if (panel.colorExtraction != 16)
         {
           MemoryStream memoryStream1 = new MemoryStream(mainImage);
-          Bitmap bitmap1 = new Bitmap((Stream) memoryStream1);
-          Graphics graphics1 = (Graphics) null;
+          Bitmap originalBitmap = new Bitmap((Stream) memoryStream1);
+          Graphics colorGraphics = (Graphics) null;
           MemoryStream memoryStream2 = new MemoryStream(colorImage);
-          Bitmap bitmap2 = new Bitmap((Stream) memoryStream2);
-          bool flag2 = false;
+          Bitmap colorBitmap = new Bitmap((Stream) memoryStream2);
+          bool skipColorRewrite = false;
           // Bit 512 in monoExtraction skips rewriting the colour layer inside the areas. Only the
           // black layer is edited.
           if (((int) panel.monoExtraction & 512) == 512)
-            flag2 = true;
+            skipColorRewrite = true;
           else if (((int) panel.monoExtraction & 8) == 8)
-            flag2 = false;
+            skipColorRewrite = false;
           MemoryStream memoryStream3 = new MemoryStream(blackImage);
-          Bitmap bitmap3 = new Bitmap((Stream) memoryStream3);
-          Bitmap blackBitmap = new Bitmap(bitmap3.Width, bitmap3.Height);
-          Graphics graphics2 = Graphics.FromImage((Image) blackBitmap);
-          bool flag3 = false;
-          bool flag4 = false;
+          Bitmap extractedBlackBitmap = new Bitmap((Stream) memoryStream3);
+          Bitmap blackBitmap = new Bitmap(extractedBlackBitmap.Width, extractedBlackBitmap.Height);
+          Graphics blackGraphics = Graphics.FromImage((Image) blackBitmap);
+          bool keepBlackInAreas = false;
+          bool clearBlackInAreas = false;
           // Bit 64: the black layer keeps black only inside the listed areas (white elsewhere),
           // and those areas of the original image take the colour-layer content. Bit 32: the black
           // layer is cleared inside the areas, and the colour layer takes the original content
           // there.
           if (((int) panel.colorExtraction & 64) == 64)
           {
-            flag3 = true;
-            flag4 = false;
-            graphics2.FillRectangle(Brushes.White, 0, 0, bitmap3.Width, bitmap3.Height);
-            graphics1 = Graphics.FromImage((Image) bitmap1);
+            keepBlackInAreas = true;
+            clearBlackInAreas = false;
+            blackGraphics.FillRectangle(Brushes.White, 0, 0, extractedBlackBitmap.Width, extractedBlackBitmap.Height);
+            colorGraphics = Graphics.FromImage((Image) originalBitmap);
           }
           else if (((int) panel.colorExtraction & 32) == 32)
           {
-            flag3 = false;
-            flag4 = true;
-            graphics2.DrawImage((Image) bitmap3, 0, 0, bitmap3.Width, bitmap3.Height);
-            graphics1 = Graphics.FromImage((Image) bitmap2);
+            keepBlackInAreas = false;
+            clearBlackInAreas = true;
+            blackGraphics.DrawImage((Image) extractedBlackBitmap, 0, 0, extractedBlackBitmap.Width, extractedBlackBitmap.Height);
+            colorGraphics = Graphics.FromImage((Image) colorBitmap);
           }
           else
           {
-            flag3 = false;
-            flag4 = false;
+            keepBlackInAreas = false;
+            clearBlackInAreas = false;
           }
-          if (flag3 || flag4)
+          if (keepBlackInAreas || clearBlackInAreas)
           {
             // areaCnt is trusted as given. Indexes above 5 fall back to Area0 in GetKPanelRect.
             for (int i = 0; i < (int) panel.areaCnt; ++i)
             {
               RECTF kpanelRect = this.GetKPanelRect(i, panel);
               System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int) kpanelRect.left, (int) kpanelRect.top, (int) ((double) kpanelRect.right - (double) kpanelRect.left), (int) ((double) kpanelRect.bottom - (double) kpanelRect.top));
-              if (!flag2)
+              if (!skipColorRewrite)
               {
-                if (flag3)
+                if (keepBlackInAreas)
                 {
-                  Bitmap bitmap4 = bitmap2.Clone(rect, bitmap2.PixelFormat);
-                  graphics1.FillRectangle(Brushes.White, rect);
-                  graphics1.DrawImage((Image) bitmap4, rect);
+                  Bitmap areaBitmap = colorBitmap.Clone(rect, colorBitmap.PixelFormat);
+                  colorGraphics.FillRectangle(Brushes.White, rect);
+                  colorGraphics.DrawImage((Image) areaBitmap, rect);
                 }
-                else if (flag4)
+                else if (clearBlackInAreas)
                 {
-                  Bitmap bitmap4 = bitmap1.Clone(rect, bitmap2.PixelFormat);
-                  graphics1.FillRectangle(Brushes.White, rect);
-                  graphics1.DrawImage((Image) bitmap4, rect);
+                  Bitmap areaBitmap = originalBitmap.Clone(rect, colorBitmap.PixelFormat);
+                  colorGraphics.FillRectangle(Brushes.White, rect);
+                  colorGraphics.DrawImage((Image) areaBitmap, rect);
                 }
-                graphics1.Save();
+                colorGraphics.Save();
               }
-              if (flag3)
+              if (keepBlackInAreas)
               {
-                Bitmap bitmap4 = bitmap3.Clone(rect, bitmap3.PixelFormat);
-                graphics2.DrawImage((Image) bitmap4, rect);
+                Bitmap areaBitmap = extractedBlackBitmap.Clone(rect, extractedBlackBitmap.PixelFormat);
+                blackGraphics.DrawImage((Image) areaBitmap, rect);
               }
-              else if (flag4)
+              else if (clearBlackInAreas)
               {
-                graphics2.FillRectangle(Brushes.White, rect);
+                blackGraphics.FillRectangle(Brushes.White, rect);
               }
-              graphics2.Save();
+              blackGraphics.Save();
             }
-            graphics1.Dispose();
-            graphics2.Dispose();
+            colorGraphics.Dispose();
+            blackGraphics.Dispose();
             // The layers are also written to fixed files under C:\ProgramData. A failed write ends
             // the extraction in the catch.
             if (front)
             {
-              bitmap1.Save("c:\\programdata\\Front_original.bmp");
-              bitmap2.Save("c:\\programdata\\Front_Color.bmp");
+              originalBitmap.Save("c:\\programdata\\Front_original.bmp");
+              colorBitmap.Save("c:\\programdata\\Front_Color.bmp");
               blackBitmap.Save("C:\\programdata\\Front_Black.bmp");
             }
             else
             {
-              bitmap1.Save("c:\\programdata\\Back_Original.bmp");
-              bitmap2.Save("c:\\programdata\\Back_Color.bmp");
+              originalBitmap.Save("c:\\programdata\\Back_Original.bmp");
+              colorBitmap.Save("c:\\programdata\\Back_Color.bmp");
               blackBitmap.Save("C:\\programdata\\Back_Black.bmp");
             }
             MemoryStream memoryStream4 = new MemoryStream();
             // The black layer is converted to 1-bit before being stored as BMP.
-            Bitmap bitmap5 = BitmapExtension.ConvertToMonochromeTiff(blackBitmap);
-            bitmap5.Save((Stream) memoryStream4, ImageFormat.Bmp);
+            Bitmap monoBlackBitmap = BitmapExtension.ConvertToMonochromeTiff(blackBitmap);
+            monoBlackBitmap.Save((Stream) memoryStream4, ImageFormat.Bmp);
             blackImage = memoryStream4.ToArray();
             MemoryStream memoryStream5 = new MemoryStream();
-            if (flag3)
+            if (keepBlackInAreas)
             {
-              bitmap1.Save((Stream) memoryStream5, ImageFormat.Bmp);
+              originalBitmap.Save((Stream) memoryStream5, ImageFormat.Bmp);
               colorImage = memoryStream5.ToArray();
             }
             else
             {
-              bitmap2.Save((Stream) memoryStream5, ImageFormat.Bmp);
+              colorBitmap.Save((Stream) memoryStream5, ImageFormat.Bmp);
               colorImage = memoryStream5.ToArray();
             }
           }
@@ -3998,7 +3998,7 @@ namespace Zebra.Printing.Communication
           objMotifGraphics = (ZMTGraphics.ZMotifGraphics) null;
         }
       }
-      return flag;
+      return extracted;
     }
 
     /// <summary>
