@@ -4038,8 +4038,8 @@ namespace Zebra.Printing.Communication
         if (oUv.securityIdEnabled == (byte) 1)
         {
           string securityId = this.GetUvSecurityID(oUv, front);
-          Bitmap bitmap1 = new Bitmap(image.Width, image.Height);
-          Graphics graphics = Graphics.FromImage((Image) bitmap1);
+          Bitmap securityIdBitmap = new Bitmap(image.Width, image.Height);
+          Graphics graphics = Graphics.FromImage((Image) securityIdBitmap);
           graphics.DrawImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height));
           Font font = new Font("Arial", 36f, FontStyle.Regular);
           SizeF size = graphics.MeasureString(securityId, font);
@@ -4050,22 +4050,22 @@ namespace Zebra.Printing.Communication
             width += 25;
           if (oUv.securityID.invertText == (byte) 1)
           {
-            Bitmap bitmap2 = new Bitmap(width, height);
+            Bitmap invertedTextBitmap = new Bitmap(width, height);
             Brush brush = Brushes.Brown;
-            Graphics graphics1 = Graphics.FromImage((Image) bitmap2);
-            graphics1.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
+            Graphics invertedTextGraphics = Graphics.FromImage((Image) invertedTextBitmap);
+            invertedTextGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
             RectangleF rectangleF = new RectangleF(0.0f, 0.0f, (float) width, (float) height);
-            graphics1.DrawRectangle(Pens.White, new System.Drawing.Rectangle(0, 0, width, height));
-            graphics1.FillRectangle(Brushes.White, rectangleF);
-            graphics1.DrawString(securityId, font, brush, rectangleF);
-            bitmap2.RotateFlip(RotateFlipType.RotateNoneFlipX);
-            Image image1 = Image.FromHbitmap(bitmap2.GetHbitmap());
-            graphics.DrawImage(image1, rect.X, rect.Y);
+            invertedTextGraphics.DrawRectangle(Pens.White, new System.Drawing.Rectangle(0, 0, width, height));
+            invertedTextGraphics.FillRectangle(Brushes.White, rectangleF);
+            invertedTextGraphics.DrawString(securityId, font, brush, rectangleF);
+            invertedTextBitmap.RotateFlip(RotateFlipType.RotateNoneFlipX);
+            Image invertedTextImage = Image.FromHbitmap(invertedTextBitmap.GetHbitmap());
+            graphics.DrawImage(invertedTextImage, rect.X, rect.Y);
           }
           else
             graphics.DrawString(securityId, font, Brushes.Black, (RectangleF) rect);
           graphics.Save();
-          BitmapData bitmapdata = bitmap1.LockBits(new System.Drawing.Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, image.PixelFormat);
+          BitmapData bitmapdata = securityIdBitmap.LockBits(new System.Drawing.Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, image.PixelFormat);
           image = (Image) new Bitmap(image.Width, image.Height, bitmapdata.Stride, image.PixelFormat, bitmapdata.Scan0);
           graphics.Dispose();
           graphics = (Graphics) null;
@@ -4090,13 +4090,13 @@ namespace Zebra.Printing.Communication
         if (oUv.invert == (byte) 1)
         {
           MemoryStream memoryStream = new MemoryStream(buffer);
-          Bitmap bitmap1 = new Bitmap((Stream) memoryStream);
-          if (bitmap1.PixelFormat == PixelFormat.Format8bppIndexed)
+          Bitmap outputBitmap = new Bitmap((Stream) memoryStream);
+          if (outputBitmap.PixelFormat == PixelFormat.Format8bppIndexed)
           {
             for (int index = 1075; index < buffer.Length; ++index)
               buffer[index] = (byte) ((uint) byte.MaxValue - (uint) buffer[index]);
           }
-          else if (bitmap1.PixelFormat == PixelFormat.Format1bppIndexed)
+          else if (outputBitmap.PixelFormat == PixelFormat.Format1bppIndexed)
           {
             for (int index = 61; index < buffer.Length; ++index)
               buffer[index] = (byte) ~buffer[index];
@@ -4108,14 +4108,14 @@ namespace Zebra.Printing.Communication
         {
           Graphics graphics = (Graphics) null;
           MemoryStream memoryStream = new MemoryStream(buffer);
-          Bitmap bitmap1 = new Bitmap((Stream) memoryStream);
-          Bitmap uvBitmap = new Bitmap(bitmap1.Width, bitmap1.Height);
+          Bitmap outputBitmap = new Bitmap((Stream) memoryStream);
+          Bitmap uvBitmap = new Bitmap(outputBitmap.Width, outputBitmap.Height);
           if (oUv.subType == (byte) 2)
             graphics = Graphics.FromImage((Image) uvBitmap);
           else
           {
             graphics = Graphics.FromImage((Image) uvBitmap);
-            graphics.DrawImage((Image) bitmap1, new System.Drawing.Rectangle(0, 0, bitmap1.Width, bitmap1.Height));
+            graphics.DrawImage((Image) outputBitmap, new System.Drawing.Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height));
           }
           for (int i = 0; i < (int) oUv.areaCnt; ++i)
           {
@@ -4125,9 +4125,9 @@ namespace Zebra.Printing.Communication
             {
               if (oUv.subType == (byte) 2)
               {
-                Bitmap bitmap2 = bitmap1.Clone(rect, bitmap1.PixelFormat);
+                Bitmap areaBitmap = outputBitmap.Clone(rect, outputBitmap.PixelFormat);
                 graphics.FillRectangle(Brushes.White, rect);
-                graphics.DrawImage((Image) bitmap2, rect);
+                graphics.DrawImage((Image) areaBitmap, rect);
               }
               else if (oUv.subType == (byte) 1)
                 graphics.FillRectangle(Brushes.White, rect);
@@ -4137,7 +4137,7 @@ namespace Zebra.Printing.Communication
           MemoryStream memoryStream1 = new MemoryStream();
           // The result is brought back to 1-bit when the library output was 1-bit, so the layer
           // format stays the same.
-          if (bitmap1.PixelFormat == PixelFormat.Format1bppIndexed)
+          if (outputBitmap.PixelFormat == PixelFormat.Format1bppIndexed)
             uvBitmap = BitmapExtension.ConvertToMonochromeTiff(uvBitmap);
           uvBitmap.Save((Stream) memoryStream1, ImageFormat.Bmp);
           buffer = memoryStream1.ToArray();
