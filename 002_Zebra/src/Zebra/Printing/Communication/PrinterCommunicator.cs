@@ -4193,17 +4193,17 @@ namespace Zebra.Printing.Communication
     /// </summary>
     private System.Drawing.Rectangle GetRect(int Location, SizeF sz, int orient)
     {
-      int num1 = 1006;
-      int num2 = 640;
+      int cardWidthPixels = 1006;
+      int cardHeightPixels = 640;
       if (orient == 2)
       {
-        num1 = 1006;
-        num2 = 640;
+        cardWidthPixels = 1006;
+        cardHeightPixels = 640;
       }
       else
       {
-        num2 = 1006;
-        num1 = 640;
+        cardHeightPixels = 1006;
+        cardWidthPixels = 640;
       }
       System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle();
       switch (Location)
@@ -4215,22 +4215,22 @@ namespace Zebra.Printing.Communication
           rectangle.Height = (int) sz.Height;
           break;
         case 1:
-          rectangle.X = (int) ((double) num1 - ((double) sz.Width + 25.0));
-          rectangle.Width = num1 - 24;
+          rectangle.X = (int) ((double) cardWidthPixels - ((double) sz.Width + 25.0));
+          rectangle.Width = cardWidthPixels - 24;
           rectangle.Y = 0;
           rectangle.Height = (int) sz.Height - 1;
           break;
         case 2:
           rectangle.X = 25;
-          rectangle.Y = (int) ((double) num2 - (double) sz.Height);
+          rectangle.Y = (int) ((double) cardHeightPixels - (double) sz.Height);
           rectangle.Width = (int) sz.Width + 24;
-          rectangle.Height = num2 - 1;
+          rectangle.Height = cardHeightPixels - 1;
           break;
         case 3:
-          rectangle.X = (int) ((double) num1 - ((double) sz.Width + 25.0));
-          rectangle.Width = num1 - 24;
-          rectangle.Y = (int) ((double) num2 - (double) sz.Height);
-          rectangle.Height = num2 - 1;
+          rectangle.X = (int) ((double) cardWidthPixels - ((double) sz.Width + 25.0));
+          rectangle.Width = cardWidthPixels - 24;
+          rectangle.Y = (int) ((double) cardHeightPixels - (double) sz.Height);
+          rectangle.Height = cardHeightPixels - 1;
           break;
       }
       return rectangle;
@@ -4464,12 +4464,12 @@ namespace Zebra.Printing.Communication
       }
       if (orientation != OrientationEnum.Portrait)
         return;
-      int num1 = cardWidth;
+      int originalWidth = cardWidth;
       cardWidth = cardHeight;
-      cardHeight = num1;
-      int num2 = leftOffset;
+      cardHeight = originalWidth;
+      int originalLeftOffset = leftOffset;
       leftOffset = topOffset;
-      topOffset = num2;
+      topOffset = originalLeftOffset;
     }
 
     /// <summary>
