@@ -4215,21 +4215,21 @@ namespace Zebra.Printing.Communication
           rectangle.Height = (int) sz.Height;
           break;
         case 1:
-          rectangle.X = (int) ((double) cardWidthPixels - ((double) sz.Width + 25.0));
+          rectangle.X = (int) (cardWidthPixels - (sz.Width + 25.0));
           rectangle.Width = cardWidthPixels - 24;
           rectangle.Y = 0;
           rectangle.Height = (int) sz.Height - 1;
           break;
         case 2:
           rectangle.X = 25;
-          rectangle.Y = (int) ((double) cardHeightPixels - (double) sz.Height);
+          rectangle.Y = (int) (cardHeightPixels - (double) sz.Height);
           rectangle.Width = (int) sz.Width + 24;
           rectangle.Height = cardHeightPixels - 1;
           break;
         case 3:
-          rectangle.X = (int) ((double) cardWidthPixels - ((double) sz.Width + 25.0));
+          rectangle.X = (int) (cardWidthPixels - (sz.Width + 25.0));
           rectangle.Width = cardWidthPixels - 24;
-          rectangle.Y = (int) ((double) cardHeightPixels - (double) sz.Height);
+          rectangle.Y = (int) (cardHeightPixels - (double) sz.Height);
           rectangle.Height = cardHeightPixels - 1;
           break;
       }
