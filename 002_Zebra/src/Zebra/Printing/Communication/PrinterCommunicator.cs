@@ -4334,15 +4334,15 @@ namespace Zebra.Printing.Communication
       error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        int num2 = !devmode.printFrontOnBackSide || devmode.printSide != PrintSide.PRINT_BOTH ? (!front ? (int) devmode.backColor : (int) devmode.frontColor) : (!front ? (int) devmode.frontColor : (int) devmode.backColor);
+        int colorFlags = !devmode.printFrontOnBackSide || devmode.printSide != PrintSide.PRINT_BOTH ? (!front ? (int) devmode.backColor : (int) devmode.frontColor) : (!front ? (int) devmode.frontColor : (int) devmode.backColor);
         if (devmode.printFrontOnBackSide && devmode.printSide == PrintSide.PRINT_BACK)
-          num2 = (int) devmode.backColor;
+          colorFlags = (int) devmode.backColor;
         SideImageInfo imageInfo1 = !front ? imageInfo.back : imageInfo.front;
-        byte[] mainImage = this.BuildMainImage(front, imageInfo1, devmode, num2, ref error);
+        byte[] mainImage = this.BuildMainImage(front, imageInfo1, devmode, colorFlags, ref error);
         byte[] colorImage = (byte[]) null;
         byte[] blackImage = (byte[]) null;
         // K extraction only runs when both colour and mono bits are set (value 3).
-        if ((num2 & 3) == 3)
+        if ((colorFlags & 3) == 3)
           this.ExtractKImage(ref mainImage, devmode, imageInfo, front, out colorImage, out blackImage, ref error);
         // sidetype is the physical side the layers go to. Single-sided jobs always target the
         // chosen side. Two-sided jobs swap sides when the front is printed on the back.
@@ -4364,44 +4364,44 @@ namespace Zebra.Printing.Communication
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, blackImage);
           }
         }
-        else if ((num2 & 2) == 2)
+        else if ((colorFlags & 2) == 2)
           this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Color, 0, 0, 1, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
         else
           this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 1, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
-        if ((num2 & 4) == 4)
+        if ((colorFlags & 4) == 4)
         {
-          byte[] numArray = this.CreateUvImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
-          if (numArray != null)
+          byte[] uvImage = this.CreateUvImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
+          if (uvImage != null)
           {
             if (frontUv.uvOptions != UvOption.UV_Glossy_Finish_Grayscale)
-              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoUV, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, numArray);
+              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoUV, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, uvImage);
             else
-              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.GrayUV, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, numArray);
+              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.GrayUV, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, uvImage);
           }
         }
-        if ((num2 & 64) == 64)
+        if ((colorFlags & 64) == 64)
         {
           Inhibit inhibit = sidetype == SideEnum.Front ? devmode.frontInhibit : devmode.backInhibit;
           if (inhibit.type == InhibitType.INHIBIT_PATTERN)
           {
-            byte[] numArray = this.CreateInhibitImage(front, inhibit, devmode, front ? imageInfo.front : imageInfo.back, ref error);
-            if (numArray != null)
-              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Inhibit, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, numArray);
+            byte[] inhibitImage = this.CreateInhibitImage(front, inhibit, devmode, front ? imageInfo.front : imageInfo.back, ref error);
+            if (inhibitImage != null)
+              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Inhibit, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, inhibitImage);
           }
           else if (inhibit.type == InhibitType.INHIBIT_CLEAR_UV_TEXT || inhibit.type == InhibitType.INHIBIT_MATCH_PATTERN_UV_TEXT)
           {
             SideImageInfo i = sidetype == SideEnum.Front ? imageInfo.front : imageInfo.back;
-            byte[] numArray = this.CreateInhibitImage(front, inhibit, devmode, i, ref error);
-            if (numArray != null)
-              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Inhibit, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, numArray);
+            byte[] inhibitImage = this.CreateInhibitImage(front, inhibit, devmode, i, ref error);
+            if (inhibitImage != null)
+              this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Inhibit, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, inhibitImage);
           }
         }
         // The helper panel is only added for media type 264 with bit 128 set.
-        if (devmode.dm.dmMediaType == (short) 264 && (num2 & 128) == 128)
+        if (devmode.dm.dmMediaType == (short) 264 && (colorFlags & 128) == 128)
         {
-          byte[] numArray = this.CreateYMCKHImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
-          if (numArray != null)
-            this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Helper, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.NA, numArray);
+          byte[] helperImage = this.CreateYMCKHImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
+          if (helperImage != null)
+            this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Helper, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.NA, helperImage);
         }
       }
       catch (Exception ex)
