@@ -4364,11 +4364,11 @@ namespace Zebra.Printing.Communication
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, blackImage);
           }
         }
-        else if ((colorFlags & 2) == 2)
+        else if ((colorFlags & DevModeParser.PRINT_TYPE_COLOR) == DevModeParser.PRINT_TYPE_COLOR)
           this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Color, 0, 0, 1, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
         else
           this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 1, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
-        if ((colorFlags & 4) == 4)
+        if ((colorFlags & DevModeParser.PRINT_TYPE_UV) == DevModeParser.PRINT_TYPE_UV)
         {
           byte[] uvImage = this.CreateUvImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
           if (uvImage != null)
@@ -4379,7 +4379,7 @@ namespace Zebra.Printing.Communication
               this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.GrayUV, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, uvImage);
           }
         }
-        if ((colorFlags & 64) == 64)
+        if ((colorFlags & DevModeParser.PRINT_TYPE_INHIBIT) == DevModeParser.PRINT_TYPE_INHIBIT)
         {
           Inhibit inhibit = sidetype == SideEnum.Front ? devmode.frontInhibit : devmode.backInhibit;
           if (inhibit.type == InhibitType.INHIBIT_PATTERN)
@@ -4397,7 +4397,7 @@ namespace Zebra.Printing.Communication
           }
         }
         // The helper panel is only added for media type 264 with bit 128 set.
-        if (devmode.dm.dmMediaType == (short) 264 && (colorFlags & 128) == 128)
+        if (devmode.dm.dmMediaType == (short) MediaType.DMMEDIA_YMCKH && (colorFlags & DevModeParser.PRINT_TYPE_HELPER) == DevModeParser.PRINT_TYPE_HELPER)
         {
           byte[] helperImage = this.CreateYMCKHImage(front, devmode, front ? imageInfo.front : imageInfo.back, ref error);
           if (helperImage != null)
