@@ -3874,7 +3874,7 @@ namespace Zebra.Printing.Communication
         extracted = true;
         // A colorExtraction value of exactly 16 keeps the library's split as is. Other values
         // apply per-area rules to the two layers.
-        if (panel.colorExtraction != 16)
+        if (panel.colorExtraction != DevModeParser.K_EXTRACT_COLOR_BITMAP)
         {
           MemoryStream memoryStream1 = new MemoryStream(mainImage);
           Bitmap originalBitmap = new Bitmap((Stream) memoryStream1);
@@ -3884,9 +3884,9 @@ namespace Zebra.Printing.Communication
           bool skipColorRewrite = false;
           // Bit 512 in monoExtraction skips rewriting the colour layer inside the areas. Only the
           // black layer is edited.
-          if (((int) panel.monoExtraction & 512) == 512)
+          if (((int) panel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
             skipColorRewrite = true;
-          else if (((int) panel.monoExtraction & 8) == 8)
+          else if (((int) panel.monoExtraction & DevModeParser.K_EXTRACT_NO_COMPOSITE) == DevModeParser.K_EXTRACT_NO_COMPOSITE)
             skipColorRewrite = false;
           MemoryStream memoryStream3 = new MemoryStream(blackImage);
           Bitmap extractedBlackBitmap = new Bitmap((Stream) memoryStream3);
@@ -3898,14 +3898,14 @@ namespace Zebra.Printing.Communication
           // and those areas of the original image take the colour-layer content. Bit 32: the black
           // layer is cleared inside the areas, and the colour layer takes the original content
           // there.
-          if (((int) panel.colorExtraction & 64) == 64)
+          if (((int) panel.colorExtraction & DevModeParser.K_EXTRACT_INCLUSION) == DevModeParser.K_EXTRACT_INCLUSION)
           {
             keepBlackInAreas = true;
             clearBlackInAreas = false;
             blackGraphics.FillRectangle(Brushes.White, 0, 0, extractedBlackBitmap.Width, extractedBlackBitmap.Height);
             colorGraphics = Graphics.FromImage((Image) originalBitmap);
           }
-          else if (((int) panel.colorExtraction & 32) == 32)
+          else if (((int) panel.colorExtraction & DevModeParser.K_EXTRACT_EXCLUSION) == DevModeParser.K_EXTRACT_EXCLUSION)
           {
             keepBlackInAreas = false;
             clearBlackInAreas = true;
@@ -4353,7 +4353,7 @@ namespace Zebra.Printing.Communication
         // panel. The 512 extraction mode sends the unmodified main image as the colour panel.
         if (blackImage != null)
         {
-          if (((int) frontPanel.monoExtraction & 512) == 512)
+          if (((int) frontPanel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
           {
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Color, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, blackImage);
