@@ -4104,13 +4104,13 @@ namespace Zebra.Printing.Communication
         }
         // Translucent subtypes: 1 whitens the listed areas, 2 keeps only the listed areas, 3
         // leaves the image unchanged. Areas whose rectangle has a top or bottom of 0 are skipped.
-        if (oUv.type == UvType.UV_TRANSLUCENT && oUv.subType != (byte) 3)
+        if (oUv.type == UvType.UV_TRANSLUCENT && oUv.subType != DevModeParser.UV_SUBTYPE_FULL)
         {
           Graphics graphics = (Graphics) null;
           MemoryStream memoryStream = new MemoryStream(buffer);
           Bitmap outputBitmap = new Bitmap((Stream) memoryStream);
           Bitmap uvBitmap = new Bitmap(outputBitmap.Width, outputBitmap.Height);
-          if (oUv.subType == (byte) 2)
+          if (oUv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV)
             graphics = Graphics.FromImage((Image) uvBitmap);
           else
           {
@@ -4123,13 +4123,13 @@ namespace Zebra.Printing.Communication
             System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int) uvRect.left, (int) uvRect.top, (int) ((double) uvRect.right - (double) uvRect.left), (int) ((double) uvRect.bottom - (double) uvRect.top));
             if (rect.Bottom != 0 && rect.Top != 0)
             {
-              if (oUv.subType == (byte) 2)
+              if (oUv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV)
               {
                 Bitmap areaBitmap = outputBitmap.Clone(rect, outputBitmap.PixelFormat);
                 graphics.FillRectangle(Brushes.White, rect);
                 graphics.DrawImage((Image) areaBitmap, rect);
               }
-              else if (oUv.subType == (byte) 1)
+              else if (oUv.subType == DevModeParser.UV_SUBTYPE_SELECTED_AREA_BLANK)
                 graphics.FillRectangle(Brushes.White, rect);
               graphics.Save();
             }
@@ -4173,13 +4173,13 @@ namespace Zebra.Printing.Communication
       string str = "";
       switch (oUv.securityID.textType)
       {
-        case 0:
+        case DevModeParser.UV_AUTOPRINT_TEXT_MACADDRESS:
           str = PrinterCommunicator.printerIDInfo.mac;
           break;
-        case 1:
+        case DevModeParser.UV_AUTOPRINT_TEXT_SERIALNUMBER:
           str = PrinterCommunicator.printerIDInfo.serialNumber;
           break;
-        case 2:
+        case DevModeParser.UV_AUTOPRINT_TEXT_CUSTOMTEXT:
           break;
       }
       return str;
