@@ -4479,19 +4479,19 @@ namespace Zebra.Printing.Communication
     /// </summary>
     private void parseJobLog(string Logformat, char szSeperator, ref Configuration_Joblog JobLog)
     {
-      int num1 = 0;
-      bool flag = false;
+      int position = 0;
+      bool separatorTaken = false;
       int length = Logformat.Length;
       char[] charArray = Logformat.ToCharArray(0, Logformat.Length);
       char[] dst = new char[32];
-      while (num1 < length)
+      while (position < length)
       {
-        if ((int) charArray[num1] == 37)
+        if ((int) charArray[position] == 37)
         {
-          ++num1;
-          if (num1 < length)
+          ++position;
+          if (position < length)
           {
-            switch (charArray[num1])
+            switch (charArray[position])
             {
               case 'A':
               case 'B':
@@ -4502,20 +4502,20 @@ namespace Zebra.Printing.Communication
               case 'm':
               case 'y':
                 JobLog.Date = true;
-                num1 += 6;
+                position += 6;
                 break;
               case 'H':
               case 'I':
               case 'M':
               case 'S':
                 JobLog.Time = true;
-                num1 += 6;
+                position += 6;
                 break;
               case 'D':
-                ++num1;
-                if (num1 < length)
+                ++position;
+                if (position < length)
                 {
-                  switch (charArray[num1])
+                  switch (charArray[position])
                   {
                     case '1':
                       JobLog.MagneticTrack1 = true;
@@ -4533,13 +4533,13 @@ namespace Zebra.Printing.Communication
                 JobLog.IPAddress = true;
                 break;
               case 'R':
-                ++num1;
-                if (num1 < length)
+                ++position;
+                if (position < length)
                   JobLog.MagEncoder = true;
                 break;
               case 'T':
                 JobLog.StaticText = true;
-                int val2 = num1 + 1;
+                int val2 = position + 1;
                 int index;
                 for (index = 0; val2 < length && (int) charArray[val2] != (int) szSeperator; ++val2)
                 {
@@ -4547,7 +4547,7 @@ namespace Zebra.Printing.Communication
                   ++index;
                 }
                 JobLog.StaticTextVal = new string(dst, 0, index);
-                num1 = val2 - 1;
+                position = val2 - 1;
                 break;
               case 'U':
                 JobLog.UserName = true;
@@ -4568,29 +4568,29 @@ namespace Zebra.Printing.Communication
           int separatorIndex = Array.IndexOf<char>(charArray, szSeperator);
           if (separatorIndex >= 0)
           {
-            int num2 = separatorIndex - num1;
-            if (num2 > 1 && !JobLog.StaticText)
+            int literalLength = separatorIndex - position;
+            if (literalLength > 1 && !JobLog.StaticText)
             {
-              Array.Copy((Array) charArray, num1, (Array) dst, 0, num2);
+              Array.Copy((Array) charArray, position, (Array) dst, 0, literalLength);
               JobLog.StaticText = true;
-              num1 += num2 - 2;
+              position += literalLength - 2;
             }
             else
-              --num1;
+              --position;
           }
         }
         // After the first token, the character after it is taken as the separator for the rest of
         // the format, replacing the argument. Each later step skips the token character and the
         // separator together.
-        if (!flag)
+        if (!separatorTaken)
         {
-          ++num1;
-          szSeperator = charArray[num1];
-          ++num1;
-          flag = true;
+          ++position;
+          szSeperator = charArray[position];
+          ++position;
+          separatorTaken = true;
         }
         else
-          num1 += 2;
+          position += 2;
       }
     }
 
