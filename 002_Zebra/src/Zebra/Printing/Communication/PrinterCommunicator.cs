@@ -3226,24 +3226,24 @@ namespace Zebra.Printing.Communication
     {
       error.errorCode = CommErrorCodes.COMM_OK;
       error.description = "";
-      int num = 0;
+      int lastResult = 0;
       try
       {
         if (keys.encryptionKey)
-          num = ZXPS9Invoke.SetEncryptionKey(this.strPrinterDrivername, keys.curPassKey, keys.newEncKey);
+          lastResult = ZXPS9Invoke.SetEncryptionKey(this.strPrinterDrivername, keys.curPassKey, keys.newEncKey);
         if (keys.hostAuthKey)
-          num = ZXPS9Invoke.SetHostAuthenticationKey(this.strPrinterDrivername, keys.curPassKey, keys.newHostAuthKey);
+          lastResult = ZXPS9Invoke.SetHostAuthenticationKey(this.strPrinterDrivername, keys.curPassKey, keys.newHostAuthKey);
         if (keys.lockKey)
-          num = ZXPS9Invoke.SetPrinterLockKey(this.strPrinterDrivername, keys.curPassKey, keys.curLockKey, keys.newLockKey);
+          lastResult = ZXPS9Invoke.SetPrinterLockKey(this.strPrinterDrivername, keys.curPassKey, keys.curLockKey, keys.newLockKey);
         if (keys.passKey)
-          num = ZXPS9Invoke.SetPasskey(this.strPrinterDrivername, keys.curPassKey, keys.newPassKey);
+          lastResult = ZXPS9Invoke.SetPasskey(this.strPrinterDrivername, keys.curPassKey, keys.newPassKey);
       }
       catch (Exception ex)
       {
         error.description = ex.ToString();
         return false;
       }
-      return num == 1;
+      return lastResult == 1;
     }
 
     public bool SendFanCommand(int fan, bool enabled, ref CommError error)
@@ -3421,14 +3421,14 @@ namespace Zebra.Printing.Communication
       // not the original text.
       if (!prefixFound)
         zxpSerialNumber.Prefix = 7U;
-      string s1 = szSerialNumber.Substring(3, 2);
+      string yearDigits = szSerialNumber.Substring(3, 2);
       // Convert.ToInt32 throws on non-digit characters. The caller's try block, where there is
       // one, turns that into a false result.
-      zxpSerialNumber.Year = (uint) Convert.ToInt32(s1);
-      string s2 = szSerialNumber.Substring(5, 2);
-      zxpSerialNumber.Week = (uint) Convert.ToInt32(s2);
-      string s3 = szSerialNumber.Substring(7, 5);
-      zxpSerialNumber.Unit = (uint) Convert.ToInt32(s3);
+      zxpSerialNumber.Year = (uint) Convert.ToInt32(yearDigits);
+      string weekDigits = szSerialNumber.Substring(5, 2);
+      zxpSerialNumber.Week = (uint) Convert.ToInt32(weekDigits);
+      string unitDigits = szSerialNumber.Substring(7, 5);
+      zxpSerialNumber.Unit = (uint) Convert.ToInt32(unitDigits);
       return zxpSerialNumber.Prefix << 25 | zxpSerialNumber.Year << 19 | zxpSerialNumber.Week << 13 | zxpSerialNumber.Unit;
     }
 
@@ -3730,9 +3730,9 @@ namespace Zebra.Printing.Communication
     {
       MemoryStream memoryStream = new MemoryStream();
       imageIn.Save((Stream) memoryStream, ImageFormat.Bmp);
-      byte[] array = memoryStream.ToArray();
+      byte[] bmpBytes = memoryStream.ToArray();
       memoryStream.Close();
-      return array;
+      return bmpBytes;
     }
 
     /// <summary>
@@ -4418,27 +4418,27 @@ namespace Zebra.Printing.Communication
     /// </summary>
     private int GetSLESignatureCardType()
     {
-      int num = 0;
+      int cardType = 0;
       RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Zebra\\ZXP Series 9 Card Printer", true);
       if (registryKey != null)
       {
-        num = (int) registryKey.GetValue("SignatureCardType");
+        cardType = (int) registryKey.GetValue("SignatureCardType");
         registryKey.Close();
       }
-      return num;
+      return cardType;
     }
 
     private int GetSLE4428CardType()
     {
-      int num = 0;
+      int cardType = 0;
       RegistryKey localMachine = Registry.LocalMachine;
       RegistryKey registryKey = localMachine.OpenSubKey("SOFTWARE\\Zebra\\ZXP Series 9 Card Printer", true);
       if (registryKey != null)
       {
-        num = (int) registryKey.GetValue("SLE4428CardType");
+        cardType = (int) registryKey.GetValue("SLE4428CardType");
         registryKey.Close();
       }
-      return num;
+      return cardType;
     }
 
     /// <summary>
@@ -4712,11 +4712,11 @@ namespace Zebra.Printing.Communication
     public static string Utf8ToUtf16(string utf8String)
     {
       byte[] bytes = Encoding.Default.GetBytes(utf8String);
-      byte[] numArray = Encoding.Convert(Encoding.UTF8, Encoding.Unicode, bytes);
-      Encoding.Unicode.GetString(numArray);
+      byte[] unicodeBytes = Encoding.Convert(Encoding.UTF8, Encoding.Unicode, bytes);
+      Encoding.Unicode.GetString(unicodeBytes);
       StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.Append(Encoding.Unicode.GetString(numArray));
-      return Encoding.Unicode.GetString(numArray);
+      stringBuilder.Append(Encoding.Unicode.GetString(unicodeBytes));
+      return Encoding.Unicode.GetString(unicodeBytes);
     }
 
     /// <summary>
@@ -4912,11 +4912,11 @@ namespace Zebra.Printing.Communication
           for (int index = 0; index < array.GetLength(0); ++index)
           {
             string str = (string) array.GetValue(index);
-            int num = str.IndexOf(',');
-            if (num >= 0)
+            int commaIndex = str.IndexOf(',');
+            if (commaIndex >= 0)
             {
-              string serialNo = str.Substring(0, num);
-              string input = str.Substring(num + 2);
+              string serialNo = str.Substring(0, commaIndex);
+              string input = str.Substring(commaIndex + 2);
               int length = input.IndexOf(':');
               printers.Add(new PrinterDiscoveryInformation()
               {
@@ -4992,7 +4992,7 @@ namespace Zebra.Printing.Communication
     /// </summary>
     public SmartCardConnectStatus ConnectCard(SmartCardInfo sCInfo)
     {
-      uint num = 1;
+      uint connectResult = 1;
       SmartCardConnectStatus cardConnectStatus = new SmartCardConnectStatus();
       if (!sCInfo.bContact)
       {
@@ -5013,8 +5013,8 @@ namespace Zebra.Printing.Communication
         this.hSCard = this.objContactReader.GetReaderHandle(sCInfo.strReaderName, sCInfo.strCardType);
         if (this.hSCard != IntPtr.Zero)
         {
-          num = this.objContactReader.ContactCardConnect(this.hSCard, sCInfo.strReaderName);
-          if (num == 0U)
+          connectResult = this.objContactReader.ContactCardConnect(this.hSCard, sCInfo.strReaderName);
+          if (connectResult == 0U)
             cardConnectStatus.bCardConnect = true;
           else
             cardConnectStatus.bCardConnect = false;
