@@ -548,14 +548,14 @@ namespace Zebra.Printing.Communication
             break;
         }
         MediaInfo.ribbonDescription = ribbonName;
-        string description1;
-        int panelsRemaining1;
+        string filmDescription;
+        int filmRemaining;
         try
         {
-          this.device.GetFilmParams(out type, out partNumber, out description1, out strOEM, out initialSize, out panelsRemaining1);
+          this.device.GetFilmParams(out type, out partNumber, out filmDescription, out strOEM, out initialSize, out filmRemaining);
           MediaInfo.filmInitialsize = initialSize;
-          MediaInfo.filmDescription = description1;
-          MediaInfo.filmRemaining = panelsRemaining1;
+          MediaInfo.filmDescription = filmDescription;
+          MediaInfo.filmRemaining = filmRemaining;
         }
         catch (Exception ex)
         {
@@ -563,22 +563,22 @@ namespace Zebra.Printing.Communication
         Laminator laminator = this.job.Laminator;
         if (laminator != null)
         {
-          string description2;
-          int initialSize1;
-          int panelsRemaining2;
+          string topLaminateDescription;
+          int topLaminateInitialSize;
+          int topLaminateRemaining;
           // true selects the top laminate and false the bottom. The same out variables are reused
           // for type, part number and OEM, so only the last read's values remain in them.
-          laminator.GetLaminateParams(true, out type, out partNumber, out description2, out strOEM, out initialSize1, out panelsRemaining2);
-          string description3;
-          int initialSize2;
-          int panelsRemaining3;
-          laminator.GetLaminateParams(false, out type, out partNumber, out description3, out strOEM, out initialSize2, out panelsRemaining3);
-          MediaInfo.topLaminateDescription = description2;
-          MediaInfo.topLaminateRemaining = panelsRemaining2;
-          MediaInfo.topLaminateInitialsize = initialSize1;
-          MediaInfo.bottomLaminateDescription = description3;
-          MediaInfo.bottomLaminateRemaining = panelsRemaining3;
-          MediaInfo.bottomLaminateInitialsize = initialSize2;
+          laminator.GetLaminateParams(true, out type, out partNumber, out topLaminateDescription, out strOEM, out topLaminateInitialSize, out topLaminateRemaining);
+          string bottomLaminateDescription;
+          int bottomLaminateInitialSize;
+          int bottomLaminateRemaining;
+          laminator.GetLaminateParams(false, out type, out partNumber, out bottomLaminateDescription, out strOEM, out bottomLaminateInitialSize, out bottomLaminateRemaining);
+          MediaInfo.topLaminateDescription = topLaminateDescription;
+          MediaInfo.topLaminateRemaining = topLaminateRemaining;
+          MediaInfo.topLaminateInitialsize = topLaminateInitialSize;
+          MediaInfo.bottomLaminateDescription = bottomLaminateDescription;
+          MediaInfo.bottomLaminateRemaining = bottomLaminateRemaining;
+          MediaInfo.bottomLaminateInitialsize = bottomLaminateInitialSize;
         }
       }
       catch (Exception ex)
@@ -609,54 +609,54 @@ namespace Zebra.Printing.Communication
         Laminator laminator = this.job.Laminator;
         if (laminator != null)
         {
-          string status1 = "";
+          string statusText = "";
           laminatorInfo.LCBVersion = PrinterCommunicator.printerIDInfo.lamFwVersion;
           laminatorInfo.MABVersion = PrinterCommunicator.printerIDInfo.lamMabVersion;
-          string status2;
-          laminator.GetLaminatorStatus(out status2, out topMediaRaw, out bottomMediaRaw, out jobsPending, out jobsCompleted, out jobsErrors, out jobsTotal, out timingStatus);
-          laminatorInfo.Status = status2;
+          string rawStatus;
+          laminator.GetLaminatorStatus(out rawStatus, out topMediaRaw, out bottomMediaRaw, out jobsPending, out jobsCompleted, out jobsErrors, out jobsTotal, out timingStatus);
+          laminatorInfo.Status = rawStatus;
           // Firmware status tokens are matched case-insensitively. Unlisted tokens show as
           // "Unknown".
           switch (laminatorInfo.Status.ToLower())
           {
             case "uninitialized":
-              status1 = "Uninitialized";
+              statusText = "Uninitialized";
               break;
             case "initializing":
-              status1 = "Initializing";
+              statusText = "Initializing";
               break;
             case "ready":
-              status1 = "Ready";
+              statusText = "Ready";
               break;
             case "standby":
-              status1 = "Standby";
+              statusText = "Standby";
               break;
             case "laminating":
-              status1 = "Laminating";
+              statusText = "Laminating";
               break;
             case "not_ready":
-              status1 = "Not ready";
+              statusText = "Not ready";
               break;
             case "not_used":
-              status1 = "Not used";
+              statusText = "Not used";
               break;
             case "init_error":
-              status1 = "Initialization error";
+              statusText = "Initialization error";
               break;
             case "comm_error":
-              status1 = "Communication error";
+              statusText = "Communication error";
               break;
             case "fault_error":
-              status1 = "Fault error";
+              statusText = "Fault error";
               break;
             case "door_open":
-              status1 = "Laminator cover open";
+              statusText = "Laminator cover open";
               break;
             default:
-              status1 = "Unknown";
+              statusText = "Unknown";
               break;
           }
-          laminatorInfo.Status = status1;
+          laminatorInfo.Status = statusText;
           object sensorValues;
           laminator.GetLaminatorSensorValues(out sensorValues);
           if (sensorValues != null)
