@@ -4814,17 +4814,17 @@ namespace Zebra.Printing.Communication
       error.errorCode = CommErrorCodes.COMM_OK;
       try
       {
-        string jobStatusText1 = "";
-        string jobStatusText2 = "";
-        string jobStatusText3 = "";
-        string jobStatusText4 = "";
-        string jobStatusText5 = "";
-        this.job.GetJobStatusEx(actionID, out jobStatus.jobUuid, out jobStatus.readyForNextJob, out jobStatusText1, out jobStatusText2, out jobStatus.errorCode, out jobStatus.copiesCompleted, out jobStatus.copiesRequested, out jobStatusText3, out jobStatusText4, out jobStatusText5);
-        jobStatus.printingStatus = this.StringToJobStatus(ref jobStatusText1);
-        jobStatus.cardPosition = this.StringToJobStatus(ref jobStatusText2);
-        jobStatus.magStatus = this.StringToJobStatus(ref jobStatusText3);
-        jobStatus.contactStatus = this.StringToJobStatus(ref jobStatusText4);
-        jobStatus.contactlessStatus = this.StringToJobStatus(ref jobStatusText5);
+        string printingStatusText = "";
+        string cardPositionText = "";
+        string magStatusText = "";
+        string contactStatusText = "";
+        string contactlessStatusText = "";
+        this.job.GetJobStatusEx(actionID, out jobStatus.jobUuid, out jobStatus.readyForNextJob, out printingStatusText, out cardPositionText, out jobStatus.errorCode, out jobStatus.copiesCompleted, out jobStatus.copiesRequested, out magStatusText, out contactStatusText, out contactlessStatusText);
+        jobStatus.printingStatus = this.StringToJobStatus(ref printingStatusText);
+        jobStatus.cardPosition = this.StringToJobStatus(ref cardPositionText);
+        jobStatus.magStatus = this.StringToJobStatus(ref magStatusText);
+        jobStatus.contactStatus = this.StringToJobStatus(ref contactStatusText);
+        jobStatus.contactlessStatus = this.StringToJobStatus(ref contactlessStatusText);
       }
       catch (Exception ex)
       {
