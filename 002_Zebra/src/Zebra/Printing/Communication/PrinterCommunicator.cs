@@ -3860,7 +3860,7 @@ namespace Zebra.Printing.Communication
       try
       {
         KPanel panel = front ? devmode.frontK : devmode.backK;
-        if (panel.monoExtraction == (byte) 0 || panel.disableExtraction == (byte) 1)
+        if (panel.monoExtraction == 0 || panel.disableExtraction == 1)
           return extracted;
         objMotifGraphics = new ZMTGraphics.ZMotifGraphics();
         ZMTGraphics.ZMotifGraphics.ImageOrientationEnum orient = devmode.dm.dmOrientation == (short) 1 ? ZMTGraphics.ZMotifGraphics.ImageOrientationEnum.PORTRAIT : ZMTGraphics.ZMotifGraphics.ImageOrientationEnum.LANDSCAPE;
@@ -3884,9 +3884,9 @@ namespace Zebra.Printing.Communication
           bool skipColorRewrite = false;
           // Bit 512 in monoExtraction skips rewriting the colour layer inside the areas. Only the
           // black layer is edited.
-          if (((int) panel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
+          if ((panel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
             skipColorRewrite = true;
-          else if (((int) panel.monoExtraction & DevModeParser.K_EXTRACT_NO_COMPOSITE) == DevModeParser.K_EXTRACT_NO_COMPOSITE)
+          else if ((panel.monoExtraction & DevModeParser.K_EXTRACT_NO_COMPOSITE) == DevModeParser.K_EXTRACT_NO_COMPOSITE)
             skipColorRewrite = false;
           MemoryStream memoryStream3 = new MemoryStream(blackImage);
           Bitmap extractedBlackBitmap = new Bitmap((Stream) memoryStream3);
@@ -3898,14 +3898,14 @@ namespace Zebra.Printing.Communication
           // and those areas of the original image take the colour-layer content. Bit 32: the black
           // layer is cleared inside the areas, and the colour layer takes the original content
           // there.
-          if (((int) panel.colorExtraction & DevModeParser.K_EXTRACT_INCLUSION) == DevModeParser.K_EXTRACT_INCLUSION)
+          if ((panel.colorExtraction & DevModeParser.K_EXTRACT_INCLUSION) == DevModeParser.K_EXTRACT_INCLUSION)
           {
             keepBlackInAreas = true;
             clearBlackInAreas = false;
             blackGraphics.FillRectangle(Brushes.White, 0, 0, extractedBlackBitmap.Width, extractedBlackBitmap.Height);
             colorGraphics = Graphics.FromImage((Image) originalBitmap);
           }
-          else if (((int) panel.colorExtraction & DevModeParser.K_EXTRACT_EXCLUSION) == DevModeParser.K_EXTRACT_EXCLUSION)
+          else if ((panel.colorExtraction & DevModeParser.K_EXTRACT_EXCLUSION) == DevModeParser.K_EXTRACT_EXCLUSION)
           {
             keepBlackInAreas = false;
             clearBlackInAreas = true;
@@ -3920,7 +3920,7 @@ namespace Zebra.Printing.Communication
           if (keepBlackInAreas || clearBlackInAreas)
           {
             // areaCnt is trusted as given. Indexes above 5 fall back to Area0 in GetKPanelRect.
-            for (int i = 0; i < (int) panel.areaCnt; ++i)
+            for (int i = 0; i < panel.areaCnt; ++i)
             {
               RECTF kpanelRect = this.GetKPanelRect(i, panel);
               System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int) kpanelRect.left, (int) kpanelRect.top, (int) ((double) kpanelRect.right - (double) kpanelRect.left), (int) ((double) kpanelRect.bottom - (double) kpanelRect.top));
@@ -4023,7 +4023,7 @@ namespace Zebra.Printing.Communication
       {
         objMotifGraphics = new ZMTGraphics.ZMotifGraphics();
         Image image = (Image) null;
-        if (oUv.type == UvType.UV_TRANSLUCENT && oUv.extract == (byte) 1)
+        if (oUv.type == UvType.UV_TRANSLUCENT && oUv.extract == 1)
         {
           image = Image.FromFile(imageInfo.mainImage);
         }
@@ -4035,7 +4035,7 @@ namespace Zebra.Printing.Communication
         }
         // Draws the printer's MAC or serial number, in 36pt Arial, in one of four card corners.
         // Inverted text is drawn mirrored horizontally.
-        if (oUv.securityIdEnabled == (byte) 1)
+        if (oUv.securityIdEnabled == 1)
         {
           string securityId = this.GetUvSecurityID(oUv, front);
           Bitmap securityIdBitmap = new Bitmap(image.Width, image.Height);
@@ -4043,12 +4043,12 @@ namespace Zebra.Printing.Communication
           graphics.DrawImage(image, new System.Drawing.Rectangle(0, 0, image.Width, image.Height));
           Font font = new Font("Arial", 36f, FontStyle.Regular);
           SizeF size = graphics.MeasureString(securityId, font);
-          System.Drawing.Rectangle rect = this.GetRect((int) oUv.securityID.location, size, (int) devmode.dm.dmOrientation);
+          System.Drawing.Rectangle rect = this.GetRect(oUv.securityID.location, size, (int) devmode.dm.dmOrientation);
           int width = rect.Width - rect.X;
           int height = rect.Height - rect.Y;
-          if (oUv.securityID.location == (byte) 0 || oUv.securityID.location == (byte) 2)
+          if (oUv.securityID.location == 0 || oUv.securityID.location == 2)
             width += 25;
-          if (oUv.securityID.invertText == (byte) 1)
+          if (oUv.securityID.invertText == 1)
           {
             Bitmap invertedTextBitmap = new Bitmap(width, height);
             Brush brush = Brushes.Brown;
@@ -4080,14 +4080,14 @@ namespace Zebra.Printing.Communication
           objMotifGraphics.MonoImageConversion = ZMTGraphics.ZMotifGraphics.MonochromeConversion.MONO_IMAGE_SMOOTHED_DUAL;
         else if (oUv.uvOptions == UvOption.UV_Glossy_Finish_Mono_Simple)
           objMotifGraphics.MonoImageConversion = ZMTGraphics.ZMotifGraphics.MonochromeConversion.MONO_IMAGE_ENHANCE_DARK;
-        if (oUv.rotationEnabled == (byte) 1)
+        if (oUv.rotationEnabled == 1)
           objMotifGraphics.ImageRotation = ZMTGraphics.ZMotifGraphics.RotationTypeEnum.ROTATE_180;
         objMotifGraphics.DrawImage(ref ImageInput, ZMTGraphics.ZMotifGraphics.ImagePositionEnum.FULLCARD, image.Width, image.Height, 0.0f);
         int OutputImageLength;
         byte[] buffer = objMotifGraphics.CreateBitmap(out OutputImageLength);
         // Inversion works on the raw buffer bytes from a fixed offset onward. 8-bit images are
         // subtracted from 255 and 1-bit images bit-flipped.
-        if (oUv.invert == (byte) 1)
+        if (oUv.invert == 1)
         {
           MemoryStream memoryStream = new MemoryStream(buffer);
           Bitmap outputBitmap = new Bitmap((Stream) memoryStream);
@@ -4117,7 +4117,7 @@ namespace Zebra.Printing.Communication
             graphics = Graphics.FromImage((Image) uvBitmap);
             graphics.DrawImage((Image) outputBitmap, new System.Drawing.Rectangle(0, 0, outputBitmap.Width, outputBitmap.Height));
           }
-          for (int i = 0; i < (int) oUv.areaCnt; ++i)
+          for (int i = 0; i < oUv.areaCnt; ++i)
           {
             RECTF uvRect = this.GetUvRect(i, oUv);
             System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int) uvRect.left, (int) uvRect.top, (int) ((double) uvRect.right - (double) uvRect.left), (int) ((double) uvRect.bottom - (double) uvRect.top));
@@ -4353,7 +4353,7 @@ namespace Zebra.Printing.Communication
         // panel. The 512 extraction mode sends the unmodified main image as the colour panel.
         if (blackImage != null)
         {
-          if (((int) frontPanel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
+          if ((frontPanel.monoExtraction & DevModeParser.K_EXTRACT_YMC_COMPOSITE) == DevModeParser.K_EXTRACT_YMC_COMPOSITE)
           {
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.Color, 0, 0, 0, 16777215, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, mainImage);
             this.job.BuildGraphicsLayersEx(sidetype, PrintTypeEnum.MonoK, 0, 0, 0, 0, PanelDirectionEnum.AdvancePanel, PanelCountEnum.OnePanel, 0, false, GraphicTypeEnum.BMP, blackImage);
@@ -4978,8 +4978,8 @@ namespace Zebra.Printing.Communication
       WinSCard.GetPCSCReaders(ref strInReader1, ref strInReader2, ref strErrorMessage);
       if (strErrorMessage == "")
       {
-        arrayList.Add((object) strInReader1);
-        arrayList.Add((object) strInReader2);
+        arrayList.Add(strInReader1);
+        arrayList.Add(strInReader2);
       }
       return arrayList;
     }
