@@ -37,11 +37,6 @@ namespace ZXPToolbox.Controls
         /// </summary>
         private Point startPoint;
         private Rectangle rectSelectArea;
-        /// <summary>
-        /// Pointer position and rectangle top-left captured at mouse down; together they keep the
-        /// grab offset constant while moving.
-        /// </summary>
-        private Point startPt, lastLoc;
         private double fXDim, fYDim, fXOffset, fYOffset;
         public int Orientation, Units;
         public Brush RectFill;
@@ -306,13 +301,10 @@ namespace ZXPToolbox.Controls
             //If modify position or move checked and a child of main canvas object was clicked
             if ((rdSelectRect.IsChecked == true) && ((e.OriginalSource as Rectangle) != null))
             {
-                startPt = e.GetPosition(cvDrawingArea);
                 // OriginalSource is the Rectangle itself because the canvas children are plain
                 // shapes.
                 ClickedRectangle = (Rectangle)e.OriginalSource;
                 ClickedRectangle.Stroke = Brushes.Tomato;
-
-                lastLoc = new Point(Canvas.GetLeft(ClickedRectangle), Canvas.GetTop(ClickedRectangle));
 
                 //Set event args for image move over canvas object
                 if (ClickedRectangle != null)
