@@ -227,7 +227,7 @@ namespace ZXPToolbox
                     // In undefined-areas mode the colours are swapped: white areas on black. The
                     // background is set again on every pass, which gives the same result each
                     // time.
-                    if (this.UndefinedAreas.IsChecked.GetValueOrDefault() && this.UndefinedAreas.IsChecked.HasValue)
+                    if (this.UndefinedAreas.IsChecked == true)
                     {
                         this.areaManager.cvDrawingArea.Background = System.Windows.Media.Brushes.Black;
                         rectangle.Stroke = System.Windows.Media.Brushes.White;
@@ -280,7 +280,7 @@ namespace ZXPToolbox
                     this.GroupUvImageExtraction.IsEnabled = true;
                     this.GroupUvPrintingOptions.IsEnabled = true;
                     // The area editor stays disabled while full card is selected.
-                    if (this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
+                    if (this.FullCard.IsChecked == true)
                     {
                         this.areaManager.IsEnabled = false;
                     }
@@ -366,7 +366,7 @@ namespace ZXPToolbox
             Nullable<bool> accepted = security.ShowDialog();
             // The security ID is written to m_Uv at once. Cancelling the UV dialog afterwards does
             // not undo it.
-            if (accepted.GetValueOrDefault() && accepted.HasValue)
+            if (accepted == true)
             {
                 this.m_Uv.securityID = security.m_ID;
                 this.m_Uv.securityIdEnabled = security.SecurityEnabled ? 1 : 0;
@@ -409,80 +409,76 @@ namespace ZXPToolbox
                 case UvType.uvImageAreaExtraction:
                     // The radio buttons are tested in the order full card, defined, undefined. If
                     // none is checked, subType keeps its previous value.
-                    if (this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
+                    if (this.FullCard.IsChecked == true)
                     {
                         this.m_Uv.subType = DevModeParser.UV_SUBTYPE_FULL;
                     }
-                    else if (this.DefinedAreas.IsChecked.GetValueOrDefault() && this.DefinedAreas.IsChecked.HasValue)
+                    else if (this.DefinedAreas.IsChecked == true)
                     {
                         this.m_Uv.subType = DevModeParser.UV_SUBTYPE_SELECTED_AREA_UV;
                     }
-                    else if (this.UndefinedAreas.IsChecked.GetValueOrDefault() && this.UndefinedAreas.IsChecked.HasValue)
+                    else if (this.UndefinedAreas.IsChecked == true)
                     {
                         this.m_Uv.subType = DevModeParser.UV_SUBTYPE_SELECTED_AREA_BLANK;
                     }
                     // The canvas is read back only when full card is not selected; full card keeps
                     // the old area data.
-                    if (!this.FullCard.IsChecked.GetValueOrDefault() && this.FullCard.IsChecked.HasValue)
+                    if (this.FullCard.IsChecked == false)
                     {
                         IEnumerable<Rectangle> rectangles = this.areaManager.cvDrawingArea.Children.OfType<Rectangle>();
                         int areaIndex = 0;
                         double canvasScale = 5;
                         // The canvas children are read in canvas order, so the area slots follow
                         // drawing order. Only the first six rectangles are stored.
-                        using (IEnumerator<Rectangle> enumerator = rectangles.GetEnumerator())
+                        foreach (Rectangle current in rectangles)
                         {
-                            while (enumerator.MoveNext())
+                            switch (areaIndex)
                             {
-                                Rectangle current = enumerator.Current;
-                                switch (areaIndex)
-                                {
-                                    case 0:
-                                        this.m_Uv.Area0.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area0.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        // The right edge is (left + width) × 5. For example, a
-                                        // left of 50 and a width of 100 give 750.
-                                        this.m_Uv.Area0.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area0.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
+                                case 0:
+                                    this.m_Uv.Area0.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area0.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    // The right edge is (left + width) × 5. For example, a
+                                    // left of 50 and a width of 100 give 750.
+                                    this.m_Uv.Area0.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area0.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
 
-                                    case 1:
-                                        this.m_Uv.Area1.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area1.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        this.m_Uv.Area1.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area1.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
+                                case 1:
+                                    this.m_Uv.Area1.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area1.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    this.m_Uv.Area1.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area1.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
 
-                                    case 2:
-                                        this.m_Uv.Area2.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area2.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        this.m_Uv.Area2.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area2.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
+                                case 2:
+                                    this.m_Uv.Area2.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area2.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    this.m_Uv.Area2.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area2.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
 
-                                    case 3:
-                                        this.m_Uv.Area3.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area3.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        this.m_Uv.Area3.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area3.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
+                                case 3:
+                                    this.m_Uv.Area3.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area3.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    this.m_Uv.Area3.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area3.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
 
-                                    case 4:
-                                        this.m_Uv.Area4.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area4.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        this.m_Uv.Area4.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area4.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
+                                case 4:
+                                    this.m_Uv.Area4.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area4.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    this.m_Uv.Area4.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area4.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
 
-                                    case 5:
-                                        this.m_Uv.Area5.left = (float) (Canvas.GetLeft(current) * canvasScale);
-                                        this.m_Uv.Area5.top = (float) (Canvas.GetTop(current) * canvasScale);
-                                        this.m_Uv.Area5.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
-                                        this.m_Uv.Area5.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
-                                        break;
-                                }
-                                areaIndex++;
+                                case 5:
+                                    this.m_Uv.Area5.left = (float) (Canvas.GetLeft(current) * canvasScale);
+                                    this.m_Uv.Area5.top = (float) (Canvas.GetTop(current) * canvasScale);
+                                    this.m_Uv.Area5.right = (float) ((Canvas.GetLeft(current) + current.Width) * canvasScale);
+                                    this.m_Uv.Area5.bottom = (float) ((Canvas.GetTop(current) + current.Height) * canvasScale);
+                                    break;
                             }
+                            areaIndex++;
                         }
                         // This counts every canvas child, not just rectangles. Any other element
                         // on the canvas inflates areaCnt beyond the slots filled above.
@@ -496,13 +492,13 @@ namespace ZXPToolbox
                     break;
             }
             // The printing options are saved for every type, including disabled UV.
-            this.m_Uv.rotationEnabled = this.Rotate180.IsChecked.GetValueOrDefault() && this.Rotate180.IsChecked.HasValue ? 1 : 0;
-            this.m_Uv.invert = this.Invert.IsChecked.GetValueOrDefault() && this.Invert.IsChecked.HasValue ? 1 : 0;
-            if (this.Grayscale.IsChecked.GetValueOrDefault() && this.Grayscale.IsChecked.HasValue)
+            this.m_Uv.rotationEnabled = this.Rotate180.IsChecked == true ? 1 : 0;
+            this.m_Uv.invert = this.Invert.IsChecked == true ? 1 : 0;
+            if (this.Grayscale.IsChecked == true)
             {
                 this.m_Uv.uvOptions = UvOption.uvGrayscale;
             }
-            else if (this.halftone.IsChecked.GetValueOrDefault() && this.halftone.IsChecked.HasValue)
+            else if (this.halftone.IsChecked == true)
             {
                 this.m_Uv.uvOptions = UvOption.uvHalftone;
             }
@@ -512,7 +508,7 @@ namespace ZXPToolbox
                 // if the diffusion box is unchecked too.
                 this.m_Uv.uvOptions = UvOption.uvDither;
             }
-            if (this.DoublePass.IsChecked.GetValueOrDefault() && this.DoublePass.IsChecked.HasValue)
+            if (this.DoublePass.IsChecked == true)
             {
                 this.m_Uv.doublePass = 1;
             }
@@ -520,7 +516,7 @@ namespace ZXPToolbox
             {
                 this.m_Uv.doublePass = 0;
             }
-            this.m_Uv.extract = this.ExtractUvFromCurrentImage.IsChecked.GetValueOrDefault() && this.ExtractUvFromCurrentImage.IsChecked.HasValue ? 1 : 0;
+            this.m_Uv.extract = this.ExtractUvFromCurrentImage.IsChecked == true ? 1 : 0;
             MessageBox.Show("Uv settings are saved successfully.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             this.DialogResult = true;
             this.Close();
@@ -551,7 +547,7 @@ namespace ZXPToolbox
         /// </summary>
         private void Grayscale_Checked(object sender, RoutedEventArgs e)
         {
-            if (this.Grayscale.IsChecked.GetValueOrDefault() && this.Grayscale.IsChecked.HasValue)
+            if (this.Grayscale.IsChecked == true)
             {
                 this.halftone.IsChecked = false;
                 this.Diffusion.IsChecked = false;
@@ -560,7 +556,7 @@ namespace ZXPToolbox
 
         private void halftone_Checked(object sender, RoutedEventArgs e)
         {
-            if (this.halftone.IsChecked.GetValueOrDefault() && this.halftone.IsChecked.HasValue)
+            if (this.halftone.IsChecked == true)
             {
                 this.Grayscale.IsChecked = false;
                 this.Diffusion.IsChecked = false;
@@ -569,7 +565,7 @@ namespace ZXPToolbox
 
         private void Diffusion_Checked(object sender, RoutedEventArgs e)
         {
-            if (this.Diffusion.IsChecked.GetValueOrDefault() && this.Diffusion.IsChecked.HasValue)
+            if (this.Diffusion.IsChecked == true)
             {
                 this.Grayscale.IsChecked = false;
                 this.halftone.IsChecked = false;
