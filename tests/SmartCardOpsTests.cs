@@ -96,11 +96,13 @@ namespace ZXPToolbox.Tests
             string errMsg;
             using (ZMotifOpsContactSCM scm = Scm())
             {
-                // SLE4428: Authenticate presents a wrong PIN 5 times (of 8), the right one refills the counter.
+                // A wrong PIN is presented once, so the right one still finds tries left, even on the 3-try SLE4442.
                 Assert.Equal(unchecked((int)ZMotifOpsContactSCM.MCARD_W_PIN_VERIFY_FAILED), scm.ContactTest("SLE4428", Acr38u, WrongPin, out errMsg));
                 Assert.Equal("SCM: Contact Smart Card SLExx28: Verify Pin Error: PIN verification failed.", errMsg);
                 Assert.Equal(0, scm.ContactTest("SLE4428", Acr38u, Pin4428, out errMsg));
                 Assert.Equal("", errMsg);
+                Assert.Equal(unchecked((int)ZMotifOpsContactSCM.MCARD_W_PIN_VERIFY_FAILED), scm.ContactTest("SLE4442", Ccid, WrongPin, out errMsg));
+                Assert.Equal(0, scm.ContactTest("SLE4442", Ccid, Pin4442, out errMsg));
             }
         }
 

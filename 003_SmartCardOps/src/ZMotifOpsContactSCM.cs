@@ -1708,8 +1708,9 @@ namespace SmartCardOps
         }
 
         /// <summary>
-        /// Any nonzero result is retried, a failed PIN included, for up to 5 calls. The last code
-        /// is returned.
+        /// A nonzero result is retried for up to 5 calls, but a PIN the card refused is not
+        /// presented again: each refusal uses up one of the card's few tries. The last code is
+        /// returned.
         /// </summary>
         public int Authenticate(byte keyNumber, byte[] key, byte keyLength)
         {
@@ -1719,7 +1720,7 @@ namespace SmartCardOps
             for (int i = 0; i < 5; i++)
             {
                 rc = MCardVerifyPIN(_cardHandle, keyNumber, key, keyLength);
-                if (rc == 0)
+                if (rc == 0 || rc == unchecked((int)MCARD_W_PIN_VERIFY_FAILED))
                 {
                     break;
                 }
