@@ -225,6 +225,8 @@ namespace ZXPToolbox.Tests
             Assert.Equal(UvType.UV_TRANSLUCENT, back.frontUv.type);
             Assert.Equal(UvOption.UV_Glossy_Finish_Grayscale, back.frontUv.uvOptions);
             Assert.Equal(InhibitType.IB_TYPE_MAGSTRIPE, back.backInhibit.type);
+            // A folder that isn't there can't take the file: the save says so.
+            Assert.False(new DevModeParser().SaveDevmodeXML(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "x.xml"), ref dm));
         }
 
         // ---- round-trip rules the jobs rest on ----

@@ -2666,8 +2666,8 @@ namespace Zebra.Printing.ZMJXML
         public bool SaveDevmodeXML(string strFilename,
             ref ZMotifDevMode devmode)
         {
-            // Any exception during the write is swallowed and true is still returned. A failed
-            // save can leave a partial file, and callers cannot detect the failure.
+            // Any exception during the write closes the writer and returns false. A failed save
+            // can leave a partial file.
             XmlWriter Writer = null;
             try
             {
@@ -2890,6 +2890,7 @@ namespace Zebra.Printing.ZMJXML
                 {
                     Writer.Close();
                 }
+                return false;
             }
             return true;
         }
