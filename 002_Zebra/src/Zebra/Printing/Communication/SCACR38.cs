@@ -130,8 +130,7 @@ namespace Zebra.Printing.Communication
         public byte SCARD_UNPOWER_CARD = (byte)SCARD_SHARE_SHARED;
 
         /// <summary>
-        /// Written by the connect in GetContactHandle. SCConnect keeps its protocol in a local
-        /// instead.
+        /// Written by the connect in GetContactHandle and by the reconnect in SCConnect.
         /// </summary>
         private UInt32 activeProtocol;
 
@@ -185,13 +184,11 @@ namespace Zebra.Printing.Communication
             {
                 // Disposition 2 powers the card down on disconnect.
                 SCardDisconnect(hCardContext, 2);
-                FreeLibrary(hCardContext);
-                hCardContext = IntPtr.Zero;
+                this.hCardContext = IntPtr.Zero;
             }
             if (IntPtr.Zero != EncoderContex)
             {
                 SCardReleaseContext(EncoderContex);
-                FreeLibrary(EncoderContex);
                 EncoderContex = IntPtr.Zero;
             }
             return true;
@@ -382,6 +379,7 @@ namespace Zebra.Printing.Communication
                 hCardContext = IntPtr.Zero;
                 return false;
             }
+            activeProtocol = dwAP;
 
             /*** Read the ATR value ***/
             byte[] sendBuffer = new byte[32];

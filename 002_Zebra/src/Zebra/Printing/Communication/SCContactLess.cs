@@ -97,13 +97,11 @@ namespace Zebra.Printing.Communication
             if (IntPtr.Zero != hCardContext)
             {
                 SCardDisconnect(hCardContext, 2);
-                FreeLibrary(hCardContext);
-                hCardContext = IntPtr.Zero;
+                this.hCardContext = IntPtr.Zero;
             }
             if (IntPtr.Zero != EncoderContex)
             {
                 SCardReleaseContext(EncoderContex);
-                FreeLibrary(EncoderContex);
                 EncoderContex = IntPtr.Zero;
             }
             return true;

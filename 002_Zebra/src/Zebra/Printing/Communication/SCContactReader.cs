@@ -461,14 +461,12 @@ namespace Zebra.Printing.Communication
                 if (IntPtr.Zero != hcard)
                 {
                     MCardDisconnect(hcard, 0);
-                    FreeLibrary(hcard);
                     hcard = IntPtr.Zero;
 
                 }
                 if (IntPtr.Zero != hCardContext)
                 {
                     MCardShutdown(hCardContext);
-                    FreeLibrary(hCardContext);
                     hCardContext = IntPtr.Zero;
 
                 }
