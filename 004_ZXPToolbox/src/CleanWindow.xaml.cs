@@ -67,16 +67,16 @@ namespace ZXPToolbox
             ZMConfiguration config
             )
         {
-            // Set before InitializeWindow, which switches on it.
+            // Set before InitializeWindow, which switches on it and may turn the door sensor off.
             this.m_CleanType = Type;
             this.m_Config = config;
+            DoorEnabled = true;
             // Must run before InitializeWindow, because the named controls (lblMessage, OK, Top)
             // are only assigned here.
             InitializeComponent();
             Stage = 0;
             InitializeWindow();
             this.pbStatus.Value = 0;
-            DoorEnabled = true;
         }
 
         /// <summary>

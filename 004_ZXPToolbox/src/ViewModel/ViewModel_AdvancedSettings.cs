@@ -138,10 +138,10 @@ namespace ZXPToolbox.ViewModel
                     // the path is passed on.
                     Reader.ReadToEnd();
                     Reader.Close();
-                    ((App)System.Windows.Application.Current).Communication.SetNVMXML(filename, ref Comm_Error);
-                    // This message is shown whenever SetNVMXML returns without throwing. The
-                    // error it reports through Comm_Error is not checked here.
-                    MessageBox.Show("NVM backup file has been restored successfully. Please power cycle the printer.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
+                    if (((App)System.Windows.Application.Current).Communication.SetNVMXML(filename, ref Comm_Error))
+                        MessageBox.Show("NVM backup file has been restored successfully. Please power cycle the printer.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
+                    else
+                        MessageBox.Show("Failed to restore NVM backup file.", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Stop);
                 }
                 catch (Exception)
                 {
@@ -443,6 +443,7 @@ namespace ZXPToolbox.ViewModel
         {
             // The laminator flag comes from the shared capabilities read for the selected printer.
             _LaminatorPresent = viewModel_Page.m_Caps.laminatorPresent;
+            OnPropertyChanged("LaminatorPresent");
             AdvancedSettingsPage AdvSettings = new AdvancedSettingsPage();
             AdvSettings.LaminatorAdjustments = new AdvancedSettings_LaminatorAdjustments();
             AdvSettings.MechanicalAdjustments = new AdvancedSettings_MechanicalAdjustments();

@@ -111,6 +111,10 @@ public string _LUTPath;
 public bool ValidatePage = false;  //Valid Parameter
 	
 
+// Frees the GDI bitmap that Bitmap.GetHbitmap hands out once WPF has copied it.
+[DllImport("gdi32.dll")]
+static extern bool DeleteObject(IntPtr hObject);
+
 /// <summary>
 /// Adjustes the image.
 /// </summary>
@@ -216,6 +220,8 @@ new float[] {0,0,0,0,1}};
                     Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions()
                     );
+    DeleteObject(hBmp);
+    BmpImage.Dispose();
 
     Stream.Dispose();
     // The first result is re-encoded as BMP and reloaded, so the second pass runs on the
@@ -263,7 +269,9 @@ new float[] {e+b,    e+b,    e+b,     0, 1}
                             Int32Rect.Empty,
                             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions()
                             );
-                
+    DeleteObject(hBmp);
+    BmpImage.Dispose();
+
     return source;
 }
 
@@ -276,9 +284,9 @@ public byte[] GetImagePixelsBuffer(BitmapImage inImage)
     BitmapImage curImage = inImage;
     int nHeight = curImage.PixelHeight;
     int nWidth = curImage.PixelWidth;
-    // The row stride is rounded up to whole bytes only. For example, 5 pixels at 24 bpp give 15
-    // bytes.
-    int nStride = (curImage.PixelWidth * curImage.Format.BitsPerPixel + 7) / 8;
+    // Rows are padded to a 4-byte boundary, the row step AdjustMono uses (WIDTH24BYTES). For
+    // example, 5 pixels at 24 bpp give 15 bytes, stored as 16.
+    int nStride = (curImage.PixelWidth * curImage.Format.BitsPerPixel + 31) / 32 * 4;
 
 
 
@@ -2047,32 +2055,33 @@ private string ConvertLUTValues2XML(ref LUTParams stParams, ref string strXML)
         xWrite.WriteElementString("name", stParams.szFilename);
         xWrite.WriteEndElement();
 
-            // Channels with an empty value are left out of the XML entirely.
-            if (stParams.szYellow.Length != 0)
+            // Channels with an empty value, or with no line in the file, are left out of the XML
+            // entirely.
+            if (!string.IsNullOrEmpty(stParams.szYellow))
             {
                 xWrite.WriteElementString("yellow", stParams.szYellow.ToString());
             }
-            if (stParams.szCyan.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szCyan))
             {
                 xWrite.WriteElementString("cyan", stParams.szCyan.ToString());
             }
-            if (stParams.szMagenta.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szMagenta))
             {
                 xWrite.WriteElementString("magenta", stParams.szMagenta.ToString());
             }
-            if (stParams.szKResin.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szKResin))
             {
                 xWrite.WriteElementString("k-resin", stParams.szKResin.ToString());
             }
-            if (stParams.szInhibit.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szInhibit))
             {
                 xWrite.WriteElementString("inhibit", stParams.szInhibit.ToString());
             }
-            if (stParams.szHelper.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szHelper))
             {
                 xWrite.WriteElementString("helper", stParams.szHelper.ToString());
             }
-            if (stParams.szUv.Length != 0)
+            if (!string.IsNullOrEmpty(stParams.szUv))
             {
                 xWrite.WriteElementString("uv", stParams.szUv.ToString());
             }

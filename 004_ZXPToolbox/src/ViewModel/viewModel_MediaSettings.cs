@@ -122,14 +122,16 @@ namespace ZXPToolbox.ViewModel
                     _Ribbon.backColor = newBack;
                     if ( _SwapFrontBack )
                     {
+                        // The front-on-back list is built from printSide, so it is set first.
+                        _PrintingOptions.printSide = PrintSide.PRINT_SIDE_BOTH;
                         InitRibbonCombinationFrontOnBack();
                     }
                     else
                     {
                         InitRibbonCombination( ( MediaType )viewModel_Page.devmode.dm.dmMediaType, viewModel_Page.devmode.printSide );
                     }
-                    // printSide is set after the rebuild. It therefore overrides any printSide
-                    // that the Init method wrote.
+                    // printSide is set again after the rebuild. It therefore overrides any
+                    // printSide that the Init method wrote.
                     _PrintingOptions.printSide = PrintSide.PRINT_SIDE_BOTH;
                 }
                 else if ( _SwapFrontBack )
