@@ -162,7 +162,7 @@ namespace ZXPToolbox
                         AdvancedPassword prompt = new AdvancedPassword();
                         prompt.Owner = this;
                         prompt.ShowDialog();
-                        if (prompt.strAdvancedPassword != password)
+                        if (!Properties.Settings.PasswordMatches(password, prompt.strAdvancedPassword))
                         {
                             MessageBox.Show("Password is incorrect", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
                             return;

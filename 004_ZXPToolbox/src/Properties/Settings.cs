@@ -1,4 +1,7 @@
+using System;
 using System.Configuration;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace ZXPToolbox.Properties
 {
@@ -14,6 +17,9 @@ namespace ZXPToolbox.Properties
             get { return defaultInstance; }
         }
 
+        /// <summary>
+        /// Kept as "salt:hash" (see HashPassword), never as the password itself; "" when none is set.
+        /// </summary>
         [UserScopedSetting, DefaultSettingValue("")]
         public string ToolboxPassword
         {
@@ -21,18 +27,67 @@ namespace ZXPToolbox.Properties
             set { this["ToolboxPassword"] = value; }
         }
 
+        /// <summary>
+        /// The two printer keys are sent to the printer again, so they are kept encrypted for the
+        /// Windows user (DPAPI) and given back in clear.
+        /// </summary>
         [UserScopedSetting, DefaultSettingValue("")]
         public string HostAuthKey
         {
-            get { return (string)this["HostAuthKey"]; }
-            set { this["HostAuthKey"] = value; }
+            get { return Unprotect((string)this["HostAuthKey"]); }
+            set { this["HostAuthKey"] = Protect(value); }
         }
 
         [UserScopedSetting, DefaultSettingValue("")]
         public string DataEncKey
         {
-            get { return (string)this["DataEncKey"]; }
-            set { this["DataEncKey"] = value; }
+            get { return Unprotect((string)this["DataEncKey"]); }
+            set { this["DataEncKey"] = Protect(value); }
+        }
+
+        static string Protect(string key)
+        {
+            if (string.IsNullOrEmpty(key))
+                return "";
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(key), null, DataProtectionScope.CurrentUser));
+        }
+
+        static string Unprotect(string stored)
+        {
+            if (stored.Length == 0)
+                return "";
+            return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(stored), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// A new random salt and the PBKDF2 hash of the password, as base64 "salt:hash"; "" stays "".
+        /// </summary>
+        public static string HashPassword(string password)
+        {
+            if (password.Length == 0)
+                return "";
+            byte[] salt = new byte[16];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+                random.GetBytes(salt);
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(Pbkdf2(password, salt));
+        }
+
+        /// <summary>
+        /// True when the typed password hashes, with the stored salt, to the stored hash.
+        /// </summary>
+        public static bool PasswordMatches(string stored, string password)
+        {
+            int colon = stored.IndexOf(':');
+            if (colon < 0)
+                return false;
+            byte[] salt = Convert.FromBase64String(stored.Substring(0, colon));
+            return Convert.ToBase64String(Pbkdf2(password, salt)) == stored.Substring(colon + 1);
+        }
+
+        static byte[] Pbkdf2(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(password, salt, 10000))
+                return kdf.GetBytes(20);
         }
 
         [UserScopedSetting, DefaultSettingValue("0")]

@@ -649,7 +649,7 @@ namespace ZXPToolbox.ViewModel
                             "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
-                    Settings.Default.ToolboxPassword = ToolboxPassword.Newpassword;
+                    Settings.Default.ToolboxPassword = Settings.HashPassword(ToolboxPassword.Newpassword);
                     Settings.Default.Save();
                     MessageBox.Show("Toolbox password has been saved successfully",
                             "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -668,13 +668,13 @@ namespace ZXPToolbox.ViewModel
             }
             else
             {
-                if ((pass != null) && (pass.CompareTo(_ToolboxPassword.OldPassword) == 0))
+                if ((pass != null) && Settings.PasswordMatches(pass, _ToolboxPassword.OldPassword))
                 {
                     if (_ToolboxPassword.Newpassword.CompareTo(_ToolboxPassword.ConfirmPassword) == 0)
                     {
                         if (_ToolboxPassword.ConfirmPassword.Length == 0 || _ToolboxPassword.ConfirmPassword.Length >= 8)
                         {
-                            Settings.Default.ToolboxPassword = ToolboxPassword.Newpassword;
+                            Settings.Default.ToolboxPassword = Settings.HashPassword(ToolboxPassword.Newpassword);
                             Settings.Default.Save();
                             MessageBox.Show("Toolbox password has been saved successfully",
                                     "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Information);
