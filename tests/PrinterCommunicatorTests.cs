@@ -342,6 +342,21 @@ namespace ZXPToolbox.Tests
         }
 
         [Fact]
+        public void JobLogKeepsLongStaticTextAndAFormatEndingInAField()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N")), profile = System.Environment.GetEnvironmentVariable("ALLUSERSPROFILE");
+            System.Environment.SetEnvironmentVariable("ALLUSERSPROFILE", dir);
+            ZMotifDevMode dm = new ZMotifDevMode { logEnabled = true, logFileName = "jobs", separatorChar = "|", logFormat = "%TStatic text longer than thirty-two characters|%P" };
+            Assert.True(new PrinterCommunicator().CreateJobLog(dm, 1));
+            dm.logFormat = "%P";
+            Assert.True(new PrinterCommunicator().CreateJobLog(dm, 1));
+            System.Environment.SetEnvironmentVariable("ALLUSERSPROFILE", profile);
+            string[] log = File.ReadAllText(dir + "\\ZXP Series 9\\jobs.log").Split('|');
+            File.Delete(dir + "\\ZXP Series 9\\jobs.log");
+            Assert.Equal(new[] { "Static text longer than thirty-two characters", log[1], log[1], "" }, log);
+        }
+
+        [Fact]
         public void PrinterListHasUsbAndNetworkEntries()
         {
             List<PrinterDiscoveryInformation> printers = new List<PrinterDiscoveryInformation>();

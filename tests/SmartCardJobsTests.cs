@@ -2,6 +2,7 @@ using System.Collections;
 using Xunit;
 using Zebra.Printing.Communication;
 using Zebra.Printing.ZMJXML;
+using ZMOTIFPRINTERLib;
 
 namespace ZXPToolbox.Tests
 {
@@ -98,6 +99,8 @@ namespace ZXPToolbox.Tests
             Assert.Contains("Sucessfully verified.", comm.SetPin(Card(false)).strCardStatusMessage);
             Assert.Contains("Write block completed Successfully", comm.WriteData(Card(false, 4, "HELLO CARD", "", 16)).strCardStatusMessage);
             Assert.Contains("\tHELLO CARD", comm.ReadData(Card(false, 4, "", "", 16), 0).strCardStatusMessage);
+            Assert.Contains("Write block completed Successfully", comm.WriteData(Card(false, 6, "SIXTEEN CHARS + MORE", "", 16)).strCardStatusMessage);
+            Assert.EndsWith("\tSIXTEEN CHARS + \r\n", comm.ReadData(Card(false, 6, "", "", 16), 0).strCardStatusMessage);
             Assert.Contains("Write block completed Successfully", comm.WriteRawData(Card(false, 5, "524157", "", 16)).strCardStatusMessage);
             Assert.EndsWith("\t52 41 57 00 00 00 00 00 00 00 00 00 00 00 00 00\r\n", comm.ReadData(Card(false, 5, "", "", 16), 1).strCardStatusMessage);
             SmartCardInfo wrongKey = Card(false, 5, "", "", 16);
@@ -141,6 +144,13 @@ namespace ZXPToolbox.Tests
             Assert.True(comm.Open(ref error), error.description);
             Assert.True(comm.FeedCard(new ZMotifDevMode(), Card(false), "").bCardConnect);
             Assert.False(comm.EjectCard(Card(false)).bCardConnect);
+            Job printer = new Job();
+            printer.Open("06C214800123");
+            printer.Device.SetConfiguration("<configuration><internal_encoder><contactless_encoder>none</contactless_encoder></internal_encoder></configuration>");
+            SmartCardConnectStatus cancelled = comm.FeedCard(new ZMotifDevMode(), Card(false), "");
+            printer.Device.SetConfiguration("<configuration><internal_encoder><contactless_encoder>mifare</contactless_encoder></internal_encoder></configuration>");
+            Assert.False(cancelled.bCardConnect);
+            Assert.Contains("cancelled_by_error", cancelled.strCardStatusMessage);
         }
     }
 }

@@ -88,9 +88,12 @@ namespace ZMOTIFPRINTERLib
             actionID = PrinterState.AddJob("done_ok", "ejecting", "mag_write", "no", "no");
         }
 
+        /// <summary>Without an encoder for the configured card type the printer cancels the job and ejects the card.</summary>
         public void SmartCardDataOnly(int copies, out int actionID)
         {
-            actionID = PrinterState.AddJob("in_progress", "smart_encode", "no", "yes", "no");
+            bool encoder = this.jobControl.smartCardType == SmartCardTypeEnum.Contact ? PrinterState.B("configuration/internal_encoder/contact_encoding")
+                : PrinterState.S("configuration/internal_encoder/contactless_encoder") != "none";
+            actionID = encoder ? PrinterState.AddJob("in_progress", "smart_encode", "no", "yes", "no") : PrinterState.AddJob("cancelled_by_error", "ejecting", "no", "no", "no");
         }
 
         public void TestPrint(int testCard, int copies, bool useConfig, out int actionID)

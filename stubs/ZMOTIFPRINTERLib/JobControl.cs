@@ -40,7 +40,7 @@ namespace ZMOTIFPRINTERLib
         private readonly object[][] side = new object[2][];
         private object[] mag;
         private EncryptionTypeEnum encryption;
-        private SmartCardTypeEnum smartCardType;
+        internal SmartCardTypeEnum smartCardType;
 
         public void ConfigureDataEncryption(EncryptionTypeEnum type, bool encryptData, bool encryptImages)
         {

@@ -4475,7 +4475,7 @@ namespace Zebra.Printing.Communication
     /// <summary>
     /// Scans a log format such as "%T...|%D1|..." and sets a flag for each field it names. Date and
     /// time codes skip 6 extra characters. %D is followed by a track digit, and %T copies static
-    /// text up to the separator. Static text is limited to 32 characters by dst.
+    /// text up to the separator.
     /// </summary>
     private void parseJobLog(string Logformat, char szSeperator, ref Configuration_Joblog JobLog)
     {
@@ -4483,7 +4483,7 @@ namespace Zebra.Printing.Communication
       bool separatorTaken = false;
       int length = Logformat.Length;
       char[] charArray = Logformat.ToCharArray(0, Logformat.Length);
-      char[] dst = new char[32];
+      char[] dst = new char[length];
       while (position < length)
       {
         if ((int) charArray[position] == 37)
@@ -4585,7 +4585,8 @@ namespace Zebra.Printing.Communication
         if (!separatorTaken)
         {
           ++position;
-          szSeperator = charArray[position];
+          if (position < length)
+            szSeperator = charArray[position];
           ++position;
           separatorTaken = true;
         }
@@ -5061,8 +5062,8 @@ namespace Zebra.Printing.Communication
 
     /// <summary>
     /// Sets up a smart-card-only job, then polls once a second until the card position reads
-    /// "smart_encode", and only then connects the reader. Contact cards are configured as Contact
-    /// and all others as MIFARE.
+    /// "smart_encode", and only then connects the reader. A job that ends or is cancelled first is
+    /// reported with its status. Contact cards are configured as Contact and all others as MIFARE.
     /// </summary>
     public SmartCardConnectStatus FeedCard(ZMotifDevMode devmode, SmartCardInfo sCInfo, string Passkey)
     {
@@ -5086,11 +5087,11 @@ namespace Zebra.Printing.Communication
       // The action ID is kept in a field so the polling loop uses it to check this job's status.
       this.job.SmartCardDataOnly(1, out this.nActionID);
       string cardPosition;
+      string printingStatus;
       do
       {
         Thread.Sleep(1000);
         string jobUuid;
-        string printingStatus;
         int errorCode;
         int copiesCompleted;
         int copiesRequested;
@@ -5099,7 +5100,12 @@ namespace Zebra.Printing.Communication
         string contactlessStatus;
         this.job.GetJobStatus(this.nActionID, out jobUuid, out printingStatus, out cardPosition, out errorCode, out copiesCompleted, out copiesRequested, out magStatus, out contactStatus, out contactlessStatus);
       }
-      while (cardPosition.CompareTo("smart_encode") != 0);
+      while (cardPosition.CompareTo("smart_encode") != 0 && !printingStatus.StartsWith("done") && !printingStatus.StartsWith("cancelled"));
+      if (cardPosition.CompareTo("smart_encode") != 0)
+      {
+        cardConnectStatus.strCardStatusMessage = this.AddData("\tCard did not reach the encode position: " + printingStatus);
+        return cardConnectStatus;
+      }
       cardConnectStatus = this.ConnectCard(sCInfo);
       return cardConnectStatus;
     }

@@ -262,9 +262,8 @@ namespace Zebra.Printing.Communication
             IntPtr hCardContext = IntPtr.Zero;
             int nRetCode = SCardEstablishContext(0, IntPtr.Zero, IntPtr.Zero, ref hCardContext);
             UInt32 result = 1;
-            // Direct share mode with no preferred protocol (0) lets the reader be opened without a
-            // card in it.
-            result = SCardConnect(hCardContext, strEncoderName, SCARD_SHARE_DIRECT, 0, ref this.hCardContext, ref activeProtocol);
+            // Shared mode with T0 or T1, so that the handle can carry the reads and writes.
+            result = SCardConnect(hCardContext, strEncoderName, SCARD_SHARE_SHARED, SCARD_PROTOCOL_T0 | SCARD_PROTOCOL_T1, ref this.hCardContext, ref activeProtocol);
             if (result != 0)
                 strMsg = "\tNo Smart Card is connected";
             else
@@ -451,12 +450,12 @@ namespace Zebra.Printing.Communication
                 return strMsg;
             }
 
-            // Hex mode formats all 128 buffer bytes as "FF 00 ..." text. ASCII mode uses only the
-            // received count.
+            // Both modes use the received count less the card's two status bytes (90 00), which
+            // are not shown. Hex mode formats them as "FF 00 ..." text.
             if (nOutputHexFormat == 1)
-                strOutput = BitConverter.ToString(recbyterec).Replace("-", " ");
+                strOutput = BitConverter.ToString(recbyterec, 0, recbytetemp - 2).Replace("-", " ");
             else
-                strOutput = System.Text.Encoding.ASCII.GetString(recbyterec, 0, recbytetemp);
+                strOutput = System.Text.Encoding.ASCII.GetString(recbyterec, 0, recbytetemp - 2);
 
 
             string readrecord = string.Empty;
@@ -502,8 +501,8 @@ namespace Zebra.Printing.Communication
             LoadDefaultKey(hCard, block, strPin, nDefaultPinLength);
 
             // The command is 5 header bytes plus nLength data bytes. ASCII text longer than
-            // nLength throws IndexOutOfRangeException in the copy, and shorter text is padded with
-            // zero bytes. For example, nLength 16 and "HELLO" give 21 bytes ending in 11 zeros.
+            // nLength is cut to nLength, and shorter text is padded with zero bytes. For example,
+            // nLength 16 and "HELLO" give 21 bytes ending in 11 zeros.
             int sizes = nLength + 5;
             byte[] SendBytes = new byte[sizes];
             string input = strWriteData;
@@ -517,7 +516,7 @@ namespace Zebra.Printing.Communication
             SendBytes[3] = block;
             // Byte 4 is always 16, the value of C_SLE4428, whatever nLength is.
             SendBytes[4] = C_SLE4428;
-            for (int LoopIndex = 0; LoopIndex < sendd.Length; LoopIndex++)
+            for (int LoopIndex = 0; LoopIndex < sendd.Length && LoopIndex < nLength; LoopIndex++)
             {
                 SendBytes[LoopIndex + 5] = sendd[LoopIndex];
             }
@@ -626,7 +625,7 @@ namespace Zebra.Printing.Communication
             int sizes = nLength + 5;
 
             // Same sizing as ContactLessWriteData: 5 header bytes plus nLength. Text longer than
-            // nLength throws.
+            // nLength is cut to nLength.
             byte[] SendBytes = new byte[sizes];
             string input = strWriteData;
 
@@ -637,7 +636,7 @@ namespace Zebra.Printing.Communication
             SendBytes[2] = 0x00;
             SendBytes[3] = 0x00;
             SendBytes[4] = C_SLE4428;
-            for (int LoopIndex = 0; LoopIndex < sendd.Length; LoopIndex++)
+            for (int LoopIndex = 0; LoopIndex < sendd.Length && LoopIndex < nLength; LoopIndex++)
             {
                 SendBytes[LoopIndex + 5] = sendd[LoopIndex];
             }

@@ -252,8 +252,8 @@ namespace Zebra.Printing.Communication
 
             LoadDefaultKey(hCard, block, strPin, nDefaultPinLength);
 
-            // 5 header bytes plus nLength. Longer data throws IndexOutOfRangeException, and
-            // shorter data is padded with zeros. Without sendd the text is written as ASCII.
+            // 5 header bytes plus nLength. Longer data is cut to nLength, and shorter data is
+            // padded with zeros. Without sendd the text is written as ASCII.
             int sizes = nLength + 5;
 
             byte[] SendBytes = new byte[sizes];
@@ -265,7 +265,7 @@ namespace Zebra.Printing.Communication
             SendBytes[2] = 0x00;
             SendBytes[3] = block;
             SendBytes[4] = (byte)nLength;
-            for (int LoopIndex = 0; LoopIndex < sendd.Length; LoopIndex++)
+            for (int LoopIndex = 0; LoopIndex < sendd.Length && LoopIndex < nLength; LoopIndex++)
             {
                 SendBytes[LoopIndex + 5] = sendd[LoopIndex];
             }
