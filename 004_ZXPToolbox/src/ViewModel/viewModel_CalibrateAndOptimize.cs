@@ -1518,6 +1518,11 @@ private void PreviewProfile_click(object parameter)
         string strLoctaion = System.Environment.GetEnvironmentVariable("ALLUSERSPROFILE") +
                 "\\ZXP Series 9\\Config\\" +
                 _ColorAdjustments.PreviewProfile;
+        if (!File.Exists(strLoctaion))
+        {
+            MessageBox.Show("Profile " + _ColorAdjustments.PreviewProfile + " has not been saved", "ZXP Series 9 Toolbox", MessageBoxButton.OK, MessageBoxImage.Error);
+            return;
+        }
 
         StreamReader Reader = new StreamReader(strLoctaion);
         string Content = Reader.ReadToEnd();
