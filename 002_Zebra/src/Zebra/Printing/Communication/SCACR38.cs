@@ -451,7 +451,7 @@ namespace Zebra.Printing.Communication
             }
 
             // Both modes use the received count less the card's two status bytes (90 00), which
-            // are not shown. Hex mode formats them as "FF 00 ..." text.
+            // are not shown. Hex mode formats the data bytes as "FF 00 ..." text.
             if (nOutputHexFormat == 1)
                 strOutput = BitConverter.ToString(recbyterec, 0, recbytetemp - 2).Replace("-", " ");
             else
